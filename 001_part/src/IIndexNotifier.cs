@@ -1,0 +1,7 @@
+/// <summary>
+/// Receives a selected index.
+/// </summary>
+internal interface IIndexNotifier
+{
+    void SetIndex(int index);
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// A data source that can reload itself.
+/// </summary>
+public interface IListSource
+{
+    void Reload(); 
+}

@@ -1,0 +1,162 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Reflection;
+using System.Security.Cryptography;
+using System.Threading;
+using System.Windows.Forms;
+using WS4000;
+
+/// <summary>
+/// Loads the configuration and profile, then alternates between the settings window and the map
+/// picker until the user stops.
+/// </summary>
+internal static class Startup {
+	// Methods
+	private static bool VerifyDependencies() {
+		foreach (KeyValuePair<string, string> dependency in dependencyHashes) {
+			FileInfo file = new FileInfo(dependency.Key);
+			if (!file.Exists) {
+				return false;
+			}
+			FileStream stream = file.OpenRead();
+			// MD5 is compared as a string, so the value in the table must use the same formatting
+			// that smethod_53 produces.
+			bool matches = TextUtil.smethod_53(new MD5CryptoServiceProvider().ComputeHash(stream)).Equals(dependency.Value);
+			stream.Close();
+			stream.Dispose();
+			if (!matches) {
+				return false;
+			}
+		}
+		return true;
+	}
+
+	[STAThread]
+	internal static void RunApplication(string[] args) {
+		dependencyHashes = new List<KeyValuePair<string, string>>();
+		dependencyHashes.Add(new KeyValuePair<string, string>("WS4000.dll", "B394E66D6C15C4FC1B3E5A85B076C621"));
+		TextUtil.smethod_1(false);
+		try {
+			if (!TextUtil.smethod_15()) {
+				return;
+			}
+			using (TextUtil.smethod_16()) {
+				Application.EnableVisualStyles();
+				Application.SetCompatibleTextRenderingDefault(false);
+				if (!Debugger.IsAttached) {
+					Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException);
+				}
+				if (!TextUtil.smethod_13()) {
+					return;
+				}
+				string fileDescription = string.Empty;
+				bool loaded = false;
+				bool configMissing = false;
+				// Retries until both files load, and rebuilds whichever one failed. The config
+				// list is checked first, so a null list means that is the one that failed.
+				while (!loaded) {
+					try {
+						if (TextUtil.list_1 == null) {
+							TextUtil.list_1 = TextUtil.smethod_55();
+						}
+						if (TextUtil.class37_0 == null) {
+							TextUtil.class37_0 = TextUtil.smethod_74();
+						}
+						loaded = true;
+					} catch (FileNotFoundException) {
+						fileDescription = ((configMissing = TextUtil.list_1 == null) ? "configuration file (main.cfglist). " : "profile file (profile.dat). ");
+						MessageBox.Show("Unable to find a " + fileDescription + "If you haven't run the configuration utility before, this is normal. An empty one will now be created.", "Config/profile information not found", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+						if (configMissing) {
+							CreateDefaultConfigList();
+						}
+						else {
+							TextUtil.class37_0 = new Slideshow();
+						}
+					} catch (Exception exception) {
+						fileDescription = ((configMissing = TextUtil.list_1 == null) ? "config file" : "profile file");
+						if (MessageBox.Show("Failure reading " + fileDescription + ".\n\n" + exception.Message + "\n\nThe configuration utility cannot be run without a readable configuration and profile in memory. Would you like to create a new " + fileDescription + "?", "Fatal error reading config/profile", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No) {
+							return;
+						}
+						if (configMissing) {
+							CreateDefaultConfigList();
+						}
+						else {
+							TextUtil.class37_0 = new Slideshow();
+						}
+					}
+				}
+				// Requires a page with IsDefault set; if none is found, Find returns null and the
+				// next line throws.
+				TextUtil.class26_0 = TextUtil.list_1.Find(new Predicate<PageConfig>(Startup.IsDefaultPage));
+				RadarLayer.SetBounds(TextUtil.class26_0.MapViewport);
+				TextUtil.class26_0.NormalizeTravelCities();
+				EmbeddedTextureLoader.SetAssembly(Assembly.GetExecutingAssembly());
+				EmbeddedTextureLoader.SetResourceName("v3Config.Resources.Sun.png");
+				TextUtil.class37_0.EnsureDefaults();
+				ConfigWindow configWindow = new ConfigWindow();
+				if (TextUtil.smethod_12() < 800) {
+					if (MessageBox.Show("Your display resolution is set to an abnormally low value. This program is unable to fit on the screen at this low a resolution. It is STRONGLY ADVISABLE that you increase your resolution to at least " + 800.ToString() + " pixels in height before using this program.\n\nIf you are SURE THAT YOU KNOW WHAT YOU'RE DOING, you can attempt to run this program anyway, however it may not be completely usable because of inaccessible controls off the edge of your screen. Do you want to run this program anyway?", "Resolution too low", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No) {
+						return;
+					}
+				}
+				// Application.Run cannot be restarted with a closed form, so each round builds a
+				// new ConfigWindow from the previous one.
+				while (true) {
+					Application.DoEvents();
+					Application.Run(configWindow);
+					if (!configWindow.IsOpeningMapPicker()) {
+						return;
+					}
+					using (RegionPickerGame picker = configWindow.GetMapPickerRequest()) {
+						try {
+							picker.Run();
+						} catch (Exception renderException) {
+							// Only exceptions recognized as graphics failures are reported here;
+							// anything else is rethrown to the outer handler.
+							if (!TextUtil.smethod_17(renderException.ToString())) {
+								throw;
+							}
+							MessageBox.Show("There was a fatal error encountered with your graphics card while attempting to render to the screen. If the problem persists, your video card might not support running this application.", "Graphics device rendering failure", MessageBoxButtons.OK, MessageBoxIcon.Hand);
+							return;
+						}
+					}
+					configWindow = new ConfigWindow(configWindow);
+				}
+			}
+		} catch (Exception fatalException) {
+			// Last resort: logs the error and shows the crash window on its own message loop.
+			Bomb bomb = new Bomb();
+			bomb.method_0(fatalException.ToString());
+			TextUtil.smethod_70(fatalException.ToString());
+			Application.Run(bomb);
+		}
+	}
+
+	private static void OnUnhandledException(object sender, UnhandledExceptionEventArgs e) {
+		Bomb bomb = new Bomb();
+		bomb.method_0(e.ExceptionObject.ToString());
+		TextUtil.smethod_70(e.ExceptionObject.ToString());
+		Application.Run(bomb);
+	}
+
+	private static void OnThreadException(object sender, ThreadExceptionEventArgs e) {
+		Bomb bomb = new Bomb();
+		bomb.method_0(e.Exception.ToString());
+		TextUtil.smethod_70(e.Exception.ToString());
+		Application.Run(bomb);
+	}
+
+	private static void CreateDefaultConfigList() {
+		TextUtil.list_1 = new List<PageConfig>();
+		TextUtil.list_1.Add(PageConfig.CreateDefault());
+	}
+
+	private static bool IsDefaultPage(PageConfig page) {
+		return page.IsDefault;
+	}
+
+	// Fields
+	private static List<KeyValuePair<string, string>> dependencyHashes;
+}

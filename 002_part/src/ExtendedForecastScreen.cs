@@ -1,0 +1,67 @@
+using Microsoft.Xna.Framework;
+using Microsoft.Xna.Framework.Content;
+using Microsoft.Xna.Framework.Graphics;
+
+/// <summary>
+/// Three-day panel. When the forecast is unavailable, it shows empty panels plus a "Temporarily
+/// Unavailable" notice.
+/// </summary>
+internal sealed class ExtendedForecastScreen : ScreenPanel
+{
+	private bool isUnavailable;
+
+	private static Vector2 unavailablePosition = new Vector2(147f, 213f);
+
+	public ExtendedForecastScreen() : base(DrawHelper.class34_0.string_1, "Extended Forecast")
+	{
+		linesVisible = false;
+		duration = 23.0;
+		lineColors[0] = DrawHelper.color_0;
+		lineColors[1] = DrawHelper.color_1;
+		vector2_0[0] = new Vector2(155f, 23f);
+		vector2_0[1] = new Vector2(155f, 50f);
+		lineOpacity[0] = -0.767f;
+		lineOpacity[1] = -1.037f;
+	}
+
+	public override void Draw(SpriteBatch spriteBatch_0)
+	{
+		base.Draw(spriteBatch_0);
+		if (isUnavailable)
+		{
+			font.Spacing = -0.6f;
+			DrawHelper.smethod_31(spriteBatch_0, "Temporarily Unavailable", font, unavailablePosition, -0.6f, DrawHelper.color_0, false);
+		}
+	}
+
+	public override void LoadContent(ContentManager contentManager_0)
+	{
+		WeatherLabels[] periods = null;
+		isUnavailable = DrawHelper.class34_0.class29_0.GetZoneForecast().NeedsUpdate();
+		// A ResourceException while reading the periods also marks the forecast unavailable.
+		try
+		{
+			if (!isUnavailable)
+			{
+				periods = DrawHelper.class34_0.class29_0.GetZoneForecast().GetForecastPeriods();
+			}
+		}
+		catch (ResourceException)
+		{
+			isUnavailable = true;
+		}
+		finally
+		{
+			// The panels are added in finally, so they exist even on failure. An unavailable
+			// forecast gives null periods; otherwise periods[0..2] are read, so three periods are
+			// needed.
+			for (int i = 0; i < 3; i++)
+			{
+				// Panels sit 194 px apart starting at x = 38, inserted just before the thumbnail
+				// layer, or the banner layer when there is no thumbnail.
+				layers.AddBefore((Thumbnail == null) ? layers.Find(bannerLayer) : layers.Find(Thumbnail), new ForecastPanel(new Vector2(38f + (float)i * 194f, 100f), isUnavailable ? null : periods[i]));
+			}
+		}
+		base.LoadContent(contentManager_0);
+	}
+}

@@ -1,0 +1,6 @@
+/// <summary>
+/// Receives a single integer value.
+/// </summary>
+internal interface IIntSink {
+	void SetIntValue(int value);
+}
