@@ -60,11 +60,11 @@ namespace WS4000
                 var loopTo = images.GetUpperBound(0);
                 for (int x = 0, loopTo1 = loopTo; x <= loopTo1; x++)
                 {
-                    // The total shown is one less than the number of lines, so with a trailing
-                    // newline it equals the number of real frames.
-                    workThd.updateStatus("Downloading frame " + (x + 1) + " of " + (images.GetUpperBound(0)) + "...");
                     if ((images[x]) != "")
                     {
+                        // The total shown is one less than the number of lines, so with a trailing
+                        // newline it equals the number of real frames.
+                        workThd.updateStatus("Downloading frame " + (x + 1) + " of " + (images.GetUpperBound(0)) + "...");
                         var radarFrame = new WebDownload("https://weather-feed.example/v3/radar/" + images[x]);
                         radarFrame.download(true);
                         if (!radarFrame.succeeded())

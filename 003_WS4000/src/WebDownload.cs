@@ -38,7 +38,9 @@ namespace WS4000
             System.Net.WebResponse resp;
             try
             {
-                var request = (System.Net.HttpWebRequest)System.Net.HttpWebRequest.Create(url);
+                // FeedBaseUrl in the app config, when set, takes the place of scheme and host (stubs/feed).
+                string feedBaseUrl = System.Configuration.ConfigurationManager.AppSettings["FeedBaseUrl"];
+                var request = (System.Net.HttpWebRequest)System.Net.HttpWebRequest.Create(feedBaseUrl == null ? url : feedBaseUrl + new Uri(url).PathAndQuery);
                 // In milliseconds: GetResponse gives up after 10 s.
                 request.Timeout = 10000;
                 resp = request.GetResponse();
