@@ -359,12 +359,8 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 			string safeFileName = openFileDialog.SafeFileNames[i];
 			try
 			{
-				// Only the text after the first dot is used, so "a.b.dat" yields "b" and is
-				// skipped silently. A name with no dot throws, and the catch below reports it.
-				string extension = safeFileName.Split(new char[]
-				{
-					'.'
-				})[1].ToLower();
+				// The text after the last dot picks the kind; other names are skipped.
+				string extension = System.IO.Path.GetExtension(safeFileName).TrimStart('.').ToLower();
 				if (extension == "cfglist")
 				{
 					foreach (PageConfig config in TextUtil.smethod_56(text))

@@ -139,7 +139,7 @@ internal sealed class ConfigurationValidator
 			statusMessage = "Radar has not been configured yet.";
 			return false;
 		}
-		if (RadarLayer.GetBounds() != TextUtil.Settings.RadarBounds)
+		if (RadarLayer.GetBounds() != TextUtil.Settings.MapViewport)
 		{
 			statusMessage = "Radar map location was changed but not applied. The \"Apply Radar Changes\" button in the radar section needs to be clicked.";
 			return false;
@@ -149,7 +149,7 @@ internal sealed class ConfigurationValidator
 			statusMessage = "Regional map has not been configured yet.";
 			return false;
 		}
-		if (TextUtil.Settings.OutlookMap == null)
+		if (TextUtil.Settings.Outlook == null)
 		{
 			statusMessage = "Outlook map has not been configured yet.";
 			return false;
@@ -237,11 +237,11 @@ internal sealed class ConfigurationValidator
 		{
 			statusMessage = ex.Message;
 		}
-		catch (StorageException ex2)
+		catch (NetworkException ex2)
 		{
 			statusMessage = ex2.Message;
 		}
-		catch (AccessException ex3)
+		catch (ContentException ex3)
 		{
 			statusMessage = ex3.Message;
 		}
@@ -249,7 +249,7 @@ internal sealed class ConfigurationValidator
 		{
 			statusMessage = ex4.Message;
 		}
-		catch (CategorizedException ex5)
+		catch (GameException ex5)
 		{
 			statusMessage = ex5.Message;
 		}

@@ -943,7 +943,7 @@ internal sealed class FlavorControl : UserControl, ISegmentView, INameChecker
         ForecastSet item = this.flavors[this.cbFlavors.SelectedIndex];
         this.flavors.Remove(item);
         // The removed flavor is also passed to TextUtil.class37_0, beyond the local list.
-        TextUtil.class37_0.method_5(item);
+        TextUtil.class37_0.DetachSource(item);
         this.RefreshFlavorList();
     }
 
@@ -960,7 +960,7 @@ internal sealed class FlavorControl : UserControl, ISegmentView, INameChecker
             // flavor now in the list with the same title. Otherwise they would keep referring to
             // the discarded instance. A null location, or a title no longer in the list, is left
             // as it was.
-            TextUtil.class37_0.method_3().ForEach(c => c.SetLocation((((c.GetLocation() != null) && this.flavors.Exists(f => f.GetTitle().Equals(c.GetLocation().GetTitle()))) ? this.flavors.Find(m => m.GetTitle().Equals(c.GetLocation().GetTitle())) : c.GetLocation())));
+            TextUtil.class37_0.GetAllPhotos().ForEach(c => c.SetLocation((((c.GetLocation() != null) && this.flavors.Exists(f => f.GetTitle().Equals(c.GetLocation().GetTitle()))) ? this.flavors.Find(m => m.GetTitle().Equals(c.GetLocation().GetTitle())) : c.GetLocation())));
             this.RefreshFlavorList();
         }
     }

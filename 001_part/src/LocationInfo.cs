@@ -445,6 +445,17 @@ internal sealed class LocationInfo : IComparable<LocationInfo>, ICloneable
         this.zoneForecast = new ZoneForecast(this.region, this.zoneId);
     }
 
+    // Names used by the regional city editor. Field 9 ("astroLatitude") is the longitude that
+    // UpdateSunTimes hands to SunTimes, and field 10 the latitude.
+    public string GetZone() { return this.GetZoneId(); }
+    public void SetZone(string value) { this.SetZoneId(value); }
+    public bool IsInternational() { return this.GetHasAstroCoordinates(); }
+    public void SetInternational(bool value) { this.SetHasAstroCoordinates(value); }
+    public string GetLongitude() { return this.GetAstroLatitude(); }
+    public void SetLongitude(string value) { this.SetAstroLatitude(value); }
+    public string GetLatitude() { return this.GetAstroLongitude(); }
+    public void SetLatitude(string value) { this.SetAstroLongitude(value); }
+
     public string GetCountyId()
     {
         return this.countyId;

@@ -5,6 +5,7 @@ using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.IO;
 using System.Globalization;
+using WS4000.Org.Mentalis.Multimedia;
 
 /// <summary>
 /// Wraps one MCI device opened under its own alias. Subclasses supply the open command through
@@ -233,7 +234,7 @@ internal abstract class MediaPlayer : IDisposable
 
 	public bool IsPlaying()
 	{
-		return this.GetMode() == PlaybackState.Paused;
+		return this.GetMode() == StatusInfo.Paused;
 	}
 
 	public void SetPaused(bool paused)
@@ -260,28 +261,28 @@ internal abstract class MediaPlayer : IDisposable
 		}
 	}
 
-	public PlaybackState GetMode()
+	public StatusInfo GetMode()
 	{
 		// The buffer is reused, so it is emptied first and only the new reply is compared.
 		this.modeBuffer.Length = 0;
 		this.lastResult = MediaPlayer.mciSendStringA(this.statusCommand, this.modeBuffer, this.modeBuffer.Capacity, IntPtr.Zero);
 		if (this.lastResult != 0)
 		{
-			return PlaybackState.Unknown;
+			return StatusInfo.Unknown;
 		}
 		if (this.modeBuffer.Equals(MediaPlayer.PlayingText))
 		{
-			return PlaybackState.Playing;
+			return StatusInfo.Playing;
 		}
 		if (this.modeBuffer.Equals(MediaPlayer.PausedText))
 		{
-			return PlaybackState.Paused;
+			return StatusInfo.Paused;
 		}
 		if (this.modeBuffer.Equals(MediaPlayer.StoppedText))
 		{
-			return PlaybackState.Stopped;
+			return StatusInfo.Stopped;
 		}
-		return PlaybackState.Unknown;
+		return StatusInfo.Unknown;
 	}
 
 	protected string GetTimeFormat()
@@ -330,7 +331,7 @@ internal abstract class MediaPlayer : IDisposable
 
 	public void Seek(int position)
 	{
-		var flag = this.GetMode() == PlaybackState.Playing;
+		var flag = this.GetMode() == StatusInfo.Playing;
 		var num = MediaPlayer.mciSendStringA("SEEK " + this.GetAlias() + " TO " + position.ToString(CultureInfo.InvariantCulture), null, 0, IntPtr.Zero);
 		if (num != 0)
 		{
@@ -338,7 +339,7 @@ internal abstract class MediaPlayer : IDisposable
 		}
 		if (flag)
 		{
-			num = MediaPlayer.mciSendStringA("SEEK " + this.GetAlias() + " TO " + position.ToString(CultureInfo.InvariantCulture), null, 0, IntPtr.Zero);
+			num = MediaPlayer.mciSendStringA("PLAY " + this.GetAlias(), null, 0, IntPtr.Zero);
 			if (num != 0)
 			{
 				throw new MediaException(this.GetErrorMessage(num));

@@ -224,7 +224,7 @@ internal sealed partial class MetarReport : WorkerTask, ICloneable
 		MatchCollection matchCollection = new Regex("(.+?)<BR>", RegexOptions.Singleline).Matches(input);
 		if (new Regex("you did not enter any valid ICAO airport abbreviations").Match(fetcher.GetResponseText()).Success)
 		{
-			throw new AccessException("The station \"" + stationId + "\" does not exist on the NOAA server.");
+			throw new ContentException("The station \"" + stationId + "\" does not exist on the NOAA server.");
 		}
 		if (matchCollection.Count <= 0 || !matchCollection[0].Groups[1].Success)
 		{

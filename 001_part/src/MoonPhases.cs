@@ -126,7 +126,7 @@ internal sealed class MoonPhases : WorkerTask
 					Match entry = MoonPhases.PhaseEntryRegex.Match(column.Value);
 					if (!entry.Success)
 					{
-						throw new NetworkException("Encountered unknown format in moon phases table:\n\n" + data);
+						throw new StateException("Encountered unknown format in moon phases table:\n\n" + data);
 					}
 					// Valid only while the column order in the regex matches the Phase values 1 to
 					// 4.

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using WS4000.Org.Mentalis.Multimedia;
 
 /// <summary>
 /// A node in a chain of tracks; each node owns its player and can hand playback over to the next
@@ -330,12 +331,12 @@ internal sealed class QueueItem : IComparable<QueueItem>
     /// </summary>
     public bool IsStopped()
     {
-        return this.player != null && this.player.GetMode() == PlaybackState.Playing;
+        return this.player != null && this.player.GetMode() == StatusInfo.Playing;
     }
 
     public bool IsPaused()
     {
-        return this.player != null && this.player.GetMode() == PlaybackState.Paused;
+        return this.player != null && this.player.GetMode() == StatusInfo.Paused;
     }
 
     public void SetLoop(bool paused)
@@ -374,7 +375,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
     {
         if (this.player != null)
         {
-            if (this.player.GetMode() == PlaybackState.Playing)
+            if (this.player.GetMode() == StatusInfo.Playing)
             {
                 this.player.Stop();
             }

@@ -131,7 +131,7 @@ sealed class RadarLayer : WorkerTask {
                 TimesAvailable.Add(Scan);
             }
         }
-        if (TimesAvailable.Count == 0) { throw new CategorizedException("Corrupted file names data received from radar server."); }
+        if (TimesAvailable.Count == 0) { throw new GameException("Corrupted file names data received from radar server."); }
         TimesAvailable.Sort();
         TimesAvailable.Reverse();
         // TimesAvailable is sorted newest first, so index 0 is the latest scan and EndTime comes
@@ -151,7 +151,7 @@ sealed class RadarLayer : WorkerTask {
                 // Responses under 100000 bytes count as bad image data and abort the whole run.
                 if (file.GetResponseBytes().Length < 100000) {
                     //Check likely size for invalid data
-                    throw new CategorizedException("Malformed image data from radar server");
+                    throw new GameException("Malformed image data from radar server");
                 }
                 MostRecentScanNextBytes = file.ToImage();
                 // The bytes are cached by scan time and shared across all RadarLayers. A later Add
@@ -169,7 +169,7 @@ sealed class RadarLayer : WorkerTask {
             {
                 // The 45-second deadline is checked only between scans, so one slow download can
                 // run past it.
-                if (DateTime.Now > HardTimeOut) { throw new CategorizedException("Server timed out."); }
+                if (DateTime.Now > HardTimeOut) { throw new GameException("Server timed out."); }
                 // Each skipped scan still advances 13 steps so the progress total stays
                 // consistent. At most 6 new frames are decoded per run.
                 if (ProcessedExtraRadars.ContainsKey(RadarScan.Timestamp) || CurrentDownloads >= 6) {
@@ -202,7 +202,7 @@ sealed class RadarLayer : WorkerTask {
                     Scan.Fetch(true);
                     if (Scan.GetResponseBytes().Length < 100000) {
                         //Check likely size for invalid data
-                        throw new CategorizedException("Malformed image data from radar server");
+                        throw new GameException("Malformed image data from radar server");
                     }
                     DownloadImageDictionary.Add(RadarScan.Timestamp, Scan.GetResponseBytes());
                     DrawImage = Scan.ToImage();
@@ -391,7 +391,7 @@ sealed class RadarLayer : WorkerTask {
         List<int> regionList = new List<int>((IEnumerable<int>)colorDictionary.Keys);
         // Only the intensities below 15 that are at or above the Precipitation preference get
         // mapped; lower ones find no entry and are later drawn transparent.
-        regionList.FindAll(i => i < 15 && !(i < TextUtil.Preferences.Precipitation)).ForEach(i => {
+        regionList.FindAll(i => i < 15 && !(i < TextUtil.Preferences.CurrentIndex)).ForEach(i => {
 			this.CalcColorGroup(ColorMap, colorDictionary[i], LightGreen);
 		});
         this.CalcColorGroup(ColorMap, colorDictionary[15], LightGreen);

@@ -573,9 +573,7 @@ internal sealed class Slideshow
                 Slideshow.findWinterPredicate = new Predicate<DateSeries>(Slideshow.IsWinterSeason);
             }
             DateSeries winter = this.Seasons.Find(Slideshow.findWinterPredicate);
-            List<DateSeries.DateEntry> entries = winter.GetEntries();
-            DateSeries.DateEntry item = new DateSeries.DateEntry(winter, new DateTime(DateTime.Now.Year, 1, 1));
-            entries.Add(item);
+            winter.AddDate(new DateTime(DateTime.Now.Year, 1, 1));
         }
     }
 
@@ -684,7 +682,7 @@ internal sealed class Slideshow
         {
             Slideshow.removeNewYearPredicate = new Predicate<DateSeries.DateEntry>(Slideshow.IsNewYearEntry);
         }
-        entries.RemoveAll(Slideshow.removeNewYearPredicate);
+        entries.FindAll(Slideshow.removeNewYearPredicate).ForEach(entry => season.RemoveDate(entry.GetDate()));
     }
     private static bool HasNewYearEntry(DateSeries season)
     {

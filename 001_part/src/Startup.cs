@@ -48,6 +48,8 @@ internal static class Startup {
 				if (!Debugger.IsAttached) {
 					Application.SetUnhandledExceptionMode(UnhandledExceptionMode.ThrowException);
 				}
+				Application.ThreadException += new ThreadExceptionEventHandler(Startup.OnThreadException);
+				AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(Startup.OnUnhandledException);
 				if (!TextUtil.smethod_13()) {
 					return;
 				}

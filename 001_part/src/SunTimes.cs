@@ -275,14 +275,14 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 		string data = fetcher.GetResponseText();
 		if (SunTimes.UnknownLocationRegex.Match(data).Success)
 		{
-			throw new StorageException("Invalid location: " + this.place + ", " + this.state);
+			throw new NetworkException("Invalid location: " + this.place + ", " + this.state);
 		}
 		if (!useCoordinates)
 		{
 			Match match = SunTimes.TimeZoneRegex.Match(data);
 			if (!match.Success)
 			{
-				throw new RetryableException("Unrecognized timezone format in data:\n\n" + data);
+				throw new ConfigurationException("Unrecognized timezone format in data:\n\n" + data);
 			}
 			try
 			{
@@ -292,13 +292,13 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 			}
 			catch (NotSupportedException)
 			{
-				throw new RetryableException("The location " + this.place + ", " + this.state + " is outside the lower 48 US and is not supported.");
+				throw new ConfigurationException("The location " + this.place + ", " + this.state + " is outside the lower 48 US and is not supported.");
 			}
 		}
 		MatchCollection dayLines = SunTimes.DayLineRegex.Matches(data);
 		if (dayLines.Count == 0)
 		{
-			throw new RetryableException("No data was returned:\n\n" + data);
+			throw new ConfigurationException("No data was returned:\n\n" + data);
 		}
 
 		foreach (Match dayLine in dayLines)
@@ -310,7 +310,7 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 			// mismatch means the row is laid out in an unexpected way.
 			if (riseGroup.Captures.Count != setGroup.Captures.Count)
 			{
-				throw new RetryableException("Unexpected day line format in data: #rises != #sets\n\n" + data);
+				throw new ConfigurationException("Unexpected day line format in data: #rises != #sets\n\n" + data);
 			}
 			for (int month = 1; month < 13; month++)
 			{

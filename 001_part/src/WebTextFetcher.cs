@@ -26,7 +26,9 @@ internal sealed class WebTextFetcher
 		WebResponse webResponse = null;
 		try
 		{
-			HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(url);
+			// FeedBaseUrl in the app config, when set, takes the place of scheme and host (stubs/feed).
+			string feedBaseUrl = System.Configuration.ConfigurationManager.AppSettings["FeedBaseUrl"];
+			HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(feedBaseUrl == null ? url : feedBaseUrl + new Uri(url).PathAndQuery);
 			httpWebRequest.UserAgent = "Mozilla/5.0 (Windows; U; Windows NT 6.1; en-US) AppleWebKit/534.10 (KHTML, like Gecko) Chrome/7.0.540.0 Safari/534.10";
 			httpWebRequest.Timeout = timeout;
 			httpWebRequest.AllowAutoRedirect = true;

@@ -206,14 +206,14 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		}
 		if (fetcher.HasFailed())
 		{
-			throw new CategorizedException(fetcher.GetError().Message);
+			throw new GameException(fetcher.GetError().Message);
 		}
 		StartTime = DateTime.UtcNow;
 		string text = rawText = fetcher.GetResponseText();
 		Match match = ZoneForecast.IssueTimeRegex.Match(text);
 		if (!match.Success)
 		{
-			throw new ScheduleException("Could not parse forecast issue time from data:\n\n" + text);
+			throw new ResourceException("Could not parse forecast issue time from data:\n\n" + text);
 		}
 		int hour = int.Parse(match.Groups[1].Value, TextUtil.cultureInfo_0);
 		int minute = int.Parse(match.Groups[2].Value, TextUtil.cultureInfo_0);
@@ -240,14 +240,14 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		// The code returns here, before reading the expiry or the periods, when the computed
 		// minute difference between the issue time and the TextUtil.smethod_0 time is above 30. In
 		// that case isUnparsed stays true.
-		if (issuedUtc.Subtract(TextUtil.smethod_0()).Minutes > 30)
+		if (issuedUtc.Subtract(TextUtil.smethod_0()).TotalMinutes > 30)
 		{
 			return;
 		}
 		Match expiresMatch = Regex.Match(text, "^Expires:(\\d{4})(\\d{2})(\\d{2})(\\d{2})(\\d{2});", RegexOptions.Multiline);
 		if (!expiresMatch.Success)
 		{
-			throw new ScheduleException("Could not parse forecast expiration time from data:\n\n" + text);
+			throw new ResourceException("Could not parse forecast expiration time from data:\n\n" + text);
 		}
 		EndTime = new DateTime(int.Parse(expiresMatch.Groups[1].Value, TextUtil.cultureInfo_0), int.Parse(expiresMatch.Groups[2].Value, TextUtil.cultureInfo_0), int.Parse(expiresMatch.Groups[3].Value, TextUtil.cultureInfo_0), int.Parse(expiresMatch.Groups[4].Value, TextUtil.cultureInfo_0), int.Parse(expiresMatch.Groups[5].Value, TextUtil.cultureInfo_0), 0);
 		// The period regexes and the day regexes are uppercase and mostly case-sensitive, so the
@@ -260,7 +260,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		MatchCollection sections = regex.Matches(text);
 		if (sections.Count <= 0)
 		{
-			throw new ScheduleException("Could not parse forecasts from data:\n\n" + text);
+			throw new ResourceException("Could not parse forecasts from data:\n\n" + text);
 		}
 		foreach (Match section in sections)
 		{
@@ -333,7 +333,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		TimeSpan age = now.Subtract(issuedUtc);
 		// A forecast needs a refresh when it is unparsed, when it is past its expiry time, or when
 		// more than 12 whole hours have passed since it was issued.
-		return isUnparsed || !(DateTime.Now.ToUniversalTime() <= EndTime) || age.Hours > 12;
+		return isUnparsed || !(DateTime.Now.ToUniversalTime() <= EndTime) || age.TotalHours > 12;
 	}
 
 	public bool MatchesZone(LocationInfo location)
@@ -414,7 +414,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		{
 			if (period > 1)
 			{
-				throw new ScheduleException("Header parsing failure in the following forecast data:\n" + GetPeriodText(1) + "\nAND:\n" + GetPeriodText(2) + "\n\n" + rawText);
+				throw new ResourceException("Header parsing failure in the following forecast data:\n" + GetPeriodText(1) + "\nAND:\n" + GetPeriodText(2) + "\n\n" + rawText);
 			}
 			period++;
 			periodText = GetPeriodText(period);
@@ -443,7 +443,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		{
 			if (!isDay)
 			{
-				throw new ScheduleException("nightTime and dayTime BOTH false. Period: " + period.ToString(TextUtil.cultureInfo_0) + "\n\n" + rawText);
+				throw new ResourceException("nightTime and dayTime BOTH false. Period: " + period.ToString(TextUtil.cultureInfo_0) + "\n\n" + rawText);
 			}
 			highTemp = ExtractTemperature(periodText, false);
 			// For a day period, the low comes from the night before. When that night lies before
@@ -477,7 +477,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		default:
 			if (!int.TryParse(value, out result))
 			{
-				throw new ScheduleException("Unrecognized temp passed in: \"" + value + "\"\n\n" + rawText);
+				throw new ResourceException("Unrecognized temp passed in: \"" + value + "\"\n\n" + rawText);
 			}
 			break;
 		}
@@ -573,7 +573,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 			return temperature.ToString(TextUtil.cultureInfo_0);
 		}
 		// Reached only when no LOW or HIGH sentence in the period gives a readable temperature.
-		throw new ScheduleException("Unable to parse temperature data from the supplied string:\n" + periodText + GetZoneDescription() + "\nLow temp: " + low.ToString(TextUtil.cultureInfo_0) + "\n\n" + rawText);
+		throw new ResourceException("Unable to parse temperature data from the supplied string:\n" + periodText + GetZoneDescription() + "\nLow temp: " + low.ToString(TextUtil.cultureInfo_0) + "\n\n" + rawText);
 	}
 
 	private int ApplyQualifier(string qualifier, int temperature)
@@ -871,7 +871,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 				}
 				// Text that matches no sky or precipitation term is an error rather than a default
 				// icon.
-				throw new ScheduleException("Unable to parse weather conditions from string: " + periodText + GetZoneDescription() + "\n\n" + rawText);
+				throw new ResourceException("Unable to parse weather conditions from string: " + periodText + GetZoneDescription() + "\n\n" + rawText);
 			}
 		}
 		else
@@ -889,7 +889,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		period--;
 		if (period < 0)
 		{
-			throw new ScheduleException("Period must be greater than zero. Period: " + period.ToString(TextUtil.cultureInfo_0) + "\n\n" + rawText);
+			throw new ResourceException("Period must be greater than zero. Period: " + period.ToString(TextUtil.cultureInfo_0) + "\n\n" + rawText);
 		}
 		int firstDay = 0;
 		while (firstDay < headers.Count)
@@ -915,7 +915,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 					string toDay = match.Groups[2].Value;
 					if (!IsDayHeader(fromDay) || !IsDayHeader(toDay))
 					{
-						throw new ScheduleException("Unable to determine day span in through period: " + match.Value + "\n\n" + rawText);
+						throw new ResourceException("Unable to determine day span in through period: " + match.Value + "\n\n" + rawText);
 					}
 					int start = index;
 					int toNumber = ZoneForecast.GetDayNumber(toDay);
@@ -941,9 +941,9 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 					return headers[index] + "..." + descriptions[index];
 				}
 			}
-			throw new ScheduleException("Invalid forecast period: " + period.ToString(TextUtil.cultureInfo_0) + "\nForecast days: " + DescribeHeaders() + "\n\n" + rawText);
+			throw new ResourceException("Invalid forecast period: " + period.ToString(TextUtil.cultureInfo_0) + "\nForecast days: " + DescribeHeaders() + "\n\n" + rawText);
 		}
-		throw new ScheduleException("Unable to find a valid header in forecast data\n\n" + rawText);
+		throw new ResourceException("Unable to find a valid header in forecast data\n\n" + rawText);
 	}
 
 	private string DescribeHeaders()
@@ -1005,7 +1005,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		{
 			ZoneForecast forecast = forecasts[j];
 			// Periods that end up at 0 or below, and forecasts that need a refresh, leave their
-			// slot in the result null. A ScheduleException from one forecast also leaves only that
+			// slot in the result null. A ResourceException from one forecast also leaves only that
 			// slot null.
 			periods[j] -= (shiftBack ? 2 : 0);
 			try
@@ -1015,7 +1015,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 					records[j] = forecast.GetPeriod(periods[j]);
 				}
 			}
-			catch (ScheduleException)
+			catch (ResourceException)
 			{
 			}
 		}
@@ -1049,7 +1049,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		case 13:
 			return "Sunday";
 		default:
-			throw new ScheduleException("day: Invalid integer: " + dayNumber.ToString(TextUtil.cultureInfo_0));
+			throw new ResourceException("day: Invalid integer: " + dayNumber.ToString(TextUtil.cultureInfo_0));
 		}
 	}
 

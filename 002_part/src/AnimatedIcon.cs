@@ -38,6 +38,8 @@ public class AnimatedIcon : ScreenElement, ICloneable
         animated = isAnimated;
     }
 
+    public AnimatedIcon(string name, Vector2 location) : this(name, location, false) { }
+
     public AnimatedIcon(string name, Vector2 location, bool isAnimated) : this()
     {
         textureName = name;

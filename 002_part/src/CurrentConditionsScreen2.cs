@@ -280,7 +280,7 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 		Overlays.Add("SnowIce", new AnimatedIcon("CurrentConditionsIcons/SnowIce", new Vector2(111f, 174f), true));
 		Overlays.Add("SnowShowers", new AnimatedIcon("CurrentConditionsIcons/SnowShowers", new Vector2(141f, 174f), false));
 		Overlays.Add("Thunder", new AnimatedIcon("CurrentConditionsIcons/Thunder", new Vector2(120f, 165f), false));
-		Overlays.Add("ThunderSnow", new AnimatedIcon("CurrentConditionsIcons/ThunderSnow", new Vector2(122f, 171f), false));
+		Overlays.Add("ThunderSnow", new AnimatedIcon("CurrentConditionsIcons/Thundersnow", new Vector2(122f, 171f), false));
 		Overlays.Add("TStorm", new AnimatedIcon("CurrentConditionsIcons/TStorm", new Vector2(120f, 165f), true));
 		Overlays.Add("WindySnow", new AnimatedIcon("CurrentConditionsIcons/WindySnow", new Vector2(119f, 187f), false));
 	}

@@ -36,7 +36,7 @@ internal sealed class ExtendedForecastScreen : ScreenPanel
 
 	public override void LoadContent(ContentManager contentManager_0)
 	{
-		WeatherLabels[] periods = null;
+		TextRecord[] periods = null;
 		isUnavailable = DrawHelper.class34_0.class29_0.GetZoneForecast().NeedsUpdate();
 		// A ResourceException while reading the periods also marks the forecast unavailable.
 		try

@@ -27,7 +27,7 @@ internal sealed class ForecastPanel : TiledSprite
 
 	private Vector2 dayPosition;
 
-	private WeatherLabels labels;
+	private TextRecord labels;
 
 	private static Vector2 hiPosition;
 
@@ -41,7 +41,7 @@ internal sealed class ForecastPanel : TiledSprite
 
 	private SpriteFont largeFont;
 
-	public ForecastPanel(Vector2 position, WeatherLabels labels)
+	public ForecastPanel(Vector2 position, TextRecord labels)
 		: base("Layers/efbox", position)
 	{
 		this.labels = labels;
@@ -49,9 +49,9 @@ internal sealed class ForecastPanel : TiledSprite
 		if (labels != null)
 		{
 			// Substring(0, 3) throws when the note is shorter than three characters.
-			dayName = labels.GetNote().Substring(0, 3).ToUpper();
-			title = labels.GetTitle();
-			subtitle = labels.GetSubtitle();
+			dayName = labels.GetExtra().Substring(0, 3).ToUpper();
+			title = labels.GetKey();
+			subtitle = labels.GetTitle();
 		}
 		else
 		{
@@ -79,7 +79,7 @@ internal sealed class ForecastPanel : TiledSprite
 		{
 			largeFont = contentManager.Load<SpriteFont>("Star4000LargeA");
 			// Wraps at 10 characters and keeps at most two lines; further lines are dropped.
-			List<string> list = DrawHelper.WrapText(labels.GetShortLabel(), 10);
+			List<string> list = DrawHelper.WrapText(labels.GetDetail(), 10);
 			for (int i = 0; i < Math.Min(2, list.Count); i++)
 			{
 				// Centres each line on x = 84 of the panel, with lines 40 pixels apart from y =
@@ -92,14 +92,14 @@ internal sealed class ForecastPanel : TiledSprite
 			titlePosition = GetPosition() + new Vector2((float)(144 - (int)largeFont.MeasureString(title).X), 247f);
 			// An unknown condition label fails loudly with its name prefixed "EF: " instead of
 			// drawing no icon.
-			if (!icons.ContainsKey(labels.GetLabel()))
+			if (!icons.ContainsKey(labels.GetSummary()))
 			{
-				throw new KeyNotFoundException("EF: " + labels.GetLabel());
+				throw new KeyNotFoundException("EF: " + labels.GetSummary());
 			}
 			// The shared template is loaded, then cloned so each panel animates its icon
 			// independently; the clone's offset is moved into panel space.
-			icons[labels.GetLabel()].LoadContent(contentManager);
-			icon = icons[labels.GetLabel()].CloneIcon();
+			icons[labels.GetSummary()].LoadContent(contentManager);
+			icon = icons[labels.GetSummary()].CloneIcon();
 			AnimatedIcon current = icon;
 			current.SetPosition(current.GetPosition() + GetPosition());
 		}

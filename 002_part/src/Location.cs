@@ -368,8 +368,10 @@ internal sealed class Location : IComparable<Location>, ICloneable
 
 	public void SetTwilight(bool value)
 	{
-		astroType = value ? SunTimes.Type.Twilight : SunTimes.Type.Normal;
+		astroType = value ? SunTimes.Type.Twilight : SunTimes.Type.Sun;
 	}
+
+	public MetarReport GetLatestReport() { return GetObservation(); }
 
 	public MetarReport GetObservation()
 	{

@@ -427,7 +427,7 @@ internal sealed class MetarReport : ProgressJob, ICloneable
 				}
 			}
 
-			if (WeatherCondition.IsValidPresentWeather(text3))
+			if (PresentWeather.IsValidPresentWx(text3))
 			{
 				list2.Add(text3);
 			}
@@ -461,7 +461,7 @@ internal sealed class MetarReport : ProgressJob, ICloneable
 			altimeter = value3.Substring(1, 2) + "." + value3.Substring(3);
 		}
 
-		var list3 = new List<WeatherCondition>();
+		var list3 = new List<PresentWeather>();
 		var text7 = string.Empty;
 		foreach (string item in list2)
 		{
@@ -471,9 +471,9 @@ internal sealed class MetarReport : ProgressJob, ICloneable
 		}
 
 		text7 = text7.Trim();
-		if (WeatherCondition.IsValidPresentWeather(text7))
+		if (PresentWeather.IsValidPresentWx(text7))
 		{
-			var item2 = new WeatherCondition(text7, true);
+			var item2 = new PresentWeather(text7, true);
 			list3.Add(item2);
 		}
 
@@ -501,19 +501,19 @@ internal sealed class MetarReport : ProgressJob, ICloneable
 				ceiling = Math.Max(ceiling, b2);
 			}
 
-			var item4 = new WeatherCondition(text8, false);
+			var item4 = new PresentWeather(text8, false);
 			list3.Add(item4);
 		}
 
 		// After sorting, the last condition is taken as the one to show. This relies on the
-		// ordering WeatherCondition defines.
+		// ordering PresentWeather defines.
 		list3.Sort();
 		if (list3.Count > 0)
 		{
 			var class2 = list3[list3.Count - 1];
-			conditionText = class2.GetDescription();
-			conditionShortText = class2.GetShortText();
-			conditionAbbreviation = class2.GetAbbreviation();
+			conditionText = class2.GetLongDescription();
+			conditionShortText = class2.GetMediumDescription();
+			conditionAbbreviation = class2.GetShortDescription();
 			conditionIcon = class2.GetIconName();
 		}
 	}

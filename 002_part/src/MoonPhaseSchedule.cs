@@ -185,6 +185,8 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 	/// Gives the next date of every phase in local time, earliest first, or an empty list while the
 	/// data is stale.
 	/// </summary>
+	public List<DatedLabel> GetPhases() { return GetUpcomingPhases(); }
+
 	public List<DatedLabel> GetUpcomingPhases()
 	{
 		List<DatedLabel> list = new List<DatedLabel>();

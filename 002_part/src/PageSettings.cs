@@ -47,6 +47,30 @@ internal sealed class PageSettings : IComparable<PageSettings>
 
     public bool ShowLegend;
 
+    // Other names of the fields above.
+    public CloneableList<Location> class27_0 { get { return this.ObservationCities; } }
+    public CloneableList<Location> class27_1 { get { return this.RegionalCities; } }
+    public Location class29_0 { get { return this.HomeCity; } }
+    public Location class29_1 { get { return this.CurrentConditionsCity; } }
+    public Location class29_2 { get { return this.CurrentConditionsBackupCity; } }
+    public string string_1 { get { return this.ExtendedTitle; } }
+    public NowcastForecast class8_0 { get { return this.Overlay; } }
+    public ThirtyDayOutlook class10_0 { get { return this.OutlookMap; } }
+    public Bitmap bitmap_0 { get { return this.RegionalMap; } }
+    public Rectangle rectangle_0 { get { return this.ViewBounds; } }
+    public CloneableList<Location> ObservationLocations { get { return this.ObservationCities; } }
+    public CloneableList<Location> RegionalLocations { get { return this.RegionalCities; } }
+    public CloneableList<Location> TravelLocations { get { return this.TravelCities; } }
+    public Location PrimaryLocation { get { return this.HomeCity; } }
+    public Location ConditionsLocation { get { return this.CurrentConditionsCity; } }
+    public Location NearbyLocation { get { return this.CurrentConditionsBackupCity; } }
+    public MoonPhaseSchedule AlmanacData { get { return this.Annotations; } }
+    public MoonPhaseSchedule MoonPhases { get { return this.Annotations; } }
+    public NowcastForecast LocalUpdate { get { return this.Overlay; } }
+    public ThirtyDayOutlook Outlook { get { return this.OutlookMap; } }
+    public RadarLayer CurrentRadar { get { return this.RadarPrimary; } }
+    public RadarLayer LocalRadar { get { return this.RadarOverlay; } }
+
     private static Action<Location> ensureAliasAction;
 
     private static Action<Location> truncateAliasAction;
@@ -131,7 +155,7 @@ internal sealed class PageSettings : IComparable<PageSettings>
 
 	public static PageSettings Deserialize(string data)
 	{
-		string[] parts = DrawHelper.smethod_45(data, "");
+		string[] parts = DrawHelper.smethod_45(data, "⁄ⁿ₣");
 		PageSettings result;
 		if (parts.Length >= 17 && parts.Length <= 19)
 		{

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using WS4000.Org.Mentalis.Multimedia;
 
 /// <summary>
 /// One clip in a chain: each item may own a next clip that is opened, played and released together
@@ -330,12 +331,12 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 
 	public bool IsStopped()
 	{
-		return this.player != null && this.player.GetStatus() == PlaybackState.Playing;
+		return this.player != null && this.player.GetStatus() == StatusInfo.Playing;
 	}
 
 	public bool IsPaused()
 	{
-		return this.player != null && this.player.GetStatus() == PlaybackState.Paused;
+		return this.player != null && this.player.GetStatus() == StatusInfo.Paused;
 	}
 
 	public void SetReversed(bool value)
@@ -374,7 +375,7 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 	{
 		if (this.player != null)
 		{
-			if (this.player.GetStatus() == PlaybackState.Playing)
+			if (this.player.GetStatus() == StatusInfo.Playing)
 			{
 				this.player.Stop();
 			}

@@ -221,7 +221,7 @@ internal sealed class RadarLayer : ProgressJob
 		// An animation only counts as loaded with more than five frames; with one to five frames
 		// the job completes but NeedsRefresh2 keeps asking for a refresh.
 		this.isLoaded = (this.currentBitmap != null || this.frames.Count > 5);
-		if (this.frames.Count == 0)
+		if (!this.isCurrent && this.frames.Count == 0)
 		{
 			throw new GameException("No frames found.");
 		}

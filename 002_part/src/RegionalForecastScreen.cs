@@ -65,9 +65,9 @@ internal sealed class RegionalForecastScreen : WeatherIconPanel
 				{
 					// The shared icon is cloned so that setting the label, value and position does
 					// not change the original.
-					icon = WeatherIconPanel.GetIcon(this.Conditions[i].method_2()).CloneWeatherIcon();
+					icon = WeatherIconPanel.GetIcon(this.Conditions[i].GetSummary()).CloneWeatherIcon();
 					icon.SetLabel(this.currentLocation.GetName());
-					icon.SetValue(this.Conditions[i].method_0());
+					icon.SetValue(this.Conditions[i].GetKey());
 					icon.SetPosition(this.currentLocation.GetCoordinates() + RegionalForecastScreen.mapOffset);
 				}
 				else

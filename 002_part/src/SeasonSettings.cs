@@ -24,6 +24,17 @@ internal sealed class SeasonSettings
     public string Title;
     public string Caption;
 
+    // Other names of the members above. Mode is the lowest radar level shown; Caption is the
+    // logo path.
+    public bool bool_1 { get { return AllowEdits; } }
+    public Point point_0 { get { return WindowLocation; } set { WindowLocation = value; } }
+    public int int_0 { get { return Mode; } }
+    public string string_1 { get { return Caption; } }
+    public string LogoPath { get { return Caption; } }
+    public int CrawlRotationMinutes { get { return RefreshMinutes; } }
+    public List<string[]> CrawlMessages { get { return SelectedRecords; } }
+    public void method_1() { Normalize(); }
+
     /// <summary>
     /// Initializes a new <see cref = "SeasonSettings"/>.
     /// </summary>
@@ -125,7 +136,7 @@ internal sealed class SeasonSettings
                     {
                         case 0:
                             result.Members = new List<WeatherScenario>();
-                            using (var enumerator2 = DrawHelper.SplitByOption(array[1], "⅓", true).GetEnumerator())
+                            using (var enumerator2 = ((IEnumerable<string>)DrawHelper.SplitByOption(array[1], "⅓", true)).GetEnumerator())
                             {
                                 while (enumerator2.MoveNext())
                                 {
@@ -136,7 +147,7 @@ internal sealed class SeasonSettings
                             continue;
                         case 1:
                             result.Seasons = new List<ReminderDates>();
-                            using (var enumerator3 = DrawHelper.SplitBy(array[1], "⅓").GetEnumerator())
+                            using (var enumerator3 = ((IEnumerable<string>)DrawHelper.SplitBy(array[1], "⅓")).GetEnumerator())
                             {
                                 while (enumerator3.MoveNext())
                                 {
@@ -147,7 +158,7 @@ internal sealed class SeasonSettings
                             continue;
                         case 2:
                             result.entriesBySeason = new Dictionary<ReminderDates, List<PlaybackItem>>();
-                            using (var enumerator4 = DrawHelper.SplitBy(array[1], "⅔").GetEnumerator())
+                            using (var enumerator4 = ((IEnumerable<string>)DrawHelper.SplitBy(array[1], "⅔")).GetEnumerator())
                             {
                                 while (enumerator4.MoveNext())
                                 {
@@ -167,7 +178,7 @@ internal sealed class SeasonSettings
                             continue;
                         case 3:
                             result.Records = new List<string[]>();
-                            using (var enumerator5 = DrawHelper.SplitByOption(array[1], "⅝", true).GetEnumerator())
+                            using (var enumerator5 = ((IEnumerable<string>)DrawHelper.SplitByOption(array[1], "⅝", true)).GetEnumerator())
                             {
                                 while (enumerator5.MoveNext())
                                 {
@@ -356,8 +367,7 @@ internal sealed class SeasonSettings
         // If Winter exists but no season has January 1, that date is added to the Winter season.
         if (!Seasons.Exists(HasNewYearDate))
         {
-            Seasons.Find(IsWinterSeason).GetEntries()
-                .Add(new ReminderDates.DateEntry(Seasons.Find(IsWinterSeason), new DateTime(DateTime.Now.Year, 1, 1)));
+            Seasons.Find(IsWinterSeason).AddDate(new DateTime(DateTime.Now.Year, 1, 1));
         }
     }
 
@@ -452,7 +462,7 @@ internal sealed class SeasonSettings
 
     private static void RemoveNewYearDates(ReminderDates season)
     {
-        season.GetEntries().RemoveAll(IsNewYearEntry);
+        season.GetEntries().FindAll(IsNewYearEntry).ForEach(entry => season.RemoveDate(entry.GetDate()));
     }
 
     private static bool HasNewYearDate(ReminderDates season)

@@ -268,6 +268,8 @@ sealed class SunTimes : ProgressJob, ICloneable
 			date.Year.ToString(DrawHelper.cultureInfo_0);
 	}
 
+	public bool method_9() { return IsDaytime(); }
+
 	public bool IsDaytime()
 	{
 		if (!HasCurrentData())

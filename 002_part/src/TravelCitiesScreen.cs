@@ -82,15 +82,15 @@ internal sealed class TravelCitiesScreen : TravelPanelBase
 		{
 			if (this.Conditions[i] != null)
 			{
-				text2 = (base.IsDaytime ? this.Conditions[i].method_0() : this.Conditions[i].method_1());
-				text = (base.IsDaytime ? this.Conditions[i].method_1() : this.Conditions[i].method_0());
+				text2 = (base.IsDaytime ? this.Conditions[i].GetKey() : this.Conditions[i].GetTitle());
+				text = (base.IsDaytime ? this.Conditions[i].GetTitle() : this.Conditions[i].GetKey());
 				// Values are right-aligned: start x = title right edge minus value width, so with
 				// num3 = 200 and a value width of 30 the value starts at 170.
 				num = num3 - (int)DrawHelper.smethod_30(text2, spriteFont, scale);
 				num2 = num4 - (int)DrawHelper.smethod_30(text, spriteFont, scale2);
 				// Each row sits 60 pixels below the previous one, and cities with null conditions
 				// are skipped without leaving a gap.
-				label = new ScoreRow(new Vector2(70f, label.GetPosition().Y + 60f), ForecastSlots[i].GetName().ToUpperInvariant(), this.Conditions[i].method_3(), text2, text, scale, scale2, num, num2);
+				label = new ScoreRow(new Vector2(70f, label.GetPosition().Y + 60f), ForecastSlots[i].GetName().ToUpperInvariant(), this.Conditions[i].GetNote(), text2, text, scale, scale2, num, num2);
 				base.Rows.Add(label);
 				label.LoadContent(content);
 				this.layers.AddAfter(linkedListNode, label);

@@ -54,11 +54,11 @@ internal sealed class TravelForecastPanel : TravelPanelBase
 		}
 		for (int i = 0; i < this.ForecastSlots.Count; i++)
 		{
-			string first = (this.travelUnavailable || this.Conditions[i] == null) ? string.Empty : (this.IsDaytime ? this.Conditions[i].GetTitle() : this.Conditions[i].GetSubtitle());
-			string second = (this.travelUnavailable || this.Conditions[i] == null) ? string.Empty : (this.IsDaytime ? this.Conditions[i].GetSubtitle() : this.Conditions[i].GetTitle());
+			string first = (this.travelUnavailable || this.Conditions[i] == null) ? string.Empty : (this.IsDaytime ? this.Conditions[i].GetKey() : this.Conditions[i].GetTitle());
+			string second = (this.travelUnavailable || this.Conditions[i] == null) ? string.Empty : (this.IsDaytime ? this.Conditions[i].GetTitle() : this.Conditions[i].GetKey());
 			// Rows start at y 125 and are 72 pixels apart. Missing data gets an empty icon and
 			// empty text.
-			StarBadgeLabel label = new StarBadgeLabel(new Vector2(82f, (float)(125 + i * 72)), this.ForecastSlots[i].GetName(), (this.travelUnavailable || this.Conditions[i] == null) ? new WeatherIcon() : WeatherIconPanel.GetIcon(this.Conditions[i].GetLabel()).CloneWeatherIcon(), first, second);
+			StarBadgeLabel label = new StarBadgeLabel(new Vector2(82f, (float)(125 + i * 72)), this.ForecastSlots[i].GetName(), (this.travelUnavailable || this.Conditions[i] == null) ? new WeatherIcon() : WeatherIconPanel.GetIcon(this.Conditions[i].GetSummary()).CloneWeatherIcon(), first, second);
 			this.Rows.Add(label);
 			label.LoadContent(content);
 			// Each row goes directly after the gradient, so later rows end up before earlier ones
@@ -93,7 +93,7 @@ internal sealed class TravelForecastPanel : TravelPanelBase
 			{
 				if (this.ElapsedTime - elapsed <= 2.7)
 				{
-					elapsed = this.ElapsedTime - 2.7;
+					vector = (float)(this.ElapsedTime - 2.7) * TravelPanelBase.ScrollVelocity;
 				}
 				TiledSprite sprite = TravelForecastPanel.gradient;
 				sprite.SetPosition(sprite.GetPosition() + vector);

@@ -5,6 +5,7 @@ using System.Windows.Forms;
 using System.IO;
 using System.Globalization;
 using System.Drawing;
+using WS4000.Org.Mentalis.Multimedia;
 
 /// <summary>
 /// Base for MCI-driven players: each instance opens its file under a fresh GUID alias, and every
@@ -205,7 +206,7 @@ internal abstract class VideoPlayer : IDisposable
 
     public bool IsPaused()
     {
-        return this.GetStatus() == PlaybackState.paused;
+        return this.GetStatus() == StatusInfo.Paused;
     }
 
     /// <summary>
@@ -239,27 +240,27 @@ internal abstract class VideoPlayer : IDisposable
     /// Reuses one 10-character buffer: "playing" and the other expected modes fit in it. Any MCI
     /// error, and any mode other than playing, paused or stopped, gives unknown.
     /// </summary>
-    public PlaybackState GetStatus()
+    public StatusInfo GetStatus()
     {
         this.statusBuffer.Length = 0;
         this.lastResult = VideoPlayer.mciSendStringA(this.statusCommand, this.statusBuffer, this.statusBuffer.Capacity, IntPtr.Zero);
         if (this.lastResult != 0)
         {
-            return PlaybackState.unknown;
+            return StatusInfo.Unknown;
         }
         if (this.statusBuffer.Equals(playingText))
         {
-            return PlaybackState.playing;
+            return StatusInfo.Playing;
         }
         if (this.statusBuffer.Equals(VideoPlayer.pausedText))
         {
-            return PlaybackState.paused;
+            return StatusInfo.Paused;
         }
         if (this.statusBuffer.Equals(VideoPlayer.stoppedText))
         {
-            return PlaybackState.stopped;
+            return StatusInfo.Stopped;
         }
-        return PlaybackState.unknown;
+        return StatusInfo.Unknown;
     }
 
     protected string GetTimeFormat()
@@ -315,7 +316,7 @@ internal abstract class VideoPlayer : IDisposable
     /// </summary>
     public void Seek(int position)
     {
-        bool flag = this.GetStatus() == PlaybackState.playing;
+        bool flag = this.GetStatus() == StatusInfo.Playing;
         int num = VideoPlayer.mciSendStringA(string.Intern("SEEK ") + this.GetAlias() + string.Intern(" TO ") + position.ToString(CultureInfo.InvariantCulture), null, 0, IntPtr.Zero);
         if (num != 0)
         {

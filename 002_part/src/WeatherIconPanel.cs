@@ -33,18 +33,18 @@ internal class WeatherIconPanel : ScreenPanel
 		{
 			return false;
 		}
-		foreach (WeatherLabels labels in this.Conditions)
+		foreach (TextRecord labels in this.Conditions)
 		{
 			num += ((labels == null) ? 1 : 0);
 		}
 		if (this.ShowIcons && num <= this.MaxMissing)
 		{
-			foreach (WeatherLabels labels2 in this.Conditions)
+			foreach (TextRecord labels2 in this.Conditions)
 			{
 				if (labels2 != null)
 				{
 					// Throws KeyNotFoundException if a label has no entry in the icon table.
-					WeatherIconPanel.icons[labels2.GetLabel()].LoadContent(content);
+					WeatherIconPanel.icons[labels2.GetSummary()].LoadContent(content);
 				}
 			}
 		}
@@ -116,7 +116,7 @@ internal class WeatherIconPanel : ScreenPanel
 
 	protected bool IsDaytime;
 
-	protected WeatherLabels[] Conditions;
+	protected TextRecord[] Conditions;
 
 	private static Dictionary<string, WeatherIcon> icons;
 

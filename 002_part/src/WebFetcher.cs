@@ -46,7 +46,9 @@ internal sealed class WebFetcher
 		WebResponse webResponse = null;
 		try
 		{
-			HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(this.url);
+			// FeedBaseUrl in the app config, when set, takes the place of scheme and host (stubs/feed).
+			string feedBaseUrl = System.Configuration.ConfigurationManager.AppSettings["FeedBaseUrl"];
+			HttpWebRequest httpWebRequest = (HttpWebRequest)WebRequest.Create(feedBaseUrl == null ? this.url : feedBaseUrl + new Uri(this.url).PathAndQuery);
 			// A browser user agent is sent with each request.
 			httpWebRequest.UserAgent = "Mozilla/5.0 (Windows; U; Windows NT 6.1; en-US) AppleWebKit/534.10 (KHTML, like Gecko) Chrome/7.0.540.0 Safari/534.10";
 			httpWebRequest.Timeout = this.timeout;

@@ -493,9 +493,9 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 			// issueTimeLocal has Unspecified kind, so ToUniversalTime treats the shifted value as
 			// machine-local time.
 			issueTimeUtc = issueTimeLocal.AddHours(hourShift).ToUniversalTime();
-			// TimeSpan.Minutes is only the 0-59 minute part, not the whole span. A product more
-			// than 30 minutes into the future returns here and leaves everything empty.
-			if (issueTimeUtc.Subtract(DrawHelper.smethod_0()).Minutes > 30)
+			// A product more than 30 minutes into the future returns here and leaves everything
+			// empty.
+			if (issueTimeUtc.Subtract(DrawHelper.smethod_0()).TotalMinutes > 30)
 			{
 				return;
 			}
@@ -632,9 +632,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 	{
 		DateTime dateTime = DateTime.Now.ToUniversalTime();
 		TimeSpan timeSpan = dateTime.Subtract(issueTimeUtc);
-		// TimeSpan.Hours is only the hour part (0-23), so a gap of 25 hours reads as 1 and does
-		// not count as too old.
-		return isEmpty || DateTime.Now.ToUniversalTime() > ExpireTime || timeSpan.Hours > 12;
+		return isEmpty || DateTime.Now.ToUniversalTime() > ExpireTime || timeSpan.TotalHours > 12;
 	}
 
 	/// <summary>
@@ -680,12 +678,12 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 	}
 
 	/// <summary>
-	/// Extracts three WeatherLabels objects for the days following the forecast's first day, each noted with its day name.
+	/// Extracts three TextRecord objects for the days following the forecast's first day, each noted with its day name.
 	/// </summary>
-	/// <returns>Three days of WeatherLabels weather.</returns>
-    public WeatherLabels[] GetForecastPeriods()
+	/// <returns>Three days of TextRecord weather.</returns>
+    public TextRecord[] GetForecastPeriods()
     {
-        var array = new WeatherLabels[3];
+        var array = new TextRecord[3];
         int dayOffset = 2;
 
         int pos;
@@ -714,7 +712,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
             dayNumber = ((dayNumber > 14) ? (dayNumber - 14) : dayNumber);
             string day = DayNameFromNumber(dayNumber);
             array[i] = BuildPeriod(pos);
-            array[i].SetNote(day);
+            array[i].SetExtra(day);
             pos += 2;
             // Adds 2 to move ahead one full day, covering one day slot and one night slot.
             dayNumber += 2;
@@ -723,11 +721,11 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
     }
 
 	/// <summary>
-	/// Builds a WeatherLabels object for the specified period, pairing its day and night parts.
+	/// Builds a TextRecord object for the specified period, pairing its day and night parts.
 	/// </summary>
 	/// <param name="period"></param>
 	/// <returns></returns>
-	public WeatherLabels BuildPeriod(int period)
+	public TextRecord BuildPeriod(int period)
 	{
 		int firstPeriod = 1;
 		string lowTemp = string.Empty;
@@ -797,7 +795,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 		{
 			throw new ResourceException("nightTime and dayTime BOTH false. Period: " + period.ToString(DrawHelper.cultureInfo_0) + "\n\n" + rawText);
 		}
-		return new WeatherLabels(highTemp, lowTemp, conditions[0], conditions[1], conditions[2]);
+		return new TextRecord(highTemp, lowTemp, conditions[0], conditions[1], conditions[2]);
 	}
 
 	/// <summary>
@@ -1352,9 +1350,9 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 	/// that day and whether the periods were moved back by one day.
 	/// </summary>
 	/// <returns></returns>
-	public static WeatherLabels[] BuildCombinedPeriods(List<ZoneForecast> zoneForecasts, ref string startDay, ref bool shiftBack)
+	public static TextRecord[] BuildCombinedPeriods(List<ZoneForecast> zoneForecasts, ref string startDay, ref bool shiftBack)
 	{
-		WeatherLabels[] array = new WeatherLabels[zoneForecasts.Count];
+		TextRecord[] array = new TextRecord[zoneForecasts.Count];
 		int[] periods = new int[zoneForecasts.Count];
 		int commonDay = 0;
 		int dayNumber = 0;
