@@ -602,7 +602,8 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 		this.lblStatus.Name = "lblStatus";
 		this.lblStatus.Size = new Size(0, 13);
 		this.lblStatus.TabIndex = 4;
-		base.AutoScaleMode = AutoScaleMode.None;
+		base.AutoScaleDimensions = new SizeF(6f, 13f);
+		base.AutoScaleMode = AutoScaleMode.Font;
 		base.ClientSize = new Size(1000, 756);
 		base.Controls.Add(this.lblStatus);
 		base.Controls.Add(this.pbTask);

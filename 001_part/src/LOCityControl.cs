@@ -61,8 +61,6 @@ internal class LOCityControl : DNCityControl
 		tbASOS.Name = "tbASOS";
 		tbASOS.Size = new System.Drawing.Size(100, 20);
 		tbASOS.TabIndex = 1;
-		AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
-		AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 		Controls.Add(tbASOS);
 		Controls.Add(label3);
 		Name = "LOCityControl";

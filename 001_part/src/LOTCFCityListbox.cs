@@ -41,8 +41,6 @@ internal sealed class LOTCFCityListbox : CityListbox
 	private void InitializeComponent_1()
 	{
 		SuspendLayout();
-		AutoScaleDimensions = new System.Drawing.SizeF(6f, 13f);
-		AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
 		Name = "LOTCFCityListbox";
 		Size = new System.Drawing.Size(224, 165);
 		ResumeLayout(false);

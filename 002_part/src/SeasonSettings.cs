@@ -158,7 +158,7 @@ internal sealed class SeasonSettings
                             continue;
                         case 2:
                             result.entriesBySeason = new Dictionary<ReminderDates, List<PlaybackItem>>();
-                            using (var enumerator4 = ((IEnumerable<string>)DrawHelper.SplitBy(array[1], "⅔")).GetEnumerator())
+                            using (var enumerator4 = ((IEnumerable<string>)DrawHelper.SplitByOption(array[1], "⅔", true)).GetEnumerator())
                             {
                                 while (enumerator4.MoveNext())
                                 {

@@ -1,0 +1,116 @@
+using System.Linq;
+using System.Windows.Forms;
+using Xunit;
+
+// The editors are made in code and shown in a form, so they need a display (Xvfb).
+public class ControlsTests
+{
+    private static Control Find(Control parent, string name)
+    {
+        return parent.Controls.Find(name, true)[0];
+    }
+
+    [Fact]
+    public void NameDialogEnablesOkOnlyForNamesItsCheckerAccepts()
+    {
+        TextUtil.class37_0 = new Slideshow();
+        using (var playlist = new PlaylistControl())
+        using (var seasons = new SeasonControl())
+        using (var dialog = new InputForm("New Season", "Type the name of the new season.", seasons))
+        {
+            seasons.SetPlaylistControl(playlist);
+            seasons.SetSeasons(TextUtil.class37_0.Seasons);
+            var input = (TextBox)Find(dialog, "tbInput");
+            var ok = (Button)Find(dialog, "btnOK");
+
+            input.Text = "Monsoon";
+            Assert.True(ok.Enabled);
+            Assert.Equal("Monsoon", dialog.GetInput());
+            input.Text = "Winter";
+            Assert.False(ok.Enabled);
+            input.Text = string.Empty;
+            Assert.False(ok.Enabled);
+        }
+    }
+
+    [Fact]
+    public void TravelCityNeedsADisplayNameAndIsListedByItAfterSaving()
+    {
+        CloneableList<LocationInfo> cities = PageConfig.CreateDefault().TravelCities;
+        LocationInfo boston = cities.Find(c => c.GetCityName() == "Boston");
+        using (var form = new Form())
+        using (var manager = new TCFCityManager())
+        {
+            form.Controls.Add(manager);
+            form.Show();
+            manager.LoadItems(cities);
+            manager.SetSelectedItem(boston);
+            var editor = (CityControl)Find(manager, "tcfCityControl1");
+            var name = (TextBox)Find(editor, "tbDisplayName");
+
+            name.Text = string.Empty;
+            Assert.False(editor.IsValid());
+            name.Text = "Logan";
+            Assert.True(editor.IsValid());
+            ((Button)Find(editor, "btnSave")).PerformClick();
+
+            Assert.Equal("Logan", boston.GetCityName());
+            Assert.Equal("Logan", boston.GetAlternateName());
+            // Listed by the display name alone, without the state.
+            Assert.Contains("Logan", ((ListBox)Find(manager, "lbCities")).Items.Cast<string>());
+        }
+    }
+
+    [Fact]
+    public void CurrentConditionsCityMayLeaveItsDisplayNameBlank()
+    {
+        var city = new LocationInfo("Albany", "NY", "052");
+        city.SetStationId("KALB");
+        using (var editor = new LdlCityControl())
+        {
+            editor.SetCity(city);
+            ((TextBox)Find(editor, "tbDisplayName")).Text = string.Empty;
+
+            Assert.True(editor.IsValid());
+            editor.Save();
+            Assert.Equal("Albany", city.GetAlternateName());
+        }
+    }
+
+    [Fact]
+    public void SongEditsInThePlaylistAreHeldByTheSavedProfile()
+    {
+        Slideshow profile = new Slideshow();
+        TextUtil.class37_0 = profile;
+        DateSeries spring = profile.Seasons.Find(s => s.GetName() == "Spring");
+        profile.GetSeasonPhotos(spring).Add(new QueueItem("C:\\Music\\b.mp3", null, 0));
+        profile.GetSeasonPhotos(spring).Add(new QueueItem("C:\\Music\\a.mp3", null, 0));
+        ForecastSet flavor = profile.Sources[1];
+        using (var form = new Form())
+        using (var playlist = new PlaylistControl())
+        {
+            form.Controls.Add(playlist);
+            form.Show();
+            playlist.RefreshFlavors();
+            playlist.SetSeason(spring);
+            var songs = (ListBox)Find(playlist, "lbSongs");
+            Assert.Equal(new[] { "a.mp3", "b.mp3" }, songs.Items.Cast<string>());
+
+            songs.SelectedIndex = 1;
+            ((Button)Find(playlist, "btnRemove")).PerformClick();
+            songs.SelectedIndex = 0;
+            ((ComboBox)Find(playlist, "cbFlavor")).SelectedItem = flavor.GetTitle();
+            ((NumericUpDown)Find(playlist, "nudStart")).Value = 5000;
+            ((TrackBar)Find(playlist, "tbVolume")).Value = 600;
+            ((CheckBox)Find(playlist, "cbEnabled")).Checked = true;
+        }
+
+        Slideshow saved = Slideshow.Deserialize(profile.Serialize());
+        QueueItem song = Assert.Single(saved.GetSeasonPhotos(saved.Seasons.Find(s => s.GetName() == "Spring")));
+        Assert.Equal("a.mp3", song.GetFileName());
+        Assert.Equal(flavor.GetTitle(), song.GetLocation().GetTitle());
+        Assert.Equal(5000, song.GetPriority());
+        Assert.Equal(600, song.GetInterval());
+        Assert.True(song.GetEnabled());
+    }
+}
