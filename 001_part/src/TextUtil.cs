@@ -35,6 +35,8 @@ internal static class TextUtil {
 	private static readonly string[] MonthNames = { "JAN", "FEB", "MAR", "APR", "MAY", "JUN", "JUL", "AUG", "SEP", "OCT", "NOV", "DEC" };
 	private static readonly string[] GraphicsFailureNames = { "NoSuitableGraphicsDeviceException", "DeviceLostException", "DeviceNotResetException", "OutOfVideoMemoryException" };
 	private const string ConfigListFile = "main.cfglist";
+	// Between the configs of a .cfglist; a config's own text may hold line breaks.
+	private const string ConfigSeparator = "‡";
 	private const string ProfileFile = "profile.dat";
 
 	// Properties: other names of the fields above
@@ -104,7 +106,7 @@ internal static class TextUtil {
 
 	public static List<PageConfig> smethod_56(string path) {
 		List<PageConfig> configs = new List<PageConfig>();
-		foreach (string line in smethod_6(path).Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries)) {
+		foreach (string line in smethod_6(path).Split(new string[] { ConfigSeparator }, StringSplitOptions.RemoveEmptyEntries)) {
 			configs.Add(PageConfig.Parse(line));
 		}
 		return configs;
@@ -115,7 +117,7 @@ internal static class TextUtil {
 	}
 
 	public static void SaveConfigList(List<PageConfig> configs) {
-		smethod_52(string.Join("\r\n", configs.ConvertAll(config => config.Serialize()).ToArray()), ConfigListFile);
+		smethod_52(string.Join(ConfigSeparator, configs.ConvertAll(config => config.Serialize()).ToArray()), ConfigListFile);
 	}
 
 	public static void SaveProfile(Slideshow profile) {

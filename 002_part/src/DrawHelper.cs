@@ -125,12 +125,12 @@ internal static class DrawHelper
 	}
 
 	/// <summary>
-	/// Reads main.cfglist: one serialized page a line.
+	/// Reads main.cfglist: the serialized pages, separated by "‡" (a page may hold line breaks).
 	/// </summary>
 	public static List<PageSettings> smethod_55()
 	{
 		List<PageSettings> pages = new List<PageSettings>();
-		foreach (string line in File.ReadAllText(ConfigListFile, Encoding.UTF8).Split(new char[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries))
+		foreach (string line in File.ReadAllText(ConfigListFile, Encoding.UTF8).Split(new string[] { "‡" }, StringSplitOptions.RemoveEmptyEntries))
 		{
 			pages.Add(PageSettings.Deserialize(line));
 		}

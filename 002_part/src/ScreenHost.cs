@@ -106,15 +106,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
             sceneTime += seconds;
             activeScreen.Update(seconds);
         }
-        if (ticker != null) {
-            ticker.Advance(seconds);
-        }
-        if (warningTicker != null && !warningTicker.IsMessageActive()) {
-            warningTicker = null;
-        }
-        if (warningTicker != null) {
-            warningTicker.Update(seconds);
-        }
+        // The briefing's cues pause and resume the ticker, so they run before it advances.
         if (briefing != null) {
             briefing.Update(seconds);
             if (briefing.IsFinished()) {
@@ -123,6 +115,15 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
                     music.SyncWithNext(false);
                 }
             }
+        }
+        if (ticker != null) {
+            ticker.Advance(seconds);
+        }
+        if (warningTicker != null && !warningTicker.IsMessageActive()) {
+            warningTicker = null;
+        }
+        if (warningTicker != null) {
+            warningTicker.Update(seconds);
         }
         base.Update(gameTime);
     }
@@ -245,7 +246,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
             warningTicker = null;
             return;
         }
-        if (warningTicker == null || warningTicker.GetMessageSource() != warning) {
+        if (warningTicker == null || !warningTicker.GetMessageSource().GetProductKey().Equals(warning.GetProductKey())) {
             warningTicker = new WarningTicker(warning, music);
         }
         if (briefing == null && !warning.GetProductKey().Equals(briefedWarning)) {

@@ -1,3 +1,4 @@
+using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using Xunit;
@@ -112,5 +113,35 @@ public class ControlsTests
         Assert.Equal(5000, song.GetPriority());
         Assert.Equal(600, song.GetInterval());
         Assert.True(song.GetEnabled());
+    }
+
+    [Fact]
+    public void PreviewPlaysTheSongAtItsVolumeUntilStopped()
+    {
+        // The MCI stand-in takes a file of another kind as 128 kbit/s audio: 20 seconds here.
+        string path = Path.Combine(Path.GetTempPath(), "preview.wma");
+        File.WriteAllBytes(path, new byte[320000]);
+        Slideshow profile = new Slideshow();
+        TextUtil.class37_0 = profile;
+        var song = new QueueItem(path, null, 5000);
+        profile.GetSeasonPhotos(profile.Seasons[0]).Add(song);
+        using (var form = new Form())
+        using (var playlist = new PlaylistControl())
+        {
+            form.Controls.Add(playlist);
+            form.Show();
+            playlist.RefreshFlavors();
+            playlist.SetSeason(profile.Seasons[0]);
+            ((ListBox)Find(playlist, "lbSongs")).SelectedIndex = 0;
+            ((TrackBar)Find(playlist, "tbVolume")).Value = 600;
+
+            ((Button)Find(playlist, "btnPreview")).PerformClick();
+            // IsStopped is true while the song plays.
+            Assert.True(song.IsStopped());
+            Assert.Equal(600, song.GetBuffered());
+            ((Button)Find(playlist, "btnStop")).PerformClick();
+            Assert.False(song.IsStopped());
+        }
+        File.Delete(path);
     }
 }

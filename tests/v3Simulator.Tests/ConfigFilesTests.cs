@@ -3,6 +3,10 @@ using System.Collections.Generic;
 using System.Drawing;
 using Xunit;
 
+// The simulator rebuilds static tables (WeatherProduct's clip list) without locks, as it builds
+// them on one thread, so the test classes run one after another.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
 // A page of main.cfglist and the profile.dat text read back through the simulator's own parsers.
 public class ConfigFilesTests
 {
