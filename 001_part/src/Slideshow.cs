@@ -322,7 +322,7 @@ internal sealed class Slideshow
                         case 2:
                             {
                                 result.schedules = new Dictionary<DateSeries, List<QueueItem>>();
-                                string[] array2 = TextUtil.smethod_45(array[1], "⅔");
+                                string[] array2 = TextUtil.smethod_44(array[1], "⅔", true);
                                 int i = 0;
                                 while (i < array2.Length)
                                 {
