@@ -11,7 +11,8 @@ using Microsoft.Xna.Framework.Input;
 /// duration, under the conditions ticker, the clock and any current warning. Data jobs are
 /// refreshed on a background thread before the scenes that read them are loaded.
 /// </summary>
-internal sealed class ScreenHost : Game, IKeyStateReceiver {
+internal sealed class ScreenHost : Game, IKeyStateReceiver
+{
     private GraphicsDeviceManager graphics;
 
     private SpriteBatch spriteBatch;
@@ -54,7 +55,8 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
 
     private bool stopping;
 
-    public ScreenHost(string[] args) {
+    public ScreenHost(string[] args)
+    {
         graphics = new GraphicsDeviceManager(this);
         graphics.PreferredBackBufferWidth = DrawHelper.class45_0.WindowSize.X;
         graphics.PreferredBackBufferHeight = DrawHelper.class45_0.WindowSize.Y;
@@ -65,17 +67,20 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
         keyTracker = new KeyRepeatTracker(this);
     }
 
-    public BannerScene GetActiveScreen() {
+    public BannerScene GetActiveScreen()
+    {
         return activeScreen;
     }
 
     /// <summary>
     /// The code names no key, so no key is bound.
     /// </summary>
-    public void SetKeyStates(List<Tuple<Keys, bool>> keyStates) {
+    public void SetKeyStates(List<Tuple<Keys, bool>> keyStates)
+    {
     }
 
-    protected override void LoadContent() {
+    protected override void LoadContent()
+    {
         spriteBatch = new SpriteBatch(GraphicsDevice);
         PackedTextures.GraphicsDevice = GraphicsDevice;
         FadingBox.SetGraphicsDevice(GraphicsDevice);
@@ -88,69 +93,92 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
         WeatherWarning.ConfigureFrom(DrawHelper.class34_0.HomeCity);
     }
 
-    protected override void Update(GameTime gameTime) {
+    protected override void Update(GameTime gameTime)
+    {
         double seconds = gameTime.ElapsedGameTime.TotalSeconds;
         keyTracker.Update(seconds, Keyboard.GetState());
         ClockOverlay.Update(seconds);
-        if (scenes == null && !preparing) {
+        if (scenes == null && !preparing)
+        {
             BeginTrack();
-        } else if (preparing && trackJobsDone) {
+        }
+        else if (preparing && trackJobsDone)
+        {
             BuildScenes();
-        } else if (scenes != null && sceneIndex < scenes.Count && (activeScreen == null || sceneTime >= activeScreen.GetDuration()) && scenesRefreshed > sceneIndex) {
+        }
+        else if (scenes != null && sceneIndex < scenes.Count && (activeScreen == null || sceneTime >= activeScreen.GetDuration()) && scenesRefreshed > sceneIndex)
+        {
             ShowScene(scenes[sceneIndex]);
             sceneIndex++;
-        } else if (scenes != null && sceneIndex == scenes.Count && (activeScreen == null || sceneTime >= activeScreen.GetDuration())) {
+        }
+        else if (scenes != null && sceneIndex == scenes.Count && (activeScreen == null || sceneTime >= activeScreen.GetDuration()))
+        {
             EndTrack();
         }
-        if (activeScreen != null) {
+        if (activeScreen != null)
+        {
             sceneTime += seconds;
             activeScreen.Update(seconds);
         }
         // The briefing's cues pause and resume the ticker, so they run before it advances.
-        if (briefing != null) {
+        if (briefing != null)
+        {
             briefing.Update(seconds);
-            if (briefing.IsFinished()) {
+            if (briefing.IsFinished())
+            {
                 briefing = null;
-                if (music != null) {
+                if (music != null)
+                {
                     music.SyncWithNext(false);
                 }
             }
         }
-        if (ticker != null) {
+        if (ticker != null)
+        {
             ticker.Advance(seconds);
         }
-        if (warningTicker != null && !warningTicker.IsMessageActive()) {
+        if (warningTicker != null && !warningTicker.IsMessageActive())
+        {
             warningTicker = null;
         }
-        if (warningTicker != null) {
+        if (warningTicker != null)
+        {
             warningTicker.Update(seconds);
         }
         base.Update(gameTime);
     }
 
-    protected override void Draw(GameTime gameTime) {
+    protected override void Draw(GameTime gameTime)
+    {
         GraphicsDevice.Clear(Color.Black);
         spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
-        if (briefing != null) {
+        if (briefing != null)
+        {
             // The briefing draws the scene it covers, the clock and the ticker itself.
             briefing.Draw(spriteBatch);
-        } else if (activeScreen != null) {
+        }
+        else if (activeScreen != null)
+        {
             activeScreen.Draw(spriteBatch);
-            if (!activeScreen.IsFinished()) {
+            if (!activeScreen.IsFinished())
+            {
                 ClockOverlay.Draw(spriteBatch);
             }
             ticker.Draw(spriteBatch);
         }
-        if (warningTicker != null) {
+        if (warningTicker != null)
+        {
             warningTicker.Draw(spriteBatch);
         }
         spriteBatch.End();
         base.Draw(gameTime);
     }
 
-    protected override void Dispose(bool disposing) {
+    protected override void Dispose(bool disposing)
+    {
         stopping = true;
-        if (track != null) {
+        if (track != null)
+        {
             track.Release();
         }
         base.Dispose(disposing);
@@ -160,7 +188,8 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
     /// Picks the next track and its flavor, and refreshes the data that decides the slot and
     /// feeds the ticker.
     /// </summary>
-    private void BeginTrack() {
+    private void BeginTrack()
+    {
         track = DrawHelper.class45_0.PickWeightedEntry(HasSource) ?? DrawHelper.class45_0.PickAnyEntry();
         scenario = track.GetSource();
         preparing = true;
@@ -169,7 +198,8 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
         StartUpdater(new List<ProgressJob> { DrawHelper.class34_0.Overlay, station.GetObservation(), station.GetPrecipData() }, true);
     }
 
-    private static bool HasSource(PlaybackItem item) {
+    private static bool HasSource(PlaybackItem item)
+    {
         return item.GetSource() != null;
     }
 
@@ -177,7 +207,8 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
     /// The slot is the number of Local Update pages; its scenes are built in order and their jobs
     /// refreshed one scene after another.
     /// </summary>
-    private void BuildScenes() {
+    private void BuildScenes()
+    {
         LocalUpdateScreen localUpdate = new LocalUpdateScreen();
         localUpdate.LoadContent(Content);
         slot = localUpdate.GetPageCount();
@@ -186,7 +217,8 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
         scenesRefreshed = 0;
         preparing = false;
         List<ProgressJob> jobs = new List<ProgressJob>();
-        foreach (BannerScene scene in scenes) {
+        foreach (BannerScene scene in scenes)
+        {
             jobs.AddRange(scene.GetItems());
             // A null job marks the end of a scene's jobs.
             jobs.Add(null);
@@ -194,21 +226,26 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
         StartUpdater(jobs, false);
     }
 
-    private void ShowScene(BannerScene scene) {
-        if (activeScreen is ScreenPanel) {
+    private void ShowScene(BannerScene scene)
+    {
+        if (activeScreen is ScreenPanel)
+        {
             ((ScreenPanel)activeScreen).DisposeTarget();
         }
-        if (activeScreen is RadarLayer2) {
+        if (activeScreen is RadarLayer2)
+        {
             ((RadarLayer2)activeScreen).Dispose();
         }
-        if (scene is RadarLayer2) {
+        if (scene is RadarLayer2)
+        {
             ((RadarLayer2)scene).SetTimeStops(scenario.GetSpans()[slot]);
             ((RadarLayer2)scene).SetEnabled(true);
         }
         scene.LoadContent(Content);
         activeScreen = scene;
         sceneTime = 0d;
-        if (sceneIndex == 0) {
+        if (sceneIndex == 0)
+        {
             ticker = new ConditionsTicker(DrawHelper.class34_0.CurrentConditionsCity, scenario, slot, this);
             ticker.LoadContent(Content);
             PlayTrack();
@@ -220,17 +257,22 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
     /// Plays the track from its start position; without a playable file or player the broadcast
     /// goes on silent.
     /// </summary>
-    private void PlayTrack() {
+    private void PlayTrack()
+    {
         music = track;
-        try {
+        try
+        {
             music.ResetPlayer();
-        } catch (Exception) {
+        }
+        catch (Exception)
+        {
             music.Release();
             music = null;
         }
     }
 
-    private void EndTrack() {
+    private void EndTrack()
+    {
         track.Release();
         music = null;
         scenes = null;
@@ -240,23 +282,29 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
     /// Shows the warning crawl while a warning is current, and the full-screen briefing once for
     /// each new warning.
     /// </summary>
-    private void ShowWarning() {
+    private void ShowWarning()
+    {
         WeatherWarning warning = WeatherWarning.GetCurrentWarning();
-        if (warning == null) {
+        if (warning == null)
+        {
             warningTicker = null;
             return;
         }
-        if (warningTicker == null || !warningTicker.GetMessageSource().GetProductKey().Equals(warning.GetProductKey())) {
+        if (warningTicker == null || !warningTicker.GetMessageSource().GetProductKey().Equals(warning.GetProductKey()))
+        {
             warningTicker = new WarningTicker(warning, music);
         }
-        if (briefing == null && !warning.GetProductKey().Equals(briefedWarning)) {
+        if (briefing == null && !warning.GetProductKey().Equals(briefedWarning))
+        {
             briefedWarning = warning.GetProductKey();
             briefing = new BriefingScreen(warning, activeScreen, ticker, music);
         }
     }
 
-    private void StartUpdater(List<ProgressJob> jobs, bool trackJobs) {
-        Thread thread = new Thread(delegate() {
+    private void StartUpdater(List<ProgressJob> jobs, bool trackJobs)
+    {
+        Thread thread = new Thread(delegate ()
+        {
             RunUpdater(jobs, trackJobs);
         });
         thread.IsBackground = true;
@@ -269,29 +317,43 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver {
     /// Runs each job that needs it under the same lock as the radar updater; a failed job keeps
     /// its old data and is tried again on the next pass.
     /// </summary>
-    private void RunUpdater(List<ProgressJob> jobs, bool trackJobs) {
-        foreach (ProgressJob job in jobs) {
-            if (stopping || DrawHelper.bool_0) {
+    private void RunUpdater(List<ProgressJob> jobs, bool trackJobs)
+    {
+        foreach (ProgressJob job in jobs)
+        {
+            if (stopping || DrawHelper.bool_0)
+            {
                 return;
             }
-            if (job == null) {
+            if (job == null)
+            {
                 scenesRefreshed++;
                 continue;
             }
-            lock (DrawHelper.class34_0) {
-                try {
-                    if (job.NeedsRefresh()) {
+            lock (DrawHelper.class34_0)
+            {
+                try
+                {
+                    if (job.NeedsRefresh())
+                    {
                         job.Execute();
                     }
-                } catch (Exception) {
+                }
+                catch (Exception)
+                {
                 }
             }
         }
-        if (trackJobs) {
-            lock (DrawHelper.class34_0) {
-                try {
+        if (trackJobs)
+        {
+            lock (DrawHelper.class34_0)
+            {
+                try
+                {
                     WeatherWarning.Refresh();
-                } catch (Exception) {
+                }
+                catch (Exception)
+                {
                 }
             }
             trackJobsDone = true;

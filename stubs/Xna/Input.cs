@@ -36,10 +36,6 @@ namespace Microsoft.Xna.Framework.Input {
         public Keys[] GetPressedKeys() {
             return pressed != null ? (Keys[]) pressed.Clone() : new Keys[0];
         }
-
-        public bool IsKeyDown(Keys key) {
-            return pressed != null && Array.IndexOf(pressed, key) >= 0;
-        }
     }
 
     public static class Keyboard {
