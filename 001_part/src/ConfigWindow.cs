@@ -597,10 +597,9 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 		this.pbTask.Name = "pbTask";
 		this.pbTask.Size = new Size(200, 18);
 		this.pbTask.TabIndex = 3;
-		this.lblStatus.AutoSize = true;
-		this.lblStatus.Location = new Point(6, 736);
+		this.lblStatus.Location = new Point(6, 734);
 		this.lblStatus.Name = "lblStatus";
-		this.lblStatus.Size = new Size(0, 13);
+		this.lblStatus.Size = new Size(988, 20);
 		this.lblStatus.TabIndex = 4;
 		base.AutoScaleDimensions = new SizeF(6f, 13f);
 		base.AutoScaleMode = AutoScaleMode.Font;
@@ -660,6 +659,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 	{
 		PageConfig config = TextUtil.Settings;
 		Rectangle bounds = RadarLayer.GetBounds();
+		this.btnApplyRadar.Enabled = RadarLayer.HasBounds();
 		this.lblRadarArea.Text = RadarLayer.HasBounds() ? ("Area: " + bounds.X.ToString(TextUtil.Culture) + ", " + bounds.Y.ToString(TextUtil.Culture) + ((bounds == config.MapViewport) ? " (applied)" : " (not applied)")) : "No radar area chosen yet.";
 		this.pbRegionalMap.Image = config.RegionalMap;
 		this.btnPlaceCities.Enabled = config.RegionalMap != null;
@@ -793,11 +793,6 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 	/// </summary>
 	private void btnApplyRadar_Click(object sender, EventArgs e)
 	{
-		if (!RadarLayer.HasBounds())
-		{
-			MessageBox.Show("Choose a radar area first.", "Radar", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-			return;
-		}
 		Cursor.Current = Cursors.WaitCursor;
 		TextUtil.Settings.PrimaryRadar = new RadarLayer(RadarLayer.GetOrigin(), true);
 		TextUtil.Settings.SecondaryRadar = new RadarLayer(false);
@@ -829,20 +824,21 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 	private void outlookWorker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
 	{
 		this.btnOutlook.Enabled = true;
-		if (e.Error != null)
-		{
-			MessageBox.Show(e.Error.Message, "30 Day Outlook failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-		}
-		else if (this.pendingOutlook.IsPeriodEmpty())
-		{
-			MessageBox.Show("The outlook page did not hold an outlook.", "30 Day Outlook failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
-		}
-		else
+		this.pbTask.Value = 0;
+		if (e.Error == null && !this.pendingOutlook.IsPeriodEmpty())
 		{
 			TextUtil.Settings.Outlook = this.pendingOutlook;
 			this.unvalidatedChanges = true;
 		}
 		this.ShowMaps();
+		if (e.Error != null)
+		{
+			this.lblOutlook.Text = "Failed: " + e.Error.Message;
+		}
+		else if (this.pendingOutlook.IsPeriodEmpty())
+		{
+			this.lblOutlook.Text = "Failed: the outlook page held no outlook.";
+		}
 	}
 
 	private void btnLogo_Click(object sender, EventArgs e)
@@ -944,12 +940,12 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 		if (result.HasPassed())
 		{
 			this.unvalidatedChanges = false;
-			MessageBox.Show("The configuration was validated successfully.", "Validation passed", MessageBoxButtons.OK, MessageBoxIcon.Asterisk);
+			this.lblStatus.Text = "Validation passed.";
 		}
 		else
 		{
 			// A failed fetch names no city, so the last step shown is named with it.
-			MessageBox.Show(((this.lastTitle.Length > 0) ? (this.lastTitle + ":\n\n") : string.Empty) + result.GetStatusMessage(), "Validation failed", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+			this.lblStatus.Text = "Validation failed: " + ((this.lastTitle.Length > 0) ? (this.lastTitle + ": ") : string.Empty) + result.GetStatusMessage();
 		}
 	}
 

@@ -58,6 +58,8 @@ internal class DNCityControl : CityControl
 		tbDisplayName.Name = "tbDisplayName";
 		tbDisplayName.Size = new System.Drawing.Size(100, 20);
 		tbDisplayName.TabIndex = 0;
+		// No AutoScale settings at this level or in LOCityControl: setting them again makes Mono
+		// scale the inherited controls once more.
 		Controls.Add(tbDisplayName);
 		Controls.Add(label2);
 		Name = "DNCityControl";

@@ -14,11 +14,6 @@ internal sealed class LOTCFCityListbox : CityListbox
 		InitializeComponent_1();
 	}
 
-	public void method_8(IListSource listener)
-	{
-		SetChangeListener(listener);
-	}
-
 	protected override void AddCityToList(LocationInfo city)
 	{
 		lbCities.Items.Add(city.GetAlternateName());

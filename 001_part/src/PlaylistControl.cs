@@ -49,6 +49,8 @@ internal sealed class PlaylistControl : UserControl
     public void SetSeason(DateSeries season)
     {
         this.StopPreview();
+        // Cleared first, so no row of the previous season indexes the new list.
+        this.lbSongs.SelectedIndex = -1;
         this.songs = (season == null) ? null : TextUtil.class37_0.GetSeasonPhotos(season);
         this.groupBox1.Text = (season == null) ? "Songs" : (season.GetName() + " Songs");
         base.Enabled = season != null;
@@ -124,6 +126,10 @@ internal sealed class PlaylistControl : UserControl
         this.ShowSong();
     }
 
+    /// <summary>
+    /// Each chosen file becomes a song with no flavor that starts at its beginning. The last one
+    /// added is selected.
+    /// </summary>
     private void btnAdd_Click(object sender, EventArgs e)
     {
         OpenFileDialog dialog = new OpenFileDialog();
@@ -132,25 +138,13 @@ internal sealed class PlaylistControl : UserControl
         dialog.Multiselect = true;
         if (dialog.ShowDialog() == DialogResult.OK)
         {
-            this.AddSongs(dialog.FileNames);
-        }
-    }
-
-    /// <summary>
-    /// Each file becomes a song with no flavor that starts at its beginning. The last one added is
-    /// selected.
-    /// </summary>
-    private void AddSongs(string[] fileNames)
-    {
-        QueueItem song = null;
-        foreach (string fileName in fileNames)
-        {
-            song = new QueueItem(fileName, null, 0);
-            this.songs.Add(song);
-        }
-        this.RefreshSongs();
-        if (song != null)
-        {
+            QueueItem song = null;
+            foreach (string fileName in dialog.FileNames)
+            {
+                song = new QueueItem(fileName, null, 0);
+                this.songs.Add(song);
+            }
+            this.RefreshSongs();
             this.lbSongs.SelectedIndex = this.songs.IndexOf(song);
         }
     }
