@@ -6,7 +6,6 @@ using System;
 [Flags]
 internal enum PrecipFlags
 {
-	None = 0x0,
 	Drizzle = 0x1,
 	Rain = 0x2,
 	Snow = 0x4,
@@ -25,7 +24,6 @@ internal enum PrecipFlags
 [Flags]
 internal enum ObscurationFlags
 {
-	None = 0x0,
 	Fog = 0x1,
 	Smoke = 0x2,
 	Dust = 0x4,
@@ -40,7 +38,6 @@ internal enum ObscurationFlags
 [Flags]
 internal enum IntensityFlags
 {
-	None = 0x0,
 	Light = 0x1,
 	Heavy = 0x2
 }
@@ -51,7 +48,6 @@ internal enum IntensityFlags
 [Flags]
 internal enum ReportFlags
 {
-	None = 0,
 	Time = 1,
 	Wind = 2,
 	Visibility = 4,

@@ -332,7 +332,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		now = now.ToUniversalTime();
 		TimeSpan age = now.Subtract(issuedUtc);
 		// A forecast needs a refresh when it is unparsed, when it is past its expiry time, or when
-		// more than 12 whole hours have passed since it was issued.
+		// more than 12 hours have passed since it was issued.
 		return isUnparsed || !(DateTime.Now.ToUniversalTime() <= EndTime) || age.TotalHours > 12;
 	}
 

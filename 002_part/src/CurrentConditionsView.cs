@@ -145,7 +145,7 @@ internal sealed class CurrentConditionsView : WeatherDetailsScreen
 		base.Overlays.Add("SnowIce", new AnimatedIcon("CurrentConditionsIcons/0591/SnowIce", new Vector2(55f, 177f), true));
 		base.Overlays.Add("SnowShowers", new AnimatedIcon("CurrentConditionsIcons/0591/SnowShowers", new Vector2(104f, 177f)));
 		base.Overlays.Add("Thunder", new AnimatedIcon("CurrentConditionsIcons/0591/Thunder", new Vector2(66f, 177f)));
-		base.Overlays.Add("ThunderSnow", new AnimatedIcon("CurrentConditionsIcons/0591/Thundersnow", new Vector2(88f, 177f)));
+		base.Overlays.Add("ThunderSnow", new AnimatedIcon("CurrentConditionsIcons/0591/ThunderSnow", new Vector2(88f, 177f)));
 		base.Overlays.Add("TStorm", new AnimatedIcon("CurrentConditionsIcons/0591/TStorm", new Vector2(75f, 177f), true));
 		base.Overlays.Add("WindySnow", new AnimatedIcon("CurrentConditionsIcons/0591/WindySnow", new Vector2(66f, 188f)));
 	}

@@ -23,7 +23,7 @@ sealed class BitmapCache
 		foreach (CacheEntry entry in new List<CacheEntry>(results.Values))
 		{
 			entry.Image = null;
-			entry.DatedPng?.Clear();
+			entry.DatedPng.Clear();
 		}
 
 		RawByDate.Clear();

@@ -11,10 +11,9 @@ using Microsoft.Xna.Framework.Graphics;
 namespace Microsoft.Xna.Framework.Content {
     public class ContentManager {
         private readonly Dictionary<string, object> loaded = new Dictionary<string, object>();
-        private readonly IServiceProvider serviceProvider;
 
+        /// <summary>The stand-in's assets need no service.</summary>
         public ContentManager(IServiceProvider serviceProvider) {
-            this.serviceProvider = serviceProvider;
             RootDirectory = string.Empty;
         }
 

@@ -144,21 +144,16 @@ namespace Microsoft.Xna.Framework.Graphics {
             }
         }
 
-        /// <summary>Fills the pixels from the first one: uint or int values packed as Color.PackedValue, or Colors.</summary>
+        /// <summary>Fills the pixels from the first one with uint values packed as Color.PackedValue.</summary>
         public void SetData<T>(T[] data) where T : struct {
-            int count = Math.Min(data.Length, width * height);
+            uint[] packed = data as uint[];
+            if (packed == null) {
+                throw new NotSupportedException("SetData of " + typeof(T).Name);
+            }
+            int count = Math.Min(packed.Length, width * height);
             int[] argb = new int[width * height];
             for (int i = 0; i < count; i++) {
-                object value = data[i];
-                if (value is Color) {
-                    argb[i] = ((Color) value).ToArgb();
-                } else if (value is uint) {
-                    argb[i] = (int) Color.ArgbFromPacked((uint) value);
-                } else if (value is int) {
-                    argb[i] = (int) Color.ArgbFromPacked((uint) (int) value);
-                } else {
-                    throw new NotSupportedException("SetData of " + typeof(T).Name);
-                }
+                argb[i] = (int) Color.ArgbFromPacked(packed[i]);
             }
             lock (Sync) {
                 SD.Bitmap bitmap = Image;
@@ -259,7 +254,7 @@ namespace Microsoft.Xna.Framework.Graphics {
             Paint(texture, position.X, position.Y, sourceWidth * scale, sourceHeight * scale, sourceRectangle, color, rotation, origin.X * scale, origin.Y * scale);
         }
 
-        /// <summary>Each character at the font's advance plus its Spacing; '\n' starts a line LineSpacing lower.</summary>
+        /// <summary>Each character at the font's advance plus its Spacing; '\n' starts the next line below.</summary>
         public void DrawString(SpriteFont spriteFont, string text, Vector2 position, Color color) {
             SD.Graphics graphics = BeginPaint();
             spriteFont.Paint(graphics, text, position.X, position.Y, color);
@@ -342,11 +337,7 @@ namespace Microsoft.Xna.Framework.Graphics {
         /// <summary>Added after each character but the last, in pixels (may be negative).</summary>
         public float Spacing { get; set; }
 
-        public int LineSpacing {
-            get { return lineSpacing; }
-        }
-
-        /// <summary>Width of the widest line, height LineSpacing per line.</summary>
+        /// <summary>Width of the widest line; the height is the font's line height for each line.</summary>
         public Vector2 MeasureString(string text) {
             float widest = 0f;
             float width = 0f;

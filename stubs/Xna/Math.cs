@@ -144,7 +144,6 @@ namespace Microsoft.Xna.Framework {
 
         public uint PackedValue {
             get { return packed; }
-            set { packed = value; }
         }
 
         public Vector3 ToVector3() {
@@ -157,7 +156,7 @@ namespace Microsoft.Xna.Framework {
 
         /// <summary>The same colour as a System.Drawing ARGB value.</summary>
         internal int ToArgb() {
-            return (int) ((packed & 0xFF00FF00u) | ((packed & 0xFFu) << 16) | ((packed >> 16) & 0xFFu));
+            return (int) ArgbFromPacked(packed);
         }
 
         internal static uint ArgbFromPacked(uint abgr) {

@@ -107,11 +107,6 @@ namespace Microsoft.Xna.Framework {
             UnloadContent();
         }
 
-        /// <summary>Closes the window, which ends Run.</summary>
-        public void Exit() {
-            form.Close();
-        }
-
         protected virtual void Initialize() {
             LoadContent();
         }

@@ -236,12 +236,10 @@ static int command(char *cmd, char *buffer, int size)
             return reply(buffer, size, current_position(d), NULL);
         if (!strcasecmp(w[2], "volume"))
             return reply(buffer, size, d->volume, NULL);
-        if (!strcasecmp(w[2], "speed"))
-            return reply(buffer, size, d->speed, NULL);
         return ERR_PARAMETER;
     }
     if (!strcasecmp(w[0], "set") && n >= 4 && !strcasecmp(w[2], "time") && !strcasecmp(w[3], "format"))
-        return n == 5 && (!strcasecmp(w[4], "ms") || !strcasecmp(w[4], "milliseconds")) ? ERR_NONE : ERR_PARAMETER;
+        return n == 5 && !strcasecmp(w[4], "ms") ? ERR_NONE : ERR_PARAMETER;
     if (!strcasecmp(w[0], "set") && n == 4 && !strcasecmp(w[2], "speed") && number(w[3], &value) && value >= 0) {
         d->position = current_position(d);
         d->started = now_ms();
@@ -263,7 +261,7 @@ static int command(char *cmd, char *buffer, int size)
                 i++;
             else if (!strcasecmp(w[i], "repeat"))
                 repeat = 1;
-            else if (strcasecmp(w[i], "notify") && strcasecmp(w[i], "wait"))
+            else
                 return ERR_PARAMETER;
         }
         if (from < 0 || to > d->length || from > to)
@@ -290,11 +288,7 @@ static int command(char *cmd, char *buffer, int size)
         return ERR_NONE;
     }
     if (!strcasecmp(w[0], "seek") && n == 4 && !strcasecmp(w[2], "to")) {
-        if (!strcasecmp(w[3], "start"))
-            value = 0;
-        else if (!strcasecmp(w[3], "end"))
-            value = d->length;
-        else if (!number(w[3], &value))
+        if (!number(w[3], &value))
             return ERR_PARAMETER;
         if (value < 0 || value > d->length)
             return ERR_RANGE;

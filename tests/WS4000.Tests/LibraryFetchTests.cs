@@ -93,13 +93,6 @@ public class LibraryFetchTests : IDisposable
     }
 
     [Fact]
-    public void MoonDataWithoutAReplyThrowsTheDownloadError()
-    {
-        WebException error = Assert.Throws<WebException>(() => new MoonData());
-        Assert.Contains("404", error.Message);
-    }
-
-    [Fact]
     public void NowCastDataReadsTheNowSectionAsOneParagraph()
     {
         string expires = DateTime.UtcNow.AddHours(2).ToString("yyyyMMddHHmm", CultureInfo.InvariantCulture);
@@ -115,15 +108,6 @@ public class LibraryFetchTests : IDisposable
     }
 
     [Fact]
-    public void NowCastDataWithoutAReplyIsNotCurrent()
-    {
-        NowCastData nowcast = new NowCastData("IL", "051");
-
-        Assert.Null(nowcast.nowCastText);
-        Assert.False(nowcast.nowcastIsCurrent());
-    }
-
-    [Fact]
     public void PrecipInfoReadsTheStationsMonthlyTotal()
     {
         Reply("v3/monthlyPrecip/KSPI", "1.37");
@@ -135,15 +119,6 @@ public class LibraryFetchTests : IDisposable
     }
 
     [Fact]
-    public void PrecipInfoWithoutAReplyIsBadData()
-    {
-        PrecipInfo precip = new PrecipInfo("KSPI");
-
-        Assert.Equal(-1, precip.PrecipValue);
-        Assert.True(precip.badData());
-    }
-
-    [Fact]
     public void RadarDataFetchesTheStationsLatestImage()
     {
         GifReply("v3/radar/kilx/latest.gif", 60, 40);
@@ -152,13 +127,6 @@ public class LibraryFetchTests : IDisposable
 
         Assert.Equal(new Size(60, 40), radar.lastestRadar().Size);
         Assert.True(radar.isCurrent());
-    }
-
-    [Fact]
-    public void RadarDataWithoutALatestImageThrows()
-    {
-        ApplicationException error = Assert.ThrowsAny<ApplicationException>(() => new RadarData("kilx"));
-        Assert.StartsWith("Radar download failed: ", error.Message);
     }
 
     [Fact]
@@ -182,8 +150,21 @@ public class LibraryFetchTests : IDisposable
     }
 
     [Fact]
-    public void RadarDataWithoutAFrameListHasNoFrames()
+    public void MissingRepliesTakeEachJobsOwnErrorPath()
     {
+        // The moon tables and the latest radar image throw; the nowcast, the precipitation and the
+        // radar frames keep no data.
+        Assert.Contains("404", Assert.Throws<WebException>(() => new MoonData()).Message);
+        Assert.StartsWith("Radar download failed: ", Assert.ThrowsAny<ApplicationException>(() => new RadarData("kilx")).Message);
+
+        NowCastData nowcast = new NowCastData("IL", "051");
+        Assert.Null(nowcast.nowCastText);
+        Assert.False(nowcast.nowcastIsCurrent());
+
+        PrecipInfo precip = new PrecipInfo("KSPI");
+        Assert.Equal(-1, precip.PrecipValue);
+        Assert.True(precip.badData());
+
         using (StatusForm form = new StatusForm())
         {
             RadarData radar = form.FetchFrames("kilx");

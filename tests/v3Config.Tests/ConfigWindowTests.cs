@@ -89,6 +89,7 @@ public class ConfigWindowTests : IDisposable
     [Fact]
     public void EditsMadeInTheWindowAreSavedOnCloseForTheSimulator()
     {
+        TextUtil.list_1.Add(new PageConfig { Name = "Other" });
         using (ConfigWindow window = new ConfigWindow())
         {
             window.Show();
@@ -109,8 +110,10 @@ public class ConfigWindowTests : IDisposable
             window.Close();
         }
 
-        sim::PageSettings page = sim::DrawHelper.smethod_55().Find(p => p.IsActive);
+        List<sim::PageSettings> pages = sim::DrawHelper.smethod_55();
+        sim::PageSettings page = pages.Find(p => p.IsActive);
         sim::SeasonSettings profile = sim::DrawHelper.smethod_74();
+        Assert.Equal(2, pages.Count);
         Assert.Equal("Capital Region", page.ExtendedTitle);
         Assert.Equal("Albany", page.HomeCity.GetCity());
         Assert.Equal("ALY", page.HomeCity.GetTimeZone());

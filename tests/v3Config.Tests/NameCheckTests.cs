@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Windows.Forms;
 using Xunit;
 
 public class NameCheckTests
@@ -16,6 +17,29 @@ public class NameCheckTests
             Assert.False(manager.IsValidName("Default"));
             Assert.False(manager.IsValidName("2nd"));
             Assert.True(manager.IsValidName("Metro 2"));
+        }
+    }
+
+    [Fact]
+    public void NameDialogEnablesOkOnlyForNamesItsCheckerAccepts()
+    {
+        TextUtil.class37_0 = new Slideshow();
+        using (var playlist = new PlaylistControl())
+        using (var seasons = new SeasonControl())
+        using (var dialog = new InputForm("New Season", "Type the name of the new season.", seasons))
+        {
+            seasons.SetPlaylistControl(playlist);
+            seasons.SetSeasons(TextUtil.class37_0.Seasons);
+            var input = (TextBox)dialog.Controls.Find("tbInput", true)[0];
+            var ok = (Button)dialog.Controls.Find("btnOK", true)[0];
+
+            input.Text = "Monsoon";
+            Assert.True(ok.Enabled);
+            Assert.Equal("Monsoon", dialog.GetInput());
+            input.Text = "Winter";
+            Assert.False(ok.Enabled);
+            input.Text = string.Empty;
+            Assert.False(ok.Enabled);
         }
     }
 }

@@ -108,6 +108,7 @@ public class ScreenHostTests : IDisposable
         using (ScreenHost host = new ScreenHost(new string[0]))
         using (System.Windows.Forms.Timer watch = new System.Windows.Forms.Timer())
         {
+            System.Windows.Forms.Form window = (System.Windows.Forms.Form)System.Windows.Forms.Control.FromHandle(host.Window.Handle);
             watch.Interval = 5;
             watch.Tick += delegate
             {
@@ -119,7 +120,7 @@ public class ScreenHostTests : IDisposable
                 }
                 if (shown.Count == 4 || clock.Elapsed.TotalSeconds > 60)
                 {
-                    host.Exit();
+                    window.Close();
                 }
             };
             watch.Start();

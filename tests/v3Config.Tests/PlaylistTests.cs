@@ -3,79 +3,12 @@ using System.Linq;
 using System.Windows.Forms;
 using Xunit;
 
-// The editors are made in code and shown in a form, so they need a display (Xvfb).
-public class ControlsTests
+// The playlist editor is made in code and shown in a form, so it needs a display (Xvfb).
+public class PlaylistTests
 {
     private static Control Find(Control parent, string name)
     {
         return parent.Controls.Find(name, true)[0];
-    }
-
-    [Fact]
-    public void NameDialogEnablesOkOnlyForNamesItsCheckerAccepts()
-    {
-        TextUtil.class37_0 = new Slideshow();
-        using (var playlist = new PlaylistControl())
-        using (var seasons = new SeasonControl())
-        using (var dialog = new InputForm("New Season", "Type the name of the new season.", seasons))
-        {
-            seasons.SetPlaylistControl(playlist);
-            seasons.SetSeasons(TextUtil.class37_0.Seasons);
-            var input = (TextBox)Find(dialog, "tbInput");
-            var ok = (Button)Find(dialog, "btnOK");
-
-            input.Text = "Monsoon";
-            Assert.True(ok.Enabled);
-            Assert.Equal("Monsoon", dialog.GetInput());
-            input.Text = "Winter";
-            Assert.False(ok.Enabled);
-            input.Text = string.Empty;
-            Assert.False(ok.Enabled);
-        }
-    }
-
-    [Fact]
-    public void TravelCityNeedsADisplayNameAndIsListedByItAfterSaving()
-    {
-        CloneableList<LocationInfo> cities = PageConfig.CreateDefault().TravelCities;
-        LocationInfo boston = cities.Find(c => c.GetCityName() == "Boston");
-        using (var form = new Form())
-        using (var manager = new TCFCityManager())
-        {
-            form.Controls.Add(manager);
-            form.Show();
-            manager.LoadItems(cities);
-            manager.SetSelectedItem(boston);
-            var editor = (CityControl)Find(manager, "tcfCityControl1");
-            var name = (TextBox)Find(editor, "tbDisplayName");
-
-            name.Text = string.Empty;
-            Assert.False(editor.IsValid());
-            name.Text = "Logan";
-            Assert.True(editor.IsValid());
-            ((Button)Find(editor, "btnSave")).PerformClick();
-
-            Assert.Equal("Logan", boston.GetCityName());
-            Assert.Equal("Logan", boston.GetAlternateName());
-            // Listed by the display name alone, without the state.
-            Assert.Contains("Logan", ((ListBox)Find(manager, "lbCities")).Items.Cast<string>());
-        }
-    }
-
-    [Fact]
-    public void CurrentConditionsCityMayLeaveItsDisplayNameBlank()
-    {
-        var city = new LocationInfo("Albany", "NY", "052");
-        city.SetStationId("KALB");
-        using (var editor = new LdlCityControl())
-        {
-            editor.SetCity(city);
-            ((TextBox)Find(editor, "tbDisplayName")).Text = string.Empty;
-
-            Assert.True(editor.IsValid());
-            editor.Save();
-            Assert.Equal("Albany", city.GetAlternateName());
-        }
     }
 
     [Fact]
