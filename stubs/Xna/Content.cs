@@ -48,17 +48,18 @@ namespace Microsoft.Xna.Framework.Content {
         }
 
         /// <summary>
-        /// DejaVu Sans (DejaVu Sans Mono for a name with "Mono"), by pixel height: 13 for "Small",
-        /// 30 for "Large", else 22.
+        /// DejaVu Sans (DejaVu Sans Mono for a name with "Mono" or "Small": the clock's "Small" font
+        /// lines its characters up), by pixel height: 13 for "Small", 30 for "Large", else 22.
         /// </summary>
         private static SD.Font CreateFont(string assetName) {
             string name = assetName.ToLowerInvariant();
+            bool mono = name.Contains("mono") || name.Contains("small");
             float size = name.Contains("small") ? 13f : (name.Contains("large") ? 30f : 22f);
             SD.FontFamily family;
             try {
-                family = new SD.FontFamily(name.Contains("mono") ? "DejaVu Sans Mono" : "DejaVu Sans");
+                family = new SD.FontFamily(mono ? "DejaVu Sans Mono" : "DejaVu Sans");
             } catch (ArgumentException) {
-                family = name.Contains("mono") ? SD.FontFamily.GenericMonospace : SD.FontFamily.GenericSansSerif;
+                family = mono ? SD.FontFamily.GenericMonospace : SD.FontFamily.GenericSansSerif;
             }
             return new SD.Font(family, size, SD.FontStyle.Regular, SD.GraphicsUnit.Pixel);
         }

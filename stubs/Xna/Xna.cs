@@ -62,8 +62,8 @@ namespace Microsoft.Xna.Framework {
         /// <summary>
         /// Makes the device, calls Initialize (whose base calls LoadContent), then Update and Draw
         /// from a timer until the form closes, then UnloadContent. An exception thrown by Update
-        /// or Draw leaves the timer's Tick as any Windows Forms event's does, so the program's
-        /// Application.ThreadException / SetUnhandledExceptionMode choice handles it.
+        /// or Draw is handed to Application.OnThreadException, as Windows Forms does for any event's,
+        /// so the program's Application.ThreadException choice handles it.
         /// </summary>
         public void Run() {
             if (graphicsDevice == null) {
@@ -93,6 +93,9 @@ namespace Microsoft.Xna.Framework {
                         Draw(time);
                         form.Refresh();
                     }
+                } catch (Exception exception) {
+                    // Mono lets an exception in a timer's Tick leave Application.Run; Windows Forms hands it on here.
+                    Application.OnThreadException(exception);
                 } finally {
                     inTick = false;
                 }

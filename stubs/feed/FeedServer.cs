@@ -23,7 +23,6 @@ namespace Feed
         {
             this.folder = Path.GetFullPath(folder);
             listener = new TcpListener(IPAddress.Loopback, port);
-            listener.Server.SetSocketOption(SocketOptionLevel.Socket, SocketOptionName.ReuseAddress, true);
         }
 
         public static FeedServer Start(int port, string folder)
