@@ -215,6 +215,8 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 			this.lbConfigs.Items.Add(this.FormatEntry(config.Name, config.IsDefault, config == TextUtil.class26_0));
 		}
 		this.lbConfigs.EndUpdate();
+		// Mono raises no SelectedIndexChanged on Clear: the buttons follow the empty selection here.
+		this.lbConfigs_SelectedIndexChanged(this.lbConfigs, EventArgs.Empty);
 	}
 
 	public List<PageConfig> GetConfigList()

@@ -597,9 +597,9 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 		this.pbTask.Name = "pbTask";
 		this.pbTask.Size = new Size(200, 18);
 		this.pbTask.TabIndex = 3;
-		this.lblStatus.Location = new Point(6, 734);
+		this.lblStatus.Location = new Point(6, 730);
 		this.lblStatus.Name = "lblStatus";
-		this.lblStatus.Size = new Size(988, 20);
+		this.lblStatus.Size = new Size(988, 26);
 		this.lblStatus.TabIndex = 4;
 		base.AutoScaleDimensions = new SizeF(6f, 13f);
 		base.AutoScaleMode = AutoScaleMode.Font;
