@@ -104,6 +104,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 		this.loCityListbox1.AddCitySelected(new CityListbox.ItemSelectedHandler(this.loCityControl1.SetCity));
 		this.loCityListbox1.AddCityDeleted(new CityListbox.ItemDeletedHandler(this.loCityListbox1_CityDeleted));
 		this.loCityControl1.AddSaved(new CityControl.ControlChangedHandler(this.loCityControl1_Saved));
+		this.homeCityControl1.AddSaved(new CityControl.ControlChangedHandler(this.homeCityControl1_Saved));
 		// The playlist must be set before the flavors, and both editors get the profile's own
 		// lists, so their edits change the profile.
 		this.flavorControl1.SetPlaylist(this.playlistControl1);
@@ -285,10 +286,10 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 		this.lblCounty.Name = "lblCounty";
 		this.lblCounty.Size = new Size(97, 13);
 		this.lblCounty.TabIndex = 3;
-		this.lblCounty.Text = "Warn county code:";
+		this.lblCounty.Text = "Warn county number:";
 		this.tbCounty.CharacterCasing = CharacterCasing.Upper;
 		this.tbCounty.Location = new Point(130, 250);
-		this.tbCounty.MaxLength = 6;
+		this.tbCounty.MaxLength = 3;
 		this.tbCounty.Name = "tbCounty";
 		this.tbCounty.Size = new Size(100, 20);
 		this.tbCounty.TabIndex = 4;
@@ -887,6 +888,14 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 	private void loCityControl1_Saved()
 	{
 		this.loCityListbox1.UpdateCity(this.loCityControl1.GetCity());
+	}
+
+	/// <summary>
+	/// The config's nowcast is for the home city's state and zone.
+	/// </summary>
+	private void homeCityControl1_Saved()
+	{
+		TextUtil.Settings.WidgetSettings = new ShortTermForecast(this.homeCityControl1.GetCity().GetRegion(), this.homeCityControl1.GetCity().GetZoneId());
 	}
 
 	private void btnValidate_Click(object sender, EventArgs e)

@@ -102,7 +102,7 @@ public class ConfigWindowTests : IDisposable
             Type(home, "tbZone", "052");
             ((Button)Find(home, "btnSave")).PerformClick();
             Type(window, "tbOffice", "ALY");
-            Type(window, "tbCounty", "NYC001");
+            Type(window, "tbCounty", "001");
             Type(window, "tbTitle", "Capital Region");
             Type(window, "tbCrawl2", "Welcome to the Capital Region");
             ((NumericUpDown)Find(window, "nudRotation")).Value = 5;
@@ -117,7 +117,9 @@ public class ConfigWindowTests : IDisposable
         Assert.Equal("Capital Region", page.ExtendedTitle);
         Assert.Equal("Albany", page.HomeCity.GetCity());
         Assert.Equal("ALY", page.HomeCity.GetTimeZone());
-        Assert.Equal("NYC001", page.HomeCity.GetCountyCode());
+        Assert.Equal("001", page.HomeCity.GetCountyCode());
+        sim::WeatherWarning.ConfigureFrom(page.HomeCity);
+        Assert.EndsWith("№3=ny№4=052", page.Overlay.Serialize());
         Assert.Equal(5, profile.RefreshMinutes);
         Assert.Equal("Welcome to the Capital Region", profile.CrawlMessages[1][1]);
         Assert.Equal(10, TextUtil.smethod_74().Selections.Count);
@@ -197,7 +199,7 @@ public class ConfigWindowTests : IDisposable
         config.CurrentBackupCity.SetStationId("KSCH");
         config.AlmanacCity = new LocationInfo("Albany", "NY", "052");
         config.AlmanacCity.SetDistrictCode("ALY");
-        config.AlmanacCity.SetCountyId("NYC001");
+        config.AlmanacCity.SetCountyId("001");
         config.RegionalCities.Add(config.CurrentBackupCity.CreateCopy());
         for (int i = 0; i < 7; i++)
         {
