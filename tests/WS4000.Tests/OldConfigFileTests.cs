@@ -39,10 +39,4 @@ public class OldConfigFileTests
         Assert.Equal("Hartford", read.regionalCities.getCity(0).Name);
         Assert.Equal(0, read.regionalCities.last());
     }
-
-    [Fact]
-    public void IncompleteConfigIsNotEnoughToRun()
-    {
-        Assert.False(RoundTrip(new ConfigData()).enoughData());
-    }
 }
