@@ -316,6 +316,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 		PageConfig.ApplyDisplayNames(config.TravelCities);
 		config.AlmanacCity = new LocationInfo(configData.homeCity.Name);
 		PageConfig.CopyCityFields(configData.homeCity, config.AlmanacCity);
+		config.WidgetSettings = new ShortTermForecast(config.AlmanacCity.GetRegion(), config.AlmanacCity.GetZoneId());
 		config.CurrentCity = new LocationInfo(configData.ccCity.Name);
 		PageConfig.CopyCityFields(configData.ccCity, config.CurrentCity);
 		bool flag = configData.ccBackupCity != null;

@@ -15,6 +15,7 @@ public class ConfigFilesTests
         var old = new ConfigData();
         old.extTitle = "Metro Forecast";
         old.ccCity = new CityClass("Albany", "NY", "KALB", "052");
+        old.homeCity = new CityClass("Schenectady", "NY", "KSCH", "054");
         old.obsCities.addCity(new CityClass("Troy", "NY", "KTRY", "053"));
         for (int i = 0; i < 12; i++)
         {
@@ -36,6 +37,8 @@ public class ConfigFilesTests
         // Observation and travel cities without a display name show their city name.
         Assert.Equal("Troy", config.ObservationCities[0].GetAlternateName());
         Assert.Equal(24, config.TravelCities.Count);
+        // The nowcast follows the home city.
+        Assert.EndsWith("№3=ny№4=054", config.WidgetSettings.ToSerialString());
         File.Delete(path);
     }
 }
