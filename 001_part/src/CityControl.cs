@@ -22,9 +22,9 @@ internal class CityControl : UserControl
 	protected static readonly Regex CityNamePattern = new Regex("^[a-z]([a-z \\.'/&,\\-])*?$", RegexOptions.IgnoreCase);
 
 	/// <summary>
-	/// The outer star also matches empty text, so the LDL name may be left blank.
+	/// The optional group also matches empty text, so the LDL name may be left blank.
 	/// </summary>
-	protected static readonly Regex LdlNamePattern = new Regex("^([a-z][a-z \\.'/&,\\-]*)*$", RegexOptions.IgnoreCase);
+	protected static readonly Regex LdlNamePattern = new Regex("^([a-z][a-z \\.'/&,\\-]*)?$", RegexOptions.IgnoreCase);
 
 	protected static readonly Regex FourCharacterCodePattern = new Regex("^([a-z0-9]){4}$", RegexOptions.IgnoreCase);
 
