@@ -354,6 +354,7 @@ internal sealed class EmbeddedTextureLoader
                 resourceStream = OpenResourceStream();
             }
             LoadIntoBuffer(entry, textureName);
+            textureBuffer.Position = 0L;
             entry.Texture = Texture2D.FromStream(TargetDevice, textureBuffer);
         }
         return entry.Texture;
