@@ -56,7 +56,7 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
         writer.Text = "1=" + SerializePageGroups(primaryPages) + "`2=" + SerializePageGroups(secondaryPages);
         string text = writer.Text;
         writer.Text = text + "`3=" + title + "`4=" + SerializeNumberLists(lowerBounds) + "`5=";
-        writer.Text = writer.Text + SerializeNumberLists(upperBounds) + "`6=" + SerializeNumberLists(lowerLimits);
+        writer.Text = writer.Text + SerializeNumberLists(GetUpperBounds()) + "`6=" + SerializeNumberLists(lowerLimits);
         writer.Text = writer.Text + "`7=" + SerializeNumberLists(upperLimits) + "`8=";
 
         // Flags can be null after Parse read an empty key 8. The field then serializes as a bare
@@ -606,8 +606,8 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
             lowerBounds = CopyLists(lowerBounds),
             lowerLimits = CopyLists(lowerLimits),
             upperLimits = CopyLists(upperLimits),
-            upperBounds = CopyLists(upperBounds),
-            flags = new List<bool>(flags)
+            upperBounds = CopyLists(GetUpperBounds()),
+            flags = new List<bool>(GetFlags())
         };
     }
 
