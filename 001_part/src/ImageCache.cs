@@ -34,7 +34,10 @@ internal sealed class ImageCache
 				entry.encodedByTime.Clear();
 			}
 		}
-		this.encodedByTime.Clear();
+		if (this.encodedByTime != null)
+		{
+			this.encodedByTime.Clear();
+		}
 	}
 
 	public SortedList<DateTime, Bitmap> GetSortedBitmaps(Rectangle rectangle)
@@ -46,6 +49,10 @@ internal sealed class ImageCache
 		// Reading a region updates its access time, which decides eviction order in AddEntry.
 		this.entries[rectangle].lastAccess = DateTime.UtcNow;
 		SortedList<DateTime, byte[]> encoded = this.entries[rectangle].encodedByTime;
+		if (encoded == null)
+		{
+			return null;
+		}
 		SortedList<DateTime, Bitmap> decoded = new SortedList<DateTime, Bitmap>(encoded.Count);
 		// Each call decodes fresh Bitmap objects from the stored PNG bytes, so callers own the
 		// results and must dispose of them.
@@ -61,6 +68,10 @@ internal sealed class ImageCache
 		}
 		this.entries[rectangle].lastAccess = DateTime.UtcNow;
 		Dictionary<string, byte[]> encoded = this.entries[rectangle].encodedByKey;
+		if (encoded == null)
+		{
+			return null;
+		}
 		Dictionary<string, Bitmap> decoded = new Dictionary<string, Bitmap>(encoded.Count);
 		new List<string>(encoded.Keys).ForEach((string key) => decoded.Add(key, new Bitmap(TextUtil.smethod_39(encoded[key]))));
 		return decoded;
