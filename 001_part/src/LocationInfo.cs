@@ -25,6 +25,7 @@ internal sealed class LocationInfo : IComparable<LocationInfo>, ICloneable
         this.isActive = true;
         // Locations default to twilight-based sun times.
         this.SetTwilight(true);
+        this.UpdateSunTimes();
     }
 
     public LocationInfo(string cityName, string region, string zoneId) : this(cityName)
@@ -306,6 +307,10 @@ internal sealed class LocationInfo : IComparable<LocationInfo>, ICloneable
 
     public MetarReport GetObservationData()
     {
+        if (this.metarReport == null)
+        {
+            this.metarReport = new MetarReport(this.stationId);
+        }
         this.metarReport.SetPayload("Observation data for " + this.GetDisplayName());
         return this.metarReport;
     }
@@ -430,6 +435,10 @@ internal sealed class LocationInfo : IComparable<LocationInfo>, ICloneable
 
     public ZoneForecast GetZoneForecast()
     {
+        if (this.zoneForecast == null)
+        {
+            this.zoneForecast = new ZoneForecast(this.region, this.zoneId);
+        }
         this.zoneForecast.SetPayload("Zone forecast for " + this.GetDisplayName());
         return this.zoneForecast;
     }
