@@ -72,6 +72,7 @@ internal sealed partial class MetarReport : WorkerTask, ICloneable
 			return null;
 		}
 		MetarReport report = new MetarReport();
+		report.Reset();
 		// Unknown keys are ignored, so older or partial records restore with the remaining fields
 		// left at their unset values.
 		string[] entries = TextUtil.SplitAll(data, "℅");
