@@ -1,5 +1,6 @@
 using WS4000;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Holds one location's monthly precipitation. A value of -1 means none is available.
@@ -109,9 +110,9 @@ internal sealed class MonthlyPrecipitation : WorkerTask, ICloneable
 		this.Window = new TimeSpan(12, 0, 0);
 		this.EndTime = DateTime.UtcNow.AddHours(12.0);
 		this.StartTime = DateTime.UtcNow;
-		// Unlike the serialized form, this parse uses the current culture. On failure both times
-		// become MinValue, so IsDataMissing reports true.
-		if (!float.TryParse(fetcher.GetResponseText(), out this.precipitation))
+		// The feed uses a dot as the decimal separator, so this parse uses the invariant culture. On
+		// failure both times become MinValue, so IsDataMissing reports true.
+		if (!float.TryParse(fetcher.GetResponseText(), NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out this.precipitation))
 		{
 			this.precipitation = -1f;
 			this.EndTime = (this.StartTime = DateTime.MinValue);
