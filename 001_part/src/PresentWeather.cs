@@ -490,7 +490,7 @@ internal sealed partial class PresentWeather : IComparable<PresentWeather>
 					return;
 				}
 			}
-			else if (tokens.Length != recognizedCount)
+			else if (tokens.Length != recognizedCount && (allPrecip & (PrecipFlags.Hail | PrecipFlags.SmallHail)) == 0)
 			{
 				throw new FormatException("Unable to parse present wx string: " + presentWx);
 			}
