@@ -206,6 +206,10 @@ internal sealed class QueueItem : IComparable<QueueItem>
         }
         if (switchToNext && !this.HasActiveNext() && this.player != null)
         {
+            if (this.next.player == null)
+            {
+                this.next.player = new MciOpenCommand(this.next.path);
+            }
             this.next.player.SetVolume(this.next.volume);
             // Example: with this start at 100, position 500 and next start 300, the next node
             // plays from 700.
@@ -317,8 +321,11 @@ internal sealed class QueueItem : IComparable<QueueItem>
     {
         this.Start();
         this.ResetCounters();
-        // Throws when there is no next node.
-        this.next.ResetCounters();
+        // Also resets the next node, when there is one.
+        if (this.next != null)
+        {
+            this.next.ResetCounters();
+        }
     }
 
     public double GetFraction()
