@@ -210,6 +210,7 @@ sealed class RadarLayer : WorkerTask {
                 PreviousScanTime = RadarScan.Timestamp;
                 if (!Advance()) { return; }
                 DrawBitmap = this.GetBitmapFromScan(DrawImage);
+                if (DrawBitmap == null) { return; }
                 ProcessedExtraRadars.Add(RadarScan.Timestamp, DrawBitmap);
                 CurrentDownloads++;
             }
@@ -431,8 +432,8 @@ sealed class RadarLayer : WorkerTask {
 		int y = (int)Math.Round((double)(LayerBounds.Y * num2));
         Rectangle sourceData = new Rectangle(x, y, Width, Height);
 
-		// A false Advance aborts with a null bitmap. Run then stores that null as a frame, or as
-		// ProcessedCurrentRadar.
+		// A false Advance aborts with a null bitmap. Run then stores that null as
+		// ProcessedCurrentRadar, or stops without storing a local frame.
 		if (!Advance()) { return null; }
 
         //Scale the image to fit our layer size
