@@ -173,7 +173,7 @@ internal sealed class SeasonControl : UserControl, INameChecker
                 date = date.AddDays(1.0);
             }
             // Running past Dec 31 moves into the next year, which means every date is taken.
-            if (date.Year == seasonEntries[0].GetDate().Year)
+            if (date.Year == ((seasonEntries.Count == 0) ? DateTime.Now.Year : seasonEntries[0].GetDate().Year))
             {
                 DateSeries season = new DateSeries(this.inputForm.GetInput(), date);
                 this.seasons.Add(season);
