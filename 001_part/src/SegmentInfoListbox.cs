@@ -113,7 +113,10 @@ internal sealed class SegmentInfoListbox : UserControl
         // zero screens. Example: radar plus two others is enough when local update is absent.
         bool flag3 = (flag && ((this.GetIncludedSegments().Count > 3) || ((!flag2 || this.GetScreenCount() != 0) && this.GetIncludedSegments().Count > 2)));
         flag = (flag3 && !this.GetIncludedSegments()[0].GetName().Equals("Local Radar")) && !this.GetIncludedSegments()[1].GetName().Equals("Local Radar");
-        this.view.SetApplyEnabled(flag);
+        if (this.view != null)
+        {
+            this.view.SetApplyEnabled(flag);
+        }
     }
 
     /// <summary>
@@ -188,7 +191,10 @@ internal sealed class SegmentInfoListbox : UserControl
                     // Removing local update turns off the screen-count group; removing anything
                     // else leaves it as it was.
                     this.gbLUSegments.Enabled = !flag && this.gbLUSegments.Enabled;
-                    this.view.SetSelectedSegment(null);
+                    if (this.view != null)
+                    {
+                        this.view.SetSelectedSegment(null);
+                    }
                     this.UpdateTotalDuration();
                 }
             }
@@ -232,16 +238,16 @@ internal sealed class SegmentInfoListbox : UserControl
             selected = this.GetIncludedSegments()[this.lbItems.SelectedIndex];
             this.nudSegment.Value = (decimal)selected.GetDistance();
             // With zero screens a local update is not passed to the view as the selected segment.
-            if (IsLocalUpdate(selected) && (this.GetScreenCount() <= 0))
+            if (this.view != null && IsLocalUpdate(selected) && (this.GetScreenCount() <= 0))
             {
                 this.view.SetSelectedSegment(null);
             }
-            else
+            else if (this.view != null)
             {
                 this.view.SetSelectedSegment(selected);
             }
         }
-        else
+        else if (this.view != null)
         {
             this.view.SetSelectedSegment(null);
         }
