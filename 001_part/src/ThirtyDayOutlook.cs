@@ -159,7 +159,7 @@ internal sealed class ThirtyDayOutlook : WorkerTask {
 	}
 
 	public bool IsPeriodEmpty() {
-		return this.periodLabel.Equals(string.Empty);
+		return string.IsNullOrEmpty(this.periodLabel);
 	}
 
 	public string GetPeriodLabel() {
