@@ -46,6 +46,8 @@ internal sealed class WeatherIcon : AnimatedIcon, ICloneable
 
     public WeatherIcon(bool animate) : base(animate)
     {
+        this.labelText = string.Empty;
+        this.valueText = string.Empty;
     }
 
     public WeatherIcon(string iconName, Vector2 position, bool animate) : base((iconName == null) ? null : ("RegionalIcons/" + iconName), position, animate)
