@@ -32,7 +32,7 @@ internal sealed class WeatherProduct : ICloneable
         @class.code = selectedCode;
         List<string> list = this.codes;
         predicate = new Predicate<string>(@class.Matches);
-        this.selectedIndex = list.FindIndex(predicate);
+        this.selectedIndex = (list != null) ? list.FindIndex(predicate) : -1;
         this.selectedCode = @class.code;
     }
 
@@ -276,7 +276,7 @@ internal sealed class WeatherProduct : ICloneable
                 else
                 {
                     @class.selectedCode = array2[1];
-                    @class.selectedIndex = @class.codes.IndexOf(@class.selectedCode);
+                    @class.selectedIndex = (@class.codes != null) ? @class.codes.IndexOf(@class.selectedCode) : -1;
                 }
             }
         }
