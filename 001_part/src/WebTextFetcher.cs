@@ -131,13 +131,10 @@ internal sealed class WebTextFetcher
 
 	public Image ToImage()
 	{
-		// The stream is disposed as soon as FromStream returns, and GDI+ may still need that
-		// stream for the image's lifetime.
-		using (MemoryStream memoryStream = new MemoryStream(responseBytes))
-		{
-			memoryStream.Position = 0L;
-			return Image.FromStream(memoryStream);
-		}
+		// The stream is left open, because GDI+ may still need that stream for the image's lifetime.
+		MemoryStream memoryStream = new MemoryStream(responseBytes);
+		memoryStream.Position = 0L;
+		return Image.FromStream(memoryStream);
 	}
 
 	public byte[] GetResponseBytes()
