@@ -368,6 +368,7 @@ internal sealed class PackedTextures
                     PackedTextures.packStream = PackedTextures.OpenResourceStream();
                 }
                 PackedTextures.LoadIntoBuffer(entry, textureName);
+                PackedTextures.textureBuffer.Position = 0L;
                 entry.Texture = Texture2D.FromStream(PackedTextures.GraphicsDevice, PackedTextures.textureBuffer);
             }
             return entry.Texture;
