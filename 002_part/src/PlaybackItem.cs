@@ -208,6 +208,10 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		}
 		if (switchToNext && !this.IsNextActive() && this.player != null)
 		{
+			if (this.next.player == null)
+			{
+				this.next.Play();
+			}
 			this.next.player.SetVolume(this.next.volume);
 			// Starts the next clip at the same offset from its own start frame; for example start
 			// frames 100 and 40 and position 130 give 70, and a negative value is clamped to 0.
@@ -320,8 +324,11 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 	{
 		this.Play();
 		this.ResetPlayer();
-		// Throws when there is no next clip.
-		this.next.ResetPlayer();
+		// Only when there is a next clip.
+		if (this.next != null)
+		{
+			this.next.ResetPlayer();
+		}
 	}
 
 	public double GetProgress()
