@@ -199,12 +199,12 @@ internal static class Launcher
                 bomb.StartPosition = FormStartPosition.CenterParent;
                 // The handler can run on a thread other than the UI thread, so showing the dialog
                 // is marshalled through Invoke in that case.
-                if (bomb.InvokeRequired)
+                if (mainForm.InvokeRequired)
                 {
                     MethodInvoker method = new MethodInvoker(context.ShowErrorDialog);
                     // Invoke passes mainForm as an argument, but MethodInvoker takes no
                     // parameters; the context object supplies the owner form instead.
-                    bomb.Invoke(method, new object[] { mainForm });
+                    mainForm.Invoke(method, new object[] { mainForm });
                 }
                 else
                 {
