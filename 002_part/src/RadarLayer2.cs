@@ -87,7 +87,7 @@ sealed class RadarLayer2 : BannerScene, IDisposable
                 while (frameIndex < 0) frameIndex += frames.Count;
                 currentFrame = frames[frameIndex];
             }
-            if (stopIndex == timeStops.Count && enabled)
+            if (stopIndex == timeStops.Count && enabled && timeStops.Count > 0)
             {
                 segmentTime = 0;
                 // Rewinds to one loop gap before the first stop, so the last frame holds for that
