@@ -99,7 +99,8 @@ internal abstract class ScreenPanel : BannerScene
 		this.renderTarget = new RenderTarget2D(BannerScene.GraphicsDevice, 640, 480);
 		// Takes the first bound target. This is null when drawing goes to the back buffer, and
 		// restoring null later returns to the back buffer.
-		this.previousTarget = (RenderTarget2D)BannerScene.GraphicsDevice.GetRenderTargets()[0].RenderTarget;
+		RenderTargetBinding[] bindings = BannerScene.GraphicsDevice.GetRenderTargets();
+		this.previousTarget = bindings.Length > 0 ? (RenderTarget2D)bindings[0].RenderTarget : null;
 		BannerScene.GraphicsDevice.SetRenderTarget(this.renderTarget);
 		BannerScene.GraphicsDevice.Clear(Color.Transparent);
 		spriteBatch.Begin(SpriteSortMode.Deferred, BlendState.NonPremultiplied);
