@@ -23,10 +23,12 @@ sealed class BitmapCache
 		foreach (CacheEntry entry in new List<CacheEntry>(results.Values))
 		{
 			entry.Image = null;
-			entry.DatedPng.Clear();
+			if (entry.DatedPng != null)
+				entry.DatedPng.Clear();
 		}
 
-		RawByDate.Clear();
+		if (RawByDate != null)
+			RawByDate.Clear();
 	}
 
 	public SortedList<DateTime, Bitmap> GetDatedBitmaps(Rectangle bounds)
@@ -38,6 +40,8 @@ sealed class BitmapCache
 			results[bounds].LastAccess = DateTime.UtcNow;
 
 			SortedList<DateTime, byte[]> sortedList_serializedCache = results[bounds].DatedPng;
+			if (sortedList_serializedCache == null)
+				return null;
 			SortedList<DateTime, Bitmap> sortedList_cleanDynamicCache = new SortedList<DateTime, Bitmap>(sortedList_serializedCache.Count);
 			List<DateTime> dateTimes = new List<DateTime>(sortedList_serializedCache.Keys);
 			
@@ -59,6 +63,8 @@ sealed class BitmapCache
 			results[bounds].LastAccess = DateTime.UtcNow;
 
 			Dictionary<string, byte[]> dictionary_serializedCache = results[bounds].NamedPng;
+			if (dictionary_serializedCache == null)
+				return null;
 			Dictionary<string, Bitmap> dictionary_cleanDynamicCache = new Dictionary<string, Bitmap>(dictionary_serializedCache.Count);
 			List<string> templatePaths = new List<string>(dictionary_serializedCache.Keys);
 			
