@@ -76,9 +76,8 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 			this.overlayKey = this.CurrentStation.AdjustCodeSuffix(report.GetCloudCoverAltitude());
 			if (!this.Overlays.ContainsKey(this.overlayKey))
 			{
-				// A missing overlay throws a KeyNotFoundException, which is not an
-				// ApplicationException, so it is not caught below.
-				throw new KeyNotFoundException("CC: \"" + this.overlayKey + "\"");
+				// A missing overlay throws an ApplicationException, which is caught below.
+				throw new ApplicationException("CC: \"" + this.overlayKey + "\"");
 			}
 			this.Overlays[this.overlayKey].LoadContent(content);
 		}
