@@ -63,6 +63,11 @@ internal sealed class WebFetcher
 			{
 				webResponse.Close();
 			}
+			WebException webException = requestException as WebException;
+			if (webException != null && webException.Response != null)
+			{
+				webException.Response.Close();
+			}
 			if (this.throwOnError)
 			{
 				// A bare throw rethrows the original exception and keeps its stack trace.
@@ -166,9 +171,11 @@ internal sealed class WebFetcher
 			memoryStream.Position = 0L;
 			return Image.FromStream(memoryStream);
 		}
-		finally
+		catch
 		{
+			// The image keeps using the stream, so it is released here only when loading fails.
 			memoryStream.Dispose();
+			throw;
 		}
 	}
 
