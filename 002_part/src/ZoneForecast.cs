@@ -112,7 +112,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 	/// <summary>
 	/// Regular expression to pick up the string "Christmas Day"
 	/// </summary>
-	private static readonly Regex ChristmasRegex = new Regex("\\bCHRISTMAS(?: DAY)?(?: AND| THRU| THROUGH)?\\b");
+	private static readonly Regex ChristmasRegex = new Regex("\\bCHRISTMAS(?! EVE\\b)(?: DAY)?(?: AND| THRU| THROUGH)?\\b");
 
 	/// <summary>
 	/// Regular expression to pick up the string "Christmas Eve"
