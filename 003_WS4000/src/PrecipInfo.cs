@@ -1,5 +1,6 @@
 using Microsoft.VisualBasic;
 using System;
+using System.Globalization;
 
 namespace WS4000
 {
@@ -49,7 +50,7 @@ namespace WS4000
 
             nextDL = DateAndTime.Now.AddHours(1);
             lastDL = DateAndTime.Now;
-            _precipValue = Convert.ToDouble(wd.Reply);
+            _precipValue = Convert.ToDouble(wd.Reply, CultureInfo.InvariantCulture);
         }
 
         public void update()
