@@ -126,6 +126,8 @@ namespace WS4000
 
             tempVar7.state = (string)(state);
             tempVar7.zone = (string)(zone);
+            tempVar7.today = today;
+            tempVar7.failed = failed;
             return (tempVar7);
         }
     }
