@@ -75,7 +75,7 @@ internal sealed class MetarReport : ProgressJob, ICloneable
 
 	/// <summary>
 	/// Returns null for empty input. Unknown keys are skipped. Fields with no key in the data keep
-	/// their constructor defaults, not the Reset sentinels.
+	/// the Reset sentinels.
 	/// </summary>
 	public static MetarReport Deserialize(string data)
 	{
@@ -84,6 +84,7 @@ internal sealed class MetarReport : ProgressJob, ICloneable
 			return null;
 		}
 		var v3Airport = new MetarReport();
+		v3Airport.Reset();
 		foreach (var the5thParts in DrawHelper.SplitString(data, "℅"))
 		{
 			string[] parts = DrawHelper.SplitStringLimit(the5thParts, "=", 2);
