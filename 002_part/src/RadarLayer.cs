@@ -213,6 +213,10 @@ internal sealed class RadarLayer : ProgressJob
 					return;
 				}
 				Bitmap value = this.RenderFrame(frameImage);
+				if (value == null)
+				{
+					return;
+				}
 				this.frames.Add(entry.Timestamp, value);
 				frameCount++;
 			}
