@@ -1202,7 +1202,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 
 	private static readonly Regex SundayRegex = new Regex("\\bSUNDAY( NIGHT)?(?: AND| THRU| THROUGH)?\\b");
 
-	private static readonly Regex ChristmasRegex = new Regex("\\bCHRISTMAS(?: DAY)?(?: AND| THRU| THROUGH)?\\b");
+	private static readonly Regex ChristmasRegex = new Regex("\\bCHRISTMAS(?! EVE\\b)(?: DAY)?(?: AND| THRU| THROUGH)?\\b");
 
 	private static readonly Regex ChristmasEveRegex = new Regex("\\bCHRISTMAS EVE(?: AND| THRU| THROUGH)?\\b");
 
