@@ -44,6 +44,11 @@ internal sealed class WebTextFetcher
 			{
 				webResponse.Close();
 			}
+			WebException webException = ex as WebException;
+			if (webException != null && webException.Response != null)
+			{
+				webException.Response.Close();
+			}
 			if (throwOnError)
 			{
 				throw;

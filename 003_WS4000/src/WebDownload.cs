@@ -49,6 +49,11 @@ namespace WS4000
             {
                 failed = true;
                 failedException = e;
+                var webException = e as System.Net.WebException;
+                if (webException != null && webException.Response != null)
+                {
+                    webException.Response.Close();
+                }
                 return;
             }
 
