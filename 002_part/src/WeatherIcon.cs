@@ -28,6 +28,8 @@ public sealed class WeatherIcon : AnimatedIcon, ICloneable
 
     public WeatherIcon(bool isAnimated) : base(isAnimated)
     {
+        labelText = string.Empty;
+        valueText = string.Empty;
     }
 
     /// <summary>
