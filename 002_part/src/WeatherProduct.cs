@@ -21,15 +21,15 @@ internal sealed class WeatherProduct : ICloneable
 	private static List<string> allItems;
 
 	/// <summary>
-	/// If selectedItem is not in the list, selectedIndex stays -1 but the name is still stored and
-	/// serialized.
+	/// If selectedItem is not in the list, or the name has no list, selectedIndex stays -1 but the
+	/// name is still stored and serialized.
 	/// </summary>
 	public WeatherProduct(string name, double pollInterval, string selectedItem) : this(name, pollInterval)
 	{
-		this.selectedIndex = this.items.FindIndex(delegate(string item)
+		this.selectedIndex = (this.items != null) ? this.items.FindIndex(delegate(string item)
 		{
 			return item.Equals(selectedItem);
-		});
+		}) : -1;
 		this.selectedItem = selectedItem;
 	}
 
@@ -261,7 +261,7 @@ internal sealed class WeatherProduct : ICloneable
 			case "3":
 				product.selectedItem = array[1];
 				// A name no longer in the list gives -1, while selectedItem keeps the stored text.
-				product.selectedIndex = product.items.IndexOf(product.selectedItem);
+				product.selectedIndex = (product.items != null) ? product.items.IndexOf(product.selectedItem) : -1;
 				break;
 			}
 		}
@@ -298,8 +298,8 @@ internal sealed class WeatherProduct : ICloneable
 	}
 
 	/// <summary>
-	/// An unknown name leaves items null; GetSelectedItem allows for that, but the three-argument
-	/// constructor and Deserialize field 3 would throw.
+	/// An unknown name leaves items null; GetSelectedItem, the three-argument constructor and
+	/// Deserialize field 3 allow for that.
 	/// </summary>
 	private void LoadItems()
 	{
