@@ -116,6 +116,18 @@ public class LibraryFetchTests : IDisposable
 
         Assert.Equal(1.37, precip.PrecipValue);
         Assert.False(precip.badData());
+
+        // The feed's decimal point holds under a locale whose separator is a comma.
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            Assert.Equal(1.37, new PrecipInfo("kspi").PrecipValue);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]

@@ -110,6 +110,13 @@ public class DataJobsTests : IDisposable
         Assert.Equal(2500, report.GetCeiling());
         Assert.Equal("30.12", report.GetAltimeter());
         Assert.Equal("R", report.GetPressureTrend());
+
+        // Hail alone is valid present weather, and the clouds still name the sky.
+        ServeMetars("KALB " + Stamp(now.AddMinutes(-20)) + " 31012KT 10SM GR BKN025 M02/M08 A3012 RMK AO2");
+        report = new MetarReport("KALB");
+        report.Execute();
+        Assert.True(report.HasUsableData());
+        Assert.Equal(2500, report.GetCeiling());
     }
 
     [Fact]

@@ -86,6 +86,9 @@ public class MusicTests : IDisposable
         item.SyncWithNext(false);
         Assert.True(item.IsStopped());
         Assert.False(item.IsAtEnd());
+        // Switching back released the next clip's player; the next switch opens it again.
+        item.SyncWithNext(true);
+        Assert.True(item.IsNextActive());
         item.Release();
     }
 
