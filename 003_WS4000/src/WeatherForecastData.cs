@@ -106,29 +106,29 @@ namespace WS4000
         /// </summary>
         private object MemberwiseClone()
         {
-            WeatherForecastData tempVar7 = new WeatherForecastData();
-            tempVar7.expireTime = expireTime;
-            tempVar7.issueTime = issueTime;
-            tempVar7.issueTimeUTC = issueTimeUTC;
-            tempVar7.downloadedTime = downloadedTime;
+            WeatherForecastData copy = new WeatherForecastData();
+            copy.expireTime = expireTime;
+            copy.issueTime = issueTime;
+            copy.issueTimeUTC = issueTimeUTC;
+            copy.downloadedTime = downloadedTime;
 
-            tempVar7.warnings = new string[warnings.GetUpperBound(0) + 1];
+            copy.warnings = new string[warnings.GetUpperBound(0) + 1];
             for (int y = 0, loopTo = warnings.GetUpperBound(0); y <= loopTo; y++)
-                tempVar7.warnings[y] = (string)(warnings[y]);
+                copy.warnings[y] = warnings[y];
 
-            tempVar7.forecasts = new string[forecasts.GetUpperBound(0) + 1];
+            copy.forecasts = new string[forecasts.GetUpperBound(0) + 1];
             for (int y = 0, loopTo1 = forecasts.GetUpperBound(0); y <= loopTo1; y++)
-                tempVar7.forecasts[y] = (string)(forecasts[y]);
+                copy.forecasts[y] = forecasts[y];
 
-            tempVar7.forecastsDays = new string[forecastsDays.GetUpperBound(0) + 1];
+            copy.forecastsDays = new string[forecastsDays.GetUpperBound(0) + 1];
             for (int y = 0, loopTo2 = forecastsDays.GetUpperBound(0); y <= loopTo2; y++)
-                tempVar7.forecastsDays[y] = (string)(forecastsDays[y]);
+                copy.forecastsDays[y] = forecastsDays[y];
 
-            tempVar7.state = (string)(state);
-            tempVar7.zone = (string)(zone);
-            tempVar7.today = today;
-            tempVar7.failed = failed;
-            return (tempVar7);
+            copy.state = state;
+            copy.zone = zone;
+            copy.today = today;
+            copy.failed = failed;
+            return (copy);
         }
     }
 }

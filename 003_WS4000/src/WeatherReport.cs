@@ -50,24 +50,24 @@ namespace WS4000
         private object MemberwiseClone()
         {
             WeatherReport tWR = new WeatherReport();
-            tWR.currentConditionsVar = (string)(currentConditionsVar);
-            tWR.visibilityVar = (string)(visibilityVar);
+            tWR.currentConditionsVar = currentConditionsVar;
+            tWR.visibilityVar = visibilityVar;
             tWR.ceilingVar = ceilingVar;
-            tWR.barometerVar = (string)(barometerVar);
-            tWR.bIndVar = (string)(bIndVar);
+            tWR.barometerVar = barometerVar;
+            tWR.bIndVar = bIndVar;
             tWR.tempVar = tempVar;
             tWR.dewpointVar = dewpointVar;
-            tWR.stationVar = (string)(stationVar);
+            tWR.stationVar = stationVar;
             tWR.windDirVar = windDirVar;
             tWR.windSpeedVar = windSpeedVar;
             tWR.windGustVar = windGustVar;
-            tWR.conditionsVar = (string)(conditionsVar);
-            tWR.fileNameVar = (string)(fileNameVar);
-            tWR.abrvConds = (string)(abrvConds);
+            tWR.conditionsVar = conditionsVar;
+            tWR.fileNameVar = fileNameVar;
+            tWR.abrvConds = abrvConds;
             tWR.reportTime = reportTime;
             tWR.downloadedTime = downloadedTime;
-            tWR.debugVar = (string)(debugVar);
-            tWR.remarks = (string)(remarks);
+            tWR.debugVar = debugVar;
+            tWR.remarks = remarks;
             return (tWR);
         }
 
