@@ -27,9 +27,9 @@ internal sealed class Bomb : Form
 
 	public void AppendDetails(string exceptionText)
 	{
-		// Each call replaces any earlier details: the header from TextUtil.smethod_25 comes first,
+		// Each call replaces any earlier details: the header from TextUtil.GetVersionText comes first,
 		// then CRLF, then the exception text.
-		details = TextUtil.smethod_25() + "\r\n";
+		details = TextUtil.GetVersionText() + "\r\n";
 		details += exceptionText;
 	}
 

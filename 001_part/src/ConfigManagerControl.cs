@@ -150,8 +150,8 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 		}
 		int num = this.lbConfigs.SelectedIndices[0];
 		// The entry marked as loaded is found by reference, not by name, so it must be the very
-		// object held in TextUtil.class26_0.
-		int num2 = this.configs.FindIndex((PageConfig config) => object.ReferenceEquals(config, TextUtil.class26_0));
+		// object held in TextUtil.CurrentConfig.
+		int num2 = this.configs.FindIndex((PageConfig config) => object.ReferenceEquals(config, TextUtil.CurrentConfig));
 		if (num != num2)
 		{
 			bool flag = this.configWindow.HasUnvalidatedChanges();
@@ -162,10 +162,10 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 				this.lbConfigs.SelectedIndex = -1;
 				return;
 			}
-			PageConfig previousConfig = TextUtil.class26_0;
+			PageConfig previousConfig = TextUtil.CurrentConfig;
 			PageConfig newConfig = this.GetSelectedConfig();
-			TextUtil.class26_0 = newConfig;
-			RadarLayer.SetBounds(TextUtil.class26_0.MapViewport);
+			TextUtil.CurrentConfig = newConfig;
+			RadarLayer.SetBounds(TextUtil.CurrentConfig.MapViewport);
 			// Both entries are redrawn in place, without a full refresh, so that only the asterisk
 			// moves from the old entry to the new one.
 			this.lbConfigs.Items[num] = this.FormatEntry(this.GetSelectedConfig().Name, this.GetSelectedConfig().IsDefault, true);
@@ -200,7 +200,7 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 		this.SetSelectionButtonsEnabled(this.lbConfigs.SelectedIndices.Count > 0);
 		// Delete needs a selection, at least two configs, and a selected entry that is neither the
 		// default nor the one loaded in memory.
-		this.btnDelete.Enabled = (this.HasSelection() && this.configs.Count > 1 && !this.GetSelectedConfig().IsDefault && this.GetSelectedConfig() != TextUtil.class26_0);
+		this.btnDelete.Enabled = (this.HasSelection() && this.configs.Count > 1 && !this.GetSelectedConfig().IsDefault && this.GetSelectedConfig() != TextUtil.CurrentConfig);
 		this.btnDefault.Enabled = (this.HasSelection() && !this.GetSelectedConfig().IsDefault);
 	}
 
@@ -208,11 +208,11 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 	{
 		this.lbConfigs.BeginUpdate();
 		this.lbConfigs.Items.Clear();
-		// This fills the list from TextUtil.list_1 and not from configs, so the list box matches
+		// This fills the list from TextUtil.Configs and not from configs, so the list box matches
 		// configs only while both refer to the same list.
-		foreach (PageConfig config in TextUtil.list_1)
+		foreach (PageConfig config in TextUtil.Configs)
 		{
-			this.lbConfigs.Items.Add(this.FormatEntry(config.Name, config.IsDefault, config == TextUtil.class26_0));
+			this.lbConfigs.Items.Add(this.FormatEntry(config.Name, config.IsDefault, config == TextUtil.CurrentConfig));
 		}
 		this.lbConfigs.EndUpdate();
 		// Mono raises no SelectedIndexChanged on Clear: the buttons follow the empty selection here.
@@ -267,10 +267,10 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 		int num = this.configs.FindIndex((PageConfig config) => config.IsDefault);
 		// The old default's entry is redrawn without brackets before its flag is cleared, while
 		// the index found for it is still valid.
-		this.lbConfigs.Items[num] = this.FormatEntry(this.configs[num].Name, false, TextUtil.class26_0 == this.configs[num]);
+		this.lbConfigs.Items[num] = this.FormatEntry(this.configs[num].Name, false, TextUtil.CurrentConfig == this.configs[num]);
 		this.configs[num].IsDefault = false;
 		this.GetSelectedConfig().IsDefault = true;
-		this.lbConfigs.Items[this.configs.IndexOf(this.GetSelectedConfig())] = this.FormatEntry(this.GetSelectedConfig().Name, true, TextUtil.class26_0 == this.GetSelectedConfig());
+		this.lbConfigs.Items[this.configs.IndexOf(this.GetSelectedConfig())] = this.FormatEntry(this.GetSelectedConfig().Name, true, TextUtil.CurrentConfig == this.GetSelectedConfig());
 		this.btnDefault.Enabled = (this.btnDelete.Enabled = false);
 	}
 
@@ -365,7 +365,7 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 				string extension = System.IO.Path.GetExtension(safeFileName).TrimStart('.').ToLower();
 				if (extension == "cfglist")
 				{
-					foreach (PageConfig config in TextUtil.smethod_56(text))
+					foreach (PageConfig config in TextUtil.ReadConfigList(text))
 					{
 						// A config whose name is still invalid after the prompt, or that the user
 						// cancels, is skipped. The rest of the list goes on loading.
@@ -396,11 +396,11 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 					{
 						// If the structured read fails, the second decode path is tried. If that
 						// one also fails, the outer catch reports it.
-						pageConfig = PageConfig.FromConfig(TextUtil.smethod_48<WS4000.ConfigData>(text));
+						pageConfig = PageConfig.FromConfig(TextUtil.DeserializeFile<WS4000.ConfigData>(text));
 					}
 					catch (Exception)
 					{
-						pageConfig = PageConfig.Parse(TextUtil.smethod_61(TextUtil.smethod_6(text)));
+						pageConfig = PageConfig.Parse(TextUtil.smethod_61(TextUtil.ReadTextFile(text)));
 					}
 					if (this.EnsureValidName(ref pageConfig.Name, safeFileName))
 					{
@@ -441,7 +441,7 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 		saveFileDialog.Filter = "WS4000 Config File (*.dat)|*.dat";
 		if (saveFileDialog.ShowDialog() == DialogResult.OK)
 		{
-			TextUtil.smethod_52(TextUtil.smethod_60(this.GetSelectedConfig().Serialize()), saveFileDialog.FileName);
+			TextUtil.WriteTextFile(TextUtil.smethod_60(this.GetSelectedConfig().Serialize()), saveFileDialog.FileName);
 		}
 	}
 }

@@ -7,8 +7,8 @@ using System.Reflection;
 using System.Windows.Forms;
 
 /// <summary>
-/// The main window of the configuration utility. It edits the loaded config (TextUtil.class26_0)
-/// and the profile (TextUtil.class37_0), validates the config, and writes main.cfglist and
+/// The main window of the configuration utility. It edits the loaded config (TextUtil.CurrentConfig)
+/// and the profile (TextUtil.Profile), validates the config, and writes main.cfglist and
 /// profile.dat when it closes. To open the map picker it closes itself; Startup then runs the
 /// picker and builds a new window from this one, which applies the picker's result.
 /// </summary>
@@ -91,7 +91,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 		this.InitializeComponent();
 		WorkerTask.ProgressNotifier = this;
 		this.configManagerControl1.SetConfigWindow(this);
-		this.configManagerControl1.SetConfigList(TextUtil.list_1);
+		this.configManagerControl1.SetConfigList(TextUtil.Configs);
 		this.ccCitiesManager1.SetChangeListener(this);
 		this.homeCityControl1.SetChangeListener(this);
 		this.regionalCitiesManager1.SetSelectedInterface(this);
@@ -108,7 +108,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 		// The playlist must be set before the flavors, and both editors get the profile's own
 		// lists, so their edits change the profile.
 		this.flavorControl1.SetPlaylist(this.playlistControl1);
-		this.flavorControl1.SetFlavors(TextUtil.class37_0.Sources);
+		this.flavorControl1.SetFlavors(TextUtil.Profile.Sources);
 		this.seasonControl1.SetPlaylistControl(this.playlistControl1);
 		this.seasonControl1.SetSeasons(TextUtil.Config.Seasons);
 		this.LoadProfileOptions();
@@ -135,7 +135,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 			else
 			{
 				TextUtil.Settings.RegionalMapOrigin = origin;
-				TextUtil.Settings.RegionalMap = TextUtil.smethod_66("Regional.Regional Map Super copy.png", origin.X, origin.Y, 640, 309);
+				TextUtil.Settings.RegionalMap = TextUtil.CropResourceImage("Regional.Regional Map Super copy.png", origin.X, origin.Y, 640, 309);
 			}
 			this.ShowMaps();
 		}
@@ -637,7 +637,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 	}
 
 	/// <summary>
-	/// Shows the config now in TextUtil.class26_0 in every editor. Edits of the previous config
+	/// Shows the config now in TextUtil.CurrentConfig in every editor. Edits of the previous config
 	/// that were not validated no longer count.
 	/// </summary>
 	public void ReloadFromProfile()
@@ -673,7 +673,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 	/// </summary>
 	private void LoadProfileOptions()
 	{
-		Slideshow profile = TextUtil.class37_0;
+		Slideshow profile = TextUtil.Profile;
 		while (profile.Selections.Count < this.tbCrawlMessages.Length)
 		{
 			profile.Selections.Add(new string[2]);
@@ -693,7 +693,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 
 	private void SaveProfileOptions()
 	{
-		Slideshow profile = TextUtil.class37_0;
+		Slideshow profile = TextUtil.Profile;
 		for (int i = 0; i < this.tbCrawlMessages.Length; i++)
 		{
 			string text = this.tbCrawlMessages[i].Text;
@@ -736,8 +736,8 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 		this.SaveProfileOptions();
 		if (!this.IsOpeningMapPicker())
 		{
-			TextUtil.SaveConfigList(TextUtil.list_1);
-			TextUtil.SaveProfile(TextUtil.class37_0);
+			TextUtil.SaveConfigList(TextUtil.Configs);
+			TextUtil.SaveProfile(TextUtil.Profile);
 		}
 	}
 
@@ -764,7 +764,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 				using (Bitmap map = new Bitmap(image, Math.Max(1, (int)(image.Width * scale)), Math.Max(1, (int)(image.Height * scale))))
 				{
 					Microsoft.Xna.Framework.Rectangle bounds = new Microsoft.Xna.Framework.Rectangle((int)(origin.X * scale), (int)(origin.Y * scale), (int)(box.Width * scale), (int)(box.Height * scale));
-					return new RegionPickerGame(new MemoryStream(TextUtil.smethod_41(map, ImageFormat.Png)), bounds, scale, scale);
+					return new RegionPickerGame(new MemoryStream(TextUtil.ImageToBytes(map, ImageFormat.Png)), bounds, scale, scale);
 				}
 			}
 		}
@@ -784,7 +784,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 
 	private void btnPlaceCities_Click(object sender, EventArgs e)
 	{
-		MemoryStream stream = new MemoryStream(TextUtil.smethod_41(TextUtil.Settings.RegionalMap, ImageFormat.Png));
+		MemoryStream stream = new MemoryStream(TextUtil.ImageToBytes(TextUtil.Settings.RegionalMap, ImageFormat.Png));
 		this.OpenMapPicker(new RegionPickerGame(stream, TextUtil.Settings.RegionalCities), "Place the regional cities");
 	}
 

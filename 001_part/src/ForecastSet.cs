@@ -87,11 +87,11 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
 
         var set = new ForecastSet();
 
-        foreach (string entry in TextUtil.smethod_45(text, "`"))
+        foreach (string entry in TextUtil.SplitKeepEmpty(text, "`"))
         {
             // The split is limited to two parts, so an '=' inside the value (for example in the
             // title) stays in the value.
-            string[] pair = TextUtil.smethod_46(entry, "=", 2);
+            string[] pair = TextUtil.SplitKeepEmpty(entry, "=", 2);
             string key;
             if ((key = pair[0]) != null)
             {
@@ -180,7 +180,7 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
                             continue;
                     }
 
-                    var values = TextUtil.smethod_44(pair[1], ",", true);
+                    var values = TextUtil.SplitWithEmptyOption(pair[1], ",", true);
                     // When key 8 carries no values, flags stays null. GetFlags later replaces it
                     // with four false entries.
                     if (values.Length > 0)
@@ -210,11 +210,11 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
     {
         var lists = new List<List<double>>();
 
-        foreach (string group in TextUtil.smethod_45(text, ","))
+        foreach (string group in TextUtil.SplitKeepEmpty(text, ","))
         {
             var numbers = new List<double>();
 
-            foreach (string number in TextUtil.smethod_44(group, " ", true))
+            foreach (string number in TextUtil.SplitWithEmptyOption(group, " ", true))
             {
                 // The fixed culture keeps the decimal separator identical between save and load,
                 // whatever the machine's locale.
@@ -235,11 +235,11 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
     {
         var groups = new CloneableList<CloneableList<WeatherProduct>>();
 
-        foreach (string groupText in TextUtil.smethod_45(text, "#"))
+        foreach (string groupText in TextUtil.SplitKeepEmpty(text, "#"))
         {
             var group = new CloneableList<WeatherProduct>();
 
-            foreach (string entry in TextUtil.smethod_44(groupText, "%", true))
+            foreach (string entry in TextUtil.SplitWithEmptyOption(groupText, "%", true))
             {
                 group.Add(WeatherProduct.Deserialize(entry));
             }
@@ -275,7 +275,7 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
             }) + ",";
         }
 
-        return TextUtil.smethod_47(text, 1);
+        return TextUtil.DropLastChars(text, 1);
     }
 
     /// <summary>
@@ -298,7 +298,7 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
             }) + "#";
         }
 
-        return TextUtil.smethod_47(text, 1);
+        return TextUtil.DropLastChars(text, 1);
     }
 
     /// <summary>

@@ -56,7 +56,7 @@ internal sealed class ImageCache
 		SortedList<DateTime, Bitmap> decoded = new SortedList<DateTime, Bitmap>(encoded.Count);
 		// Each call decodes fresh Bitmap objects from the stored PNG bytes, so callers own the
 		// results and must dispose of them.
-		new List<DateTime>(encoded.Keys).ForEach((DateTime time) => decoded.Add(time, new Bitmap(TextUtil.smethod_39(encoded[time]))));
+		new List<DateTime>(encoded.Keys).ForEach((DateTime time) => decoded.Add(time, new Bitmap(TextUtil.ImageFromBytes(encoded[time]))));
 		return decoded;
 	}
 
@@ -73,7 +73,7 @@ internal sealed class ImageCache
 			return null;
 		}
 		Dictionary<string, Bitmap> decoded = new Dictionary<string, Bitmap>(encoded.Count);
-		new List<string>(encoded.Keys).ForEach((string key) => decoded.Add(key, new Bitmap(TextUtil.smethod_39(encoded[key]))));
+		new List<string>(encoded.Keys).ForEach((string key) => decoded.Add(key, new Bitmap(TextUtil.ImageFromBytes(encoded[key]))));
 		return decoded;
 	}
 
@@ -96,7 +96,7 @@ internal sealed class ImageCache
 		SortedList<DateTime, byte[]> encoded = new SortedList<DateTime, byte[]>(bitmaps.Count);
 		// Bitmaps are stored as PNG bytes, which keeps them serializable along with the class. The
 		// caller's Bitmap objects are not kept.
-		new List<DateTime>(bitmaps.Keys).ForEach((DateTime time) => encoded.Add(time, TextUtil.smethod_41(bitmaps[time], ImageFormat.Png)));
+		new List<DateTime>(bitmaps.Keys).ForEach((DateTime time) => encoded.Add(time, TextUtil.ImageToBytes(bitmaps[time], ImageFormat.Png)));
 		this.entries[rectangle].encodedByTime = encoded;
 	}
 
@@ -107,7 +107,7 @@ internal sealed class ImageCache
 			this.AddEntry(rectangle);
 		}
 		Dictionary<string, byte[]> encoded = new Dictionary<string, byte[]>(bitmaps.Count);
-		new List<string>(bitmaps.Keys).ForEach((string key) => encoded.Add(key, TextUtil.smethod_41(bitmaps[key], ImageFormat.Png)));
+		new List<string>(bitmaps.Keys).ForEach((string key) => encoded.Add(key, TextUtil.ImageToBytes(bitmaps[key], ImageFormat.Png)));
 		this.entries[rectangle].encodedByKey = encoded;
 	}
 

@@ -48,9 +48,9 @@ internal sealed class MonthlyPrecipitation : WorkerTask, ICloneable
 			return null;
 		}
 		var result = new MonthlyPrecipitation();
-		foreach (string entry in TextUtil.smethod_45(text, "ℓ"))
+		foreach (string entry in TextUtil.SplitKeepEmpty(text, "ℓ"))
 		{
-			var array = TextUtil.smethod_46(entry, "=", 2);
+			var array = TextUtil.SplitKeepEmpty(entry, "=", 2);
 			string a;
 			if ((a = array[0]) != null)
 			{

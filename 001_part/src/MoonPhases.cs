@@ -41,10 +41,10 @@ internal sealed class MoonPhases : WorkerTask
 	public static MoonPhases Deserialize(string text)
 	{
 		MoonPhases moonPhases = new MoonPhases();
-		string[] parts = TextUtil.smethod_45(text, "&");
+		string[] parts = TextUtil.SplitKeepEmpty(text, "&");
 		for (int i = 0; i < parts.Length; i++)
 		{
-			string[] pair = TextUtil.smethod_46(parts[i], "=", 2);
+			string[] pair = TextUtil.SplitKeepEmpty(parts[i], "=", 2);
 			switch (pair[0])
 			{
 				case "2":
@@ -67,18 +67,18 @@ internal sealed class MoonPhases : WorkerTask
 		Dictionary<MoonPhases.Phase, List<DateTime>> parsed = new Dictionary<MoonPhases.Phase, List<DateTime>>();
 		// Each phase is written as "Name d1,d2". Keys come from the enum names, and a repeated
 		// name makes Add throw.
-		string[] entries = TextUtil.smethod_44(text, "^", true);
+		string[] entries = TextUtil.SplitWithEmptyOption(text, "^", true);
 		for (int i = 0; i < entries.Length; i++)
 		{
-			string[] fields = TextUtil.smethod_44(entries[i], " ", true);
+			string[] fields = TextUtil.SplitWithEmptyOption(entries[i], " ", true);
 			MoonPhases.Phase phase = (MoonPhases.Phase)Enum.Parse(typeof(MoonPhases.Phase), fields[0]);
 			parsed.Add(phase, new List<DateTime>());
 			if (fields.Length > 1)
 			{
-				string[] dates = TextUtil.smethod_45(fields[1], ",");
+				string[] dates = TextUtil.SplitKeepEmpty(fields[1], ",");
 				for (int j = 0; j < dates.Length; j++)
 				{
-					parsed[phase].Add(TextUtil.smethod_43(dates[j]));
+					parsed[phase].Add(TextUtil.ParseRoundTrip(dates[j]));
 				}
 			}
 		}
@@ -94,7 +94,7 @@ internal sealed class MoonPhases : WorkerTask
 			text = text + phase.ToString() + " ";
 			foreach (DateTime date in phaseDates[phase])
 			{
-				text = text + TextUtil.smethod_42(date) + ",";
+				text = text + TextUtil.FormatRoundTrip(date) + ",";
 			}
 			text = text.TrimEnd(new char[] { ',' });
 			text = text + "^";
@@ -131,7 +131,7 @@ internal sealed class MoonPhases : WorkerTask
 					// Valid only while the column order in the regex matches the Phase values 1 to
 					// 4.
 					MoonPhases.Phase phase = (MoonPhases.Phase)i;
-					int month = TextUtil.smethod_69(entry.Groups[1].Value.Trim());
+					int month = TextUtil.GetMonthNumber(entry.Groups[1].Value.Trim());
 					int day = int.Parse(entry.Groups[2].Value, TextUtil.cultureInfo_0);
 					int hour = int.Parse(entry.Groups[3].Value, TextUtil.cultureInfo_0);
 					int minute = int.Parse(entry.Groups[4].Value, TextUtil.cultureInfo_0);

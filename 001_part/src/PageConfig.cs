@@ -89,7 +89,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 	}
 	public static PageConfig Parse(string text)
 	{
-		string[] array = TextUtil.smethod_45(text, LookupTables.smethod_0(1621));
+		string[] array = TextUtil.SplitKeepEmpty(text, LookupTables.smethod_0(1621));
 		bool flag = array.Length >= 17 && array.Length <= 19;
 		PageConfig result;
 		if (!flag)
@@ -101,7 +101,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 		for (int i = 0; i < array2.Length; i++)
 		{
 			string entry = array2[i];
-			string[] array3 = TextUtil.smethod_46(entry, "=", 2);
+			string[] array3 = TextUtil.SplitKeepEmpty(entry, "=", 2);
 			string a = array3[0];
 			bool flag2 = a == null;
 			if (!flag2)
@@ -198,7 +198,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 						continue;
 					case 1:
 					{
-						string[] array4 = TextUtil.smethod_44(array3[1], "‰", true);
+						string[] array4 = TextUtil.SplitWithEmptyOption(array3[1], "‰", true);
 						for (int j = 0; j < array4.Length; j++)
 						{
 							string cityText = array4[j];
@@ -208,7 +208,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 					}
 					case 2:
 					{
-						string[] array5 = TextUtil.smethod_44(array3[1], "‰", true);
+						string[] array5 = TextUtil.SplitWithEmptyOption(array3[1], "‰", true);
 						for (int k = 0; k < array5.Length; k++)
 						{
 							string cityText2 = array5[k];
@@ -218,7 +218,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 					}
 					case 3:
 					{
-						string[] array6 = TextUtil.smethod_44(array3[1], "‰", true);
+						string[] array6 = TextUtil.SplitWithEmptyOption(array3[1], "‰", true);
 						for (int l = 0; l < array6.Length; l++)
 						{
 							string cityText3 = array6[l];
@@ -243,7 +243,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 						continue;
 					case 9:
 					{
-						string[] array7 = TextUtil.smethod_45(array3[1], ",");
+						string[] array7 = TextUtil.SplitKeepEmpty(array3[1], ",");
 						config.RegionalMapOrigin = new Point(int.Parse(array7[0], TextUtil.cultureInfo_0), int.Parse(array7[1], TextUtil.cultureInfo_0));
 						continue;
 					}
@@ -273,7 +273,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 						continue;
 					case 18:
 					{
-						string[] array8 = TextUtil.smethod_45(array3[1], ",");
+						string[] array8 = TextUtil.SplitKeepEmpty(array3[1], ",");
 						config.MapViewport = new Rectangle(int.Parse(array8[0], TextUtil.cultureInfo_0), int.Parse(array8[1], TextUtil.cultureInfo_0), int.Parse(array8[2], TextUtil.cultureInfo_0), int.Parse(array8[3], TextUtil.cultureInfo_0));
 						continue;
 					}
@@ -286,7 +286,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 		bool flag3 = !config.RegionalMapOrigin.IsEmpty;
 		if (flag3)
 		{
-			config.RegionalMap = TextUtil.smethod_66("Regional.Regional Map Super copy.png", config.RegionalMapOrigin.X, config.RegionalMapOrigin.Y, 640, 309);
+			config.RegionalMap = TextUtil.CropResourceImage("Regional.Regional Map Super copy.png", config.RegionalMapOrigin.X, config.RegionalMapOrigin.Y, 640, 309);
 		}
 		result = config;
 		return result;

@@ -300,7 +300,7 @@ internal sealed class SegmentInfoListbox : UserControl
             // screens it adds nothing.
             seconds += IsLocalUpdate(c) ? (this.GetScreenCount() * c.GetDistance()) : c.GetDistance();
         });
-        this.lblDuration.Text = "Total Duration: " + TextUtil.smethod_18(TimeSpan.FromSeconds(seconds));
+        this.lblDuration.Text = "Total Duration: " + TextUtil.FormatDuration(TimeSpan.FromSeconds(seconds));
     }
 
     private void lbRemovedItems_DoubleClick(object sender, EventArgs e)

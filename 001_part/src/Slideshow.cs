@@ -162,7 +162,7 @@ internal sealed class Slideshow
                 @class.Output = @class.Output + str + "⅜";
             }
             // Drops the last character, the trailing "⅜", before closing the entry with "⅝".
-            @class.Output = TextUtil.smethod_47(@class.Output, 1) + "⅝";
+            @class.Output = TextUtil.DropLastChars(@class.Output, 1) + "⅝";
         }
         @class.Output = @class.Output.TrimEnd(new char[]
         {
@@ -220,9 +220,9 @@ internal sealed class Slideshow
     {
         Slideshow.SeasonNameFilter @class = new Slideshow.SeasonNameFilter();
         Slideshow result = new Slideshow(true);
-        foreach (string current in TextUtil.smethod_45(data, "∂∏∆"))
+        foreach (string current in TextUtil.SplitKeepEmpty(data, "∂∏∆"))
         {
-            string[] array = TextUtil.smethod_46(current, "=", 2);
+            string[] array = TextUtil.SplitKeepEmpty(current, "=", 2);
             string text;
             if ((text = array[0]) != null)
             {
@@ -304,7 +304,7 @@ internal sealed class Slideshow
                         case 0:
                             {
                                 result.Sources = new List<ForecastSet>();
-                                foreach (string current2 in TextUtil.smethod_44(array[1], "⅓", true))
+                                foreach (string current2 in TextUtil.SplitWithEmptyOption(array[1], "⅓", true))
                                 {
                                     result.Sources.Add(ForecastSet.Parse(current2));
                                 }
@@ -313,7 +313,7 @@ internal sealed class Slideshow
                         case 1:
                             {
                                 result.Seasons = new List<DateSeries>();
-                                foreach (string current3 in TextUtil.smethod_45(array[1], "⅓"))
+                                foreach (string current3 in TextUtil.SplitKeepEmpty(array[1], "⅓"))
                                 {
                                     result.Seasons.Add(DateSeries.Deserialize(current3));
                                 }
@@ -322,16 +322,16 @@ internal sealed class Slideshow
                         case 2:
                             {
                                 result.schedules = new Dictionary<DateSeries, List<QueueItem>>();
-                                string[] array2 = TextUtil.smethod_44(array[1], "⅔", true);
+                                string[] array2 = TextUtil.SplitWithEmptyOption(array[1], "⅔", true);
                                 int i = 0;
                                 while (i < array2.Length)
                                 {
                                     string text2 = array2[i];
-                                    @class.Names = TextUtil.smethod_45(text2, "⅛");
+                                    @class.Names = TextUtil.SplitKeepEmpty(text2, "⅛");
                                     // The schedule key is the season matched by name; if no season
                                     // matches, the key is null and Dictionary.Add throws.
                                     DateSeries key = result.Seasons.Find(new Predicate<DateSeries>(@class.MatchesName));
-                                    string[] array3 = TextUtil.smethod_44(@class.Names[1], "⅓", true);
+                                    string[] array3 = TextUtil.SplitWithEmptyOption(@class.Names[1], "⅓", true);
                                     List<QueueItem> list = new List<QueueItem>();
                                     string[] array4 = array3;
                                     for (int j = 0; j < array4.Length; j++)
@@ -349,11 +349,11 @@ internal sealed class Slideshow
                         case 3:
                             {
                                 result.PhotoEntries = new List<string[]>();
-                                string[] array5 = TextUtil.smethod_44(array[1], "⅝", true);
+                                string[] array5 = TextUtil.SplitWithEmptyOption(array[1], "⅝", true);
                                 for (int k = 0; k < array5.Length; k++)
                                 {
                                     string text3 = array5[k];
-                                    @class.Names = TextUtil.smethod_45(text3, "⅜");
+                                    @class.Names = TextUtil.SplitKeepEmpty(text3, "⅜");
                                     // Only the first two parts of each entry are kept; an entry
                                     // with fewer than two parts throws.
                                     string[] item = new string[]
@@ -369,7 +369,7 @@ internal sealed class Slideshow
                             {
                                 result.Selections = new List<string[]>();
                                 int num2;
-                                foreach (string current4 in TextUtil.smethod_45(array[1], "⅝"))
+                                foreach (string current4 in TextUtil.SplitKeepEmpty(array[1], "⅝"))
                                 {
                                     // Negative or unparsable indexes become an empty two-slot
                                     // entry so list positions stay aligned; an index past the end
@@ -402,7 +402,7 @@ internal sealed class Slideshow
                             }
                         case 8:
                             {
-                                string[] array6 = TextUtil.smethod_45(array[1], ",");
+                                string[] array6 = TextUtil.SplitKeepEmpty(array[1], ",");
                                 result.WindowPosition = new Point(int.Parse(array6[0], TextUtil.cultureInfo_0), int.Parse(array6[1], TextUtil.cultureInfo_0));
                                 break;
                             }
@@ -433,7 +433,7 @@ internal sealed class Slideshow
                             }
                         case 14:
                             {
-                                string[] array7 = TextUtil.smethod_45(array[1], ",");
+                                string[] array7 = TextUtil.SplitKeepEmpty(array[1], ",");
                                 result.WindowSize = new Point(int.Parse(array7[0], TextUtil.cultureInfo_0), int.Parse(array7[1], TextUtil.cultureInfo_0));
                                 break;
                             }

@@ -37,12 +37,12 @@ internal static class Startup {
 	internal static void RunApplication(string[] args) {
 		dependencyHashes = new List<KeyValuePair<string, string>>();
 		dependencyHashes.Add(new KeyValuePair<string, string>("WS4000.dll", "B394E66D6C15C4FC1B3E5A85B076C621"));
-		TextUtil.smethod_1(false);
+		TextUtil.SetIsSimulator(false);
 		try {
-			if (!TextUtil.smethod_15()) {
+			if (!TextUtil.CheckSingleInstance()) {
 				return;
 			}
-			using (TextUtil.smethod_16()) {
+			using (TextUtil.GetInstanceMutex()) {
 				Application.EnableVisualStyles();
 				Application.SetCompatibleTextRenderingDefault(false);
 				if (!Debugger.IsAttached) {
@@ -50,7 +50,7 @@ internal static class Startup {
 				}
 				Application.ThreadException += new ThreadExceptionEventHandler(Startup.OnThreadException);
 				AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(Startup.OnUnhandledException);
-				if (!TextUtil.smethod_13()) {
+				if (!TextUtil.CheckXnaFramework()) {
 					return;
 				}
 				string fileDescription = string.Empty;
@@ -60,24 +60,24 @@ internal static class Startup {
 				// list is checked first, so a null list means that is the one that failed.
 				while (!loaded) {
 					try {
-						if (TextUtil.list_1 == null) {
-							TextUtil.list_1 = TextUtil.smethod_55();
+						if (TextUtil.Configs == null) {
+							TextUtil.Configs = TextUtil.LoadConfigList();
 						}
-						if (TextUtil.class37_0 == null) {
-							TextUtil.class37_0 = TextUtil.smethod_74();
+						if (TextUtil.Profile == null) {
+							TextUtil.Profile = TextUtil.LoadProfile();
 						}
 						loaded = true;
 					} catch (FileNotFoundException) {
-						fileDescription = ((configMissing = TextUtil.list_1 == null) ? "configuration file (main.cfglist). " : "profile file (profile.dat). ");
+						fileDescription = ((configMissing = TextUtil.Configs == null) ? "configuration file (main.cfglist). " : "profile file (profile.dat). ");
 						MessageBox.Show("Unable to find a " + fileDescription + "If you haven't run the configuration utility before, this is normal. An empty one will now be created.", "Config/profile information not found", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 						if (configMissing) {
 							CreateDefaultConfigList();
 						}
 						else {
-							TextUtil.class37_0 = new Slideshow();
+							TextUtil.Profile = new Slideshow();
 						}
 					} catch (Exception exception) {
-						fileDescription = ((configMissing = TextUtil.list_1 == null) ? "config file" : "profile file");
+						fileDescription = ((configMissing = TextUtil.Configs == null) ? "config file" : "profile file");
 						if (MessageBox.Show("Failure reading " + fileDescription + ".\n\n" + exception.Message + "\n\nThe configuration utility cannot be run without a readable configuration and profile in memory. Would you like to create a new " + fileDescription + "?", "Fatal error reading config/profile", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No) {
 							return;
 						}
@@ -85,20 +85,20 @@ internal static class Startup {
 							CreateDefaultConfigList();
 						}
 						else {
-							TextUtil.class37_0 = new Slideshow();
+							TextUtil.Profile = new Slideshow();
 						}
 					}
 				}
 				// Requires a page with IsDefault set; if none is found, Find returns null and the
 				// next line throws.
-				TextUtil.class26_0 = TextUtil.list_1.Find(new Predicate<PageConfig>(Startup.IsDefaultPage));
-				RadarLayer.SetBounds(TextUtil.class26_0.MapViewport);
-				TextUtil.class26_0.NormalizeTravelCities();
+				TextUtil.CurrentConfig = TextUtil.Configs.Find(new Predicate<PageConfig>(Startup.IsDefaultPage));
+				RadarLayer.SetBounds(TextUtil.CurrentConfig.MapViewport);
+				TextUtil.CurrentConfig.NormalizeTravelCities();
 				EmbeddedTextureLoader.SetAssembly(Assembly.GetExecutingAssembly());
 				EmbeddedTextureLoader.SetResourceName("v3Config.Resources.Sun.png");
-				TextUtil.class37_0.EnsureDefaults();
+				TextUtil.Profile.EnsureDefaults();
 				ConfigWindow configWindow = new ConfigWindow();
-				if (TextUtil.smethod_12() < 800) {
+				if (TextUtil.GetScreenHeight() < 800) {
 					if (MessageBox.Show("Your display resolution is set to an abnormally low value. This program is unable to fit on the screen at this low a resolution. It is STRONGLY ADVISABLE that you increase your resolution to at least " + 800.ToString() + " pixels in height before using this program.\n\nIf you are SURE THAT YOU KNOW WHAT YOU'RE DOING, you can attempt to run this program anyway, however it may not be completely usable because of inaccessible controls off the edge of your screen. Do you want to run this program anyway?", "Resolution too low", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No) {
 						return;
 					}
@@ -117,7 +117,7 @@ internal static class Startup {
 						} catch (Exception renderException) {
 							// Only exceptions recognized as graphics failures are reported here;
 							// anything else is rethrown to the outer handler.
-							if (!TextUtil.smethod_17(renderException.ToString())) {
+							if (!TextUtil.IsGraphicsFailure(renderException.ToString())) {
 								throw;
 							}
 							MessageBox.Show("There was a fatal error encountered with your graphics card while attempting to render to the screen. If the problem persists, your video card might not support running this application.", "Graphics device rendering failure", MessageBoxButtons.OK, MessageBoxIcon.Hand);
@@ -131,7 +131,7 @@ internal static class Startup {
 			// Last resort: logs the error and shows the crash window on its own message loop.
 			Bomb bomb = new Bomb();
 			bomb.method_0(fatalException.ToString());
-			TextUtil.smethod_70(fatalException.ToString());
+			TextUtil.WriteCrashLog(fatalException.ToString());
 			Application.Run(bomb);
 		}
 	}
@@ -139,20 +139,20 @@ internal static class Startup {
 	private static void OnUnhandledException(object sender, UnhandledExceptionEventArgs e) {
 		Bomb bomb = new Bomb();
 		bomb.method_0(e.ExceptionObject.ToString());
-		TextUtil.smethod_70(e.ExceptionObject.ToString());
+		TextUtil.WriteCrashLog(e.ExceptionObject.ToString());
 		Application.Run(bomb);
 	}
 
 	private static void OnThreadException(object sender, ThreadExceptionEventArgs e) {
 		Bomb bomb = new Bomb();
 		bomb.method_0(e.Exception.ToString());
-		TextUtil.smethod_70(e.Exception.ToString());
+		TextUtil.WriteCrashLog(e.Exception.ToString());
 		Application.Run(bomb);
 	}
 
 	private static void CreateDefaultConfigList() {
-		TextUtil.list_1 = new List<PageConfig>();
-		TextUtil.list_1.Add(PageConfig.CreateDefault());
+		TextUtil.Configs = new List<PageConfig>();
+		TextUtil.Configs.Add(PageConfig.CreateDefault());
 	}
 
 	private static bool IsDefaultPage(PageConfig page) {

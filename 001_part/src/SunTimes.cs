@@ -120,14 +120,14 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 		SunTimes sunTimes = new SunTimes();
 		// Field 1 holds the base task state, with its own "‗" separator, so it must not contain
 		// "₪".
-		string[] parts = TextUtil.smethod_45(text, "₪");
+		string[] parts = TextUtil.SplitKeepEmpty(text, "₪");
 		if (parts.Length != 11)
 		{
 			throw new FormatException("Invalid string.");
 		}
 		for (int i = 0; i < parts.Length; i++)
 		{
-			string[] pair = TextUtil.smethod_46(parts[i], "=", 2);
+			string[] pair = TextUtil.SplitKeepEmpty(parts[i], "=", 2);
 			string key = pair[0];
 			if (key != null)
 			{
@@ -219,10 +219,10 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 
 	private static void ParseDates(string text, List<DateTime> dates)
 	{
-		string[] values = TextUtil.smethod_44(text, ",", true);
+		string[] values = TextUtil.SplitWithEmptyOption(text, ",", true);
 		for (int i = 0; i < values.Length; i++)
 		{
-			dates.Add(TextUtil.smethod_43(values[i]));
+			dates.Add(TextUtil.ParseRoundTrip(values[i]));
 		}
 	}
 
@@ -238,7 +238,7 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 		string text = string.Empty;
 		foreach (DateTime date in dates)
 		{
-			text = (text + TextUtil.smethod_42(date) + ",");
+			text = (text + TextUtil.FormatRoundTrip(date) + ",");
 		}
 		return text.TrimEnd(new char[] { ',' });
 	}
@@ -288,7 +288,7 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 			{
 				// A zone that this conversion does not support raises NotSupportedException, which
 				// is reported as a location outside the lower 48 states.
-				this.timeZone = TextUtil.smethod_27(match.Groups[1].Value);
+				this.timeZone = TextUtil.ParseTimeZone(match.Groups[1].Value);
 			}
 			catch (NotSupportedException)
 			{

@@ -24,9 +24,9 @@ using Rectangle = System.Drawing.Rectangle;
 /// </summary>
 internal static class TextUtil {
 	// Fields
-	public static List<PageConfig> list_1;
-	public static PageConfig class26_0;
-	public static Slideshow class37_0;
+	public static List<PageConfig> Configs;
+	public static PageConfig CurrentConfig;
+	public static Slideshow Profile;
 	public static CultureInfo cultureInfo_0 = new CultureInfo("en-US");
 	public static Color PrimaryColor = Color.White;
 	public static Color SecondaryColor = new Color(255, 255, 0);
@@ -40,17 +40,17 @@ internal static class TextUtil {
 	private const string ProfileFile = "profile.dat";
 
 	// Properties: other names of the fields above
-	public static PageConfig Settings { get { return class26_0; } }
-	public static Slideshow Config { get { return class37_0; } }
-	public static Slideshow Preferences { get { return class37_0; } }
+	public static PageConfig Settings { get { return CurrentConfig; } }
+	public static Slideshow Config { get { return Profile; } }
+	public static Slideshow Preferences { get { return Profile; } }
 	public static CultureInfo Culture { get { return cultureInfo_0; } }
 
 	// Start-up checks
-	public static void smethod_1(bool simulator) {
+	public static void SetIsSimulator(bool simulator) {
 		isSimulator = simulator;
 	}
 
-	public static bool smethod_13() {
+	public static bool CheckXnaFramework() {
 		// Both programs draw through XNA Framework 4.0.
 		try {
 			Assembly.Load("Microsoft.Xna.Framework");
@@ -61,7 +61,7 @@ internal static class TextUtil {
 		}
 	}
 
-	public static bool smethod_15() {
+	public static bool CheckSingleInstance() {
 		bool createdNew;
 		instanceMutex = new Mutex(true, isSimulator ? "WS4000v3.Simulator" : "WS4000v3.Config", out createdNew);
 		if (!createdNew) {
@@ -70,27 +70,27 @@ internal static class TextUtil {
 		return createdNew;
 	}
 
-	public static IDisposable smethod_16() {
+	public static IDisposable GetInstanceMutex() {
 		return instanceMutex;
 	}
 
-	public static int smethod_12() {
+	public static int GetScreenHeight() {
 		return Screen.PrimaryScreen.Bounds.Height;
 	}
 
-	public static bool smethod_17(string exceptionText) {
+	public static bool IsGraphicsFailure(string exceptionText) {
 		string firstLine = exceptionText.Split('\n')[0];
 		return Array.Exists(GraphicsFailureNames, name => firstLine.Contains(name));
 	}
 
 	// Crash log
-	public static string smethod_25() {
+	public static string GetVersionText() {
 		AssemblyName name = Assembly.GetExecutingAssembly().GetName();
 		return name.Name + " " + name.Version.ToString();
 	}
 
-	public static void smethod_70(string exceptionText) {
-		smethod_52(smethod_25() + "\r\n" + exceptionText, "crash.txt");
+	public static void WriteCrashLog(string exceptionText) {
+		WriteTextFile(GetVersionText() + "\r\n" + exceptionText, "crash.txt");
 		string prefix = "Crash" + DateTime.UtcNow.ToString("yyyyMMdd_HHmmss", cultureInfo_0) + "_";
 		foreach (string file in new string[] { ConfigListFile, ProfileFile }) {
 			if (File.Exists(file)) {
@@ -100,35 +100,35 @@ internal static class TextUtil {
 	}
 
 	// Config and profile files
-	public static List<PageConfig> smethod_55() {
-		return smethod_56(ConfigListFile);
+	public static List<PageConfig> LoadConfigList() {
+		return ReadConfigList(ConfigListFile);
 	}
 
-	public static List<PageConfig> smethod_56(string path) {
+	public static List<PageConfig> ReadConfigList(string path) {
 		List<PageConfig> configs = new List<PageConfig>();
-		foreach (string line in smethod_6(path).Split(new string[] { ConfigSeparator }, StringSplitOptions.RemoveEmptyEntries)) {
+		foreach (string line in ReadTextFile(path).Split(new string[] { ConfigSeparator }, StringSplitOptions.RemoveEmptyEntries)) {
 			configs.Add(PageConfig.Parse(line));
 		}
 		return configs;
 	}
 
-	public static Slideshow smethod_74() {
-		return Slideshow.Deserialize(smethod_6(ProfileFile));
+	public static Slideshow LoadProfile() {
+		return Slideshow.Deserialize(ReadTextFile(ProfileFile));
 	}
 
 	public static void SaveConfigList(List<PageConfig> configs) {
-		smethod_52(string.Join(ConfigSeparator, configs.ConvertAll(config => config.Serialize()).ToArray()), ConfigListFile);
+		WriteTextFile(string.Join(ConfigSeparator, configs.ConvertAll(config => config.Serialize()).ToArray()), ConfigListFile);
 	}
 
 	public static void SaveProfile(Slideshow profile) {
-		smethod_52(profile.Serialize(), ProfileFile);
+		WriteTextFile(profile.Serialize(), ProfileFile);
 	}
 
-	public static string smethod_6(string path) {
+	public static string ReadTextFile(string path) {
 		return File.ReadAllText(path, Encoding.UTF8);
 	}
 
-	public static void smethod_52(string content, string path) {
+	public static void WriteTextFile(string content, string path) {
 		File.WriteAllText(path, content, new UTF8Encoding(false));
 	}
 
@@ -141,7 +141,7 @@ internal static class TextUtil {
 		return text;
 	}
 
-	public static T smethod_48<T>(string path) {
+	public static T DeserializeFile<T>(string path) {
 		using (FileStream stream = File.OpenRead(path)) {
 			return (T)new BinaryFormatter().Deserialize(stream);
 		}
@@ -152,48 +152,48 @@ internal static class TextUtil {
 	}
 
 	// Splitting
-	public static string[] smethod_45(string s, string separator) {
+	public static string[] SplitKeepEmpty(string s, string separator) {
 		return s.Split(new string[] { separator }, StringSplitOptions.None);
 	}
 
-	public static string[] smethod_46(string s, string separator, int max) {
+	public static string[] SplitKeepEmpty(string s, string separator, int max) {
 		return s.Split(new string[] { separator }, max, StringSplitOptions.None);
 	}
 
-	public static string[] smethod_44(string s, string separator, bool removeEmpty) {
+	public static string[] SplitWithEmptyOption(string s, string separator, bool removeEmpty) {
 		return s.Split(new string[] { separator }, removeEmpty ? StringSplitOptions.RemoveEmptyEntries : StringSplitOptions.None);
 	}
 
-	public static string smethod_47(string s, int count) {
+	public static string DropLastChars(string s, int count) {
 		return s.Substring(0, s.Length - count);
 	}
 
-	public static string[] Split(string s, string separator) { return smethod_45(s, separator); }
-	public static string[] SplitAll(string s, string separator) { return smethod_45(s, separator); }
-	public static string[] SplitBy(string s, string separator) { return smethod_45(s, separator); }
-	public static string[] Split(string s, string separator, int max) { return smethod_46(s, separator, max); }
-	public static string[] SplitLimit(string s, string separator, int max) { return smethod_46(s, separator, max); }
-	public static string[] SplitLimited(string s, string separator, int max) { return smethod_46(s, separator, max); }
-	public static string[] SplitByLimited(string s, string separator, int max) { return smethod_46(s, separator, max); }
-	public static string[] SplitList(string s, string separator, bool removeEmpty) { return smethod_44(s, separator, removeEmpty); }
+	public static string[] Split(string s, string separator) { return SplitKeepEmpty(s, separator); }
+	public static string[] SplitAll(string s, string separator) { return SplitKeepEmpty(s, separator); }
+	public static string[] SplitBy(string s, string separator) { return SplitKeepEmpty(s, separator); }
+	public static string[] Split(string s, string separator, int max) { return SplitKeepEmpty(s, separator, max); }
+	public static string[] SplitLimit(string s, string separator, int max) { return SplitKeepEmpty(s, separator, max); }
+	public static string[] SplitLimited(string s, string separator, int max) { return SplitKeepEmpty(s, separator, max); }
+	public static string[] SplitByLimited(string s, string separator, int max) { return SplitKeepEmpty(s, separator, max); }
+	public static string[] SplitList(string s, string separator, bool removeEmpty) { return SplitWithEmptyOption(s, separator, removeEmpty); }
 
 	// Dates and times
-	public static DateTime smethod_0() {
+	public static DateTime GetUtcNow() {
 		return DateTime.UtcNow;
 	}
 
-	public static string smethod_42(DateTime date) {
+	public static string FormatRoundTrip(DateTime date) {
 		return date.ToString("o", cultureInfo_0);
 	}
 
-	public static DateTime smethod_43(string text) {
+	public static DateTime ParseRoundTrip(string text) {
 		return DateTime.Parse(text, cultureInfo_0, DateTimeStyles.RoundtripKind);
 	}
 
-	public static string FormatDate(DateTime date) { return smethod_42(date); }
-	public static DateTime ParseDate(string text) { return smethod_43(text); }
+	public static string FormatDate(DateTime date) { return FormatRoundTrip(date); }
+	public static DateTime ParseDate(string text) { return ParseRoundTrip(text); }
 
-	public static bool smethod_73(string s, string format, IFormatProvider provider, DateTimeStyles styles, out DateTime result, string context) {
+	public static bool TryParseExactLogged(string s, string format, IFormatProvider provider, DateTimeStyles styles, out DateTime result, string context) {
 		if (DateTime.TryParseExact(s, format, provider, styles, out result)) {
 			return true;
 		}
@@ -201,7 +201,7 @@ internal static class TextUtil {
 		return false;
 	}
 
-	public static int smethod_69(string month) {
+	public static int GetMonthNumber(string month) {
 		int index = Array.IndexOf(MonthNames, month.ToUpperInvariant());
 		if (index < 0) {
 			throw new FormatException("Unknown month: " + month);
@@ -209,7 +209,7 @@ internal static class TextUtil {
 		return index + 1;
 	}
 
-	public static SunTimes.TimeZone smethod_27(string zoneName) {
+	public static SunTimes.TimeZone ParseTimeZone(string zoneName) {
 		string[] words = zoneName.Split(' ');
 		switch (words[0] == "US" && words.Length > 1 ? words[1] : words[0]) {
 			case "Atlantic":
@@ -231,7 +231,7 @@ internal static class TextUtil {
 		}
 	}
 
-	public static string smethod_18(TimeSpan duration) {
+	public static string FormatDuration(TimeSpan duration) {
 		return ((int)duration.TotalHours).ToString(cultureInfo_0) + ":" + duration.Minutes.ToString("00", cultureInfo_0) + ":" + duration.Seconds.ToString("00", cultureInfo_0);
 	}
 
@@ -267,21 +267,21 @@ internal static class TextUtil {
 	}
 
 	// Images
-	public static Image smethod_39(byte[] bytes) {
+	public static Image ImageFromBytes(byte[] bytes) {
 		// Image wants its stream kept open for as long as it lives.
 		return Image.FromStream(new MemoryStream(bytes));
 	}
 
-	public static Image GetImageFromByteArray(byte[] bytes) { return smethod_39(bytes); }
+	public static Image GetImageFromByteArray(byte[] bytes) { return ImageFromBytes(bytes); }
 
-	public static byte[] smethod_41(Image image, ImageFormat format) {
+	public static byte[] ImageToBytes(Image image, ImageFormat format) {
 		using (MemoryStream stream = new MemoryStream()) {
 			image.Save(stream, format);
 			return stream.ToArray();
 		}
 	}
 
-	public static Bitmap smethod_65(Image image, Rectangle area) {
+	public static Bitmap CropImage(Image image, Rectangle area) {
 		Bitmap bitmap = new Bitmap(area.Width, area.Height, PixelFormat.Format32bppArgb);
 		using (Graphics graphics = Graphics.FromImage(bitmap)) {
 			graphics.DrawImage(image, new Rectangle(0, 0, area.Width, area.Height), area, GraphicsUnit.Pixel);
@@ -289,19 +289,19 @@ internal static class TextUtil {
 		return bitmap;
 	}
 
-	public static Bitmap smethod_66(string resourceName, int x, int y, int width, int height) {
+	public static Bitmap CropResourceImage(string resourceName, int x, int y, int width, int height) {
 		Assembly assembly = Assembly.GetExecutingAssembly();
 		using (Stream stream = assembly.GetManifestResourceStream(assembly.GetName().Name + ".Resources." + resourceName)) {
 			if (stream == null) {
 				throw new ArgumentException("The specified image, '" + resourceName + "' does not exist within the executing assembly");
 			}
 			using (Image image = Image.FromStream(stream)) {
-				return smethod_65(image, new Rectangle(x, y, width, height));
+				return CropImage(image, new Rectangle(x, y, width, height));
 			}
 		}
 	}
 
-	public static Bitmap GenerateBitmapFromResource(string resourceName, int x, int y, int width, int height) { return smethod_66(resourceName, x, y, width, height); }
+	public static Bitmap GenerateBitmapFromResource(string resourceName, int x, int y, int width, int height) { return CropResourceImage(resourceName, x, y, width, height); }
 
 	// Text and numbers
 	public static string CleanText(string html) {

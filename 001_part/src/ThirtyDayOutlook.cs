@@ -32,14 +32,14 @@ internal sealed class ThirtyDayOutlook : WorkerTask {
 			return null;
 		}
 		ThirtyDayOutlook outlook = new ThirtyDayOutlook();
-		foreach (string entry in TextUtil.smethod_45(data, "Ω")) {
-			string[] parts = TextUtil.smethod_46(entry, "=", 2);
+		foreach (string entry in TextUtil.SplitKeepEmpty(data, "Ω")) {
+			string[] parts = TextUtil.SplitKeepEmpty(entry, "=", 2);
 			switch (parts[0]) {
 				case "1":
 					outlook.ParseString(parts[1], "‗");
 					break;
 				case "2":
-					string[] values = TextUtil.smethod_45(parts[1], ",");
+					string[] values = TextUtil.SplitKeepEmpty(parts[1], ",");
 					outlook.sampleArea = new Rectangle(int.Parse(values[0], TextUtil.cultureInfo_0), int.Parse(values[1], TextUtil.cultureInfo_0), int.Parse(values[2], TextUtil.cultureInfo_0), int.Parse(values[3], TextUtil.cultureInfo_0));
 					break;
 				case "3":
@@ -118,8 +118,8 @@ internal sealed class ThirtyDayOutlook : WorkerTask {
 						if (this.Advance()) {
 							Image temperatureImage = temperatureFetcher.ToImage();
 							Image precipitationImage = precipitationFetcher.ToImage();
-							this.temperatureOutlook = this.ScoreOutlook(TextUtil.smethod_65(temperatureImage, this.sampleArea), temperatureColors);
-							this.precipitationOutlook = this.ScoreOutlook(TextUtil.smethod_65(precipitationImage, this.sampleArea), precipitationColors);
+							this.temperatureOutlook = this.ScoreOutlook(TextUtil.CropImage(temperatureImage, this.sampleArea), temperatureColors);
+							this.precipitationOutlook = this.ScoreOutlook(TextUtil.CropImage(precipitationImage, this.sampleArea), precipitationColors);
 							// If that month hasn't started yet, the label spans the middle of the
 							// previous month to the middle of this one, for example "MID-JAN TO
 							// MID-FEB". Otherwise it is the full month name.

@@ -49,7 +49,7 @@ internal sealed class Warning : IComparable<Warning> {
         // Fields are numbered "n=value" pairs separated by "™". Field 9 is a comma list of area
         // IDs, and Deserialize reads the same layout.
         lambda.Text = "1=" + this.key + "™2=" + this.bodyText + "™3=" + this.isZoneCoded + "™4=" + this.isValid +
-                   "™5=" + this.isSevere + "™6=" + this.priority.ToString(TextUtil.cultureInfo_0) + "™7=" + TextUtil.smethod_42(this.issued) + "™8=" + TextUtil.smethod_42(this.expires) + "™9=";
+                   "™5=" + this.isSevere + "™6=" + this.priority.ToString(TextUtil.cultureInfo_0) + "™7=" + TextUtil.FormatRoundTrip(this.issued) + "™8=" + TextUtil.FormatRoundTrip(this.expires) + "™9=";
 
         this.areaIds.ForEach(lambda.AppendId);
 
@@ -65,10 +65,10 @@ internal sealed class Warning : IComparable<Warning> {
         }
 
         var warning = new Warning();
-        var entries = TextUtil.smethod_45(data, "™");
+        var entries = TextUtil.SplitKeepEmpty(data, "™");
         foreach (var entry in entries) {
             // Splitting into at most 2 parts keeps any "=" inside the body text.
-            var pair = TextUtil.smethod_46(entry, "=", 2);
+            var pair = TextUtil.SplitKeepEmpty(entry, "=", 2);
             // Unknown field numbers are ignored. A missing field keeps the type's default, and a
             // missing field 9 leaves areaIds null.
             switch (pair[0]) {
@@ -91,13 +91,13 @@ internal sealed class Warning : IComparable<Warning> {
                     warning.priority = ulong.Parse(pair[1], TextUtil.cultureInfo_0);
                     break;
                 case "7":
-                    warning.issued = TextUtil.smethod_43(pair[1]);
+                    warning.issued = TextUtil.ParseRoundTrip(pair[1]);
                     break;
                 case "8":
-                    warning.expires = TextUtil.smethod_43(pair[1]);
+                    warning.expires = TextUtil.ParseRoundTrip(pair[1]);
                     break;
                 case "9": {
-                    var ids = TextUtil.smethod_45(pair[1], ",");
+                    var ids = TextUtil.SplitKeepEmpty(pair[1], ",");
                     warning.areaIds = new List<int>();
                     var id = -1;
                     foreach (var idText in ids) {
@@ -124,7 +124,7 @@ internal sealed class Warning : IComparable<Warning> {
         // county ID.
         var areaId = isZoneCoded ? currentZoneId : currentCountyId;
         // In test mode expiry is ignored, so old sample bulletins still count as active.
-        return isValid && areaIds.Contains(areaId) && (testMode || (expires > TextUtil.smethod_0()));
+        return isValid && areaIds.Contains(areaId) && (testMode || (expires > TextUtil.GetUtcNow()));
     }
 
     public static void EnableTestMode(int zoneId, int countyId, string region, string districtCode) {
@@ -257,7 +257,7 @@ internal sealed class Warning : IComparable<Warning> {
             return;
         }
 
-        var now = TextUtil.smethod_0();
+        var now = TextUtil.GetUtcNow();
         var issueTime = header.Groups[1].Value;
         var productType = header.Groups[2].Value;
         // Unknown product types leave the warning invalid, so it is dropped as inactive.
@@ -276,14 +276,14 @@ internal sealed class Warning : IComparable<Warning> {
             // parse, so the previous month is tried instead. On a second failure the bulletin
             // stays invalid.
             now = now.AddMonths(-1);
-            if (!TextUtil.smethod_73(now.Year.ToString(TextUtil.cultureInfo_0) +
+            if (!TextUtil.TryParseExactLogged(now.Year.ToString(TextUtil.cultureInfo_0) +
                                 now.Month.ToString(TextUtil.cultureInfo_0).PadLeft(2, '0') +
                                 issueTime.Substring(0, 2) + issueTime.Substring(2, 4), "yyyyMMddHHmm", TextUtil.cultureInfo_0, parseStyles, out issued, "Warning WFOST: "+ currentDistrictCode + currentRegion + " Header: " + segmentRegex.Match(bulletin).Value)) return;
         }
 
         // An issue time can never be in the future. A day later than today means the bulletin came
         // from an earlier month.
-        while (issued > TextUtil.smethod_0()) {
+        while (issued > TextUtil.GetUtcNow()) {
             issued = issued.AddMonths(-1);
         }
 
@@ -309,7 +309,7 @@ internal sealed class Warning : IComparable<Warning> {
             // Expiry falls on or after issue, so when the day does not fit this month, the next
             // month is tried.
             now = now.AddMonths(1);
-            if (!TextUtil.smethod_73(now.Year.ToString(TextUtil.cultureInfo_0) +
+            if (!TextUtil.TryParseExactLogged(now.Year.ToString(TextUtil.cultureInfo_0) +
                                 now.Month.ToString(TextUtil.cultureInfo_0).PadLeft(2, '0') +
                                 expireTime.Substring(0, 2) + expireTime.Substring(2, 4), "yyyyMMddHHmm", TextUtil.cultureInfo_0, parseStyles, out expires, "Warning WFOST: " + currentDistrictCode + currentRegion + " Header: " + segmentRegex.Match(bulletin).Value)) return;
         }
@@ -418,10 +418,10 @@ internal sealed class Warning : IComparable<Warning> {
             List<DatedEntry> list = new List<DatedEntry>();
             foreach (Match match in fileNameRegex.Matches(fetcher.GetResponseText())) {
                 DateTime timestamp;
-                if (!TextUtil.smethod_73(match.Groups[1].Value + match.Groups[2].Value + match.Groups[3].Value + match.Groups[4].Value + "00", "yyMMddHHmm", TextUtil.cultureInfo_0, parseStyles, out timestamp, "URL: "+url+". URL list element: "+match.Value)) continue;
+                if (!TextUtil.TryParseExactLogged(match.Groups[1].Value + match.Groups[2].Value + match.Groups[3].Value + match.Groups[4].Value + "00", "yyMMddHHmm", TextUtil.cultureInfo_0, parseStyles, out timestamp, "URL: "+url+". URL list element: "+match.Value)) continue;
                 DatedEntry entry = new DatedEntry(timestamp, match.Value);
                 // Only files stamped within the last 8 hours are fetched.
-                if (TextUtil.smethod_0().Subtract(entry.Timestamp).TotalHours < 8.0) {
+                if (TextUtil.GetUtcNow().Subtract(entry.Timestamp).TotalHours < 8.0) {
                     list.Add(entry);
                 }
             }

@@ -48,8 +48,8 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		});
 		string text = buffer.Text;
 		buffer.Text = text + "₫4=" + region + "₫5=" + zoneNumber + "₫6=" + rawText + "₫7=" + isUnparsed.ToString();
-		buffer.Text = buffer.Text + "₫8=" + TextUtil.smethod_42(issuedLocal);
-		buffer.Text = buffer.Text + "₫9=" + TextUtil.smethod_42(issuedUtc);
+		buffer.Text = buffer.Text + "₫8=" + TextUtil.FormatRoundTrip(issuedLocal);
+		buffer.Text = buffer.Text + "₫9=" + TextUtil.FormatRoundTrip(issuedUtc);
 		return buffer.Text;
 	}
 
@@ -61,7 +61,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 			return null;
 		}
 		ZoneForecast forecast = new ZoneForecast();
-		string[] parts = TextUtil.smethod_45(data, "₫");
+		string[] parts = TextUtil.SplitKeepEmpty(data, "₫");
 		// Seven parts are accepted, and in that case both issue times keep their default values.
 		if (parts.Length != 7 && parts.Length != 9)
 		{
@@ -69,20 +69,20 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		}
 		foreach (string part in parts)
 		{
-			string[] pair = TextUtil.smethod_46(part, "=", 2);
+			string[] pair = TextUtil.SplitKeepEmpty(part, "=", 2);
 			switch (pair[0])
 			{
 			case "1":
 				forecast.ParseString(pair[1], "‗");
 				break;
 			case "2":
-				foreach (string item in TextUtil.smethod_44(pair[1], "‼", true))
+				foreach (string item in TextUtil.SplitWithEmptyOption(pair[1], "‼", true))
 				{
 					forecast.descriptions.Add(item);
 				}
 				break;
 			case "3":
-				foreach (string item in TextUtil.smethod_44(pair[1], "‼", true))
+				foreach (string item in TextUtil.SplitWithEmptyOption(pair[1], "‼", true))
 				{
 					forecast.headers.Add(item);
 				}
@@ -100,10 +100,10 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 				forecast.isUnparsed = bool.Parse(pair[1]);
 				break;
 			case "8":
-				forecast.issuedLocal = TextUtil.smethod_43(pair[1]);
+				forecast.issuedLocal = TextUtil.ParseRoundTrip(pair[1]);
 				break;
 			case "9":
-				forecast.issuedUtc = TextUtil.smethod_43(pair[1]);
+				forecast.issuedUtc = TextUtil.ParseRoundTrip(pair[1]);
 				break;
 			}
 		}
@@ -230,7 +230,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		// The shift is the machine's UTC offset minus the zone's offset. For example, a machine at
 		// -6 and an EDT issue (-4) give -2, so 3 PM EDT becomes 1 PM local.
 		int hourShift = TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).Hours - zoneOffset;
-		int month = TextUtil.smethod_69(match.Groups[6].Value);
+		int month = TextUtil.GetMonthNumber(match.Groups[6].Value);
 		int day = int.Parse(match.Groups[7].Value, TextUtil.cultureInfo_0);
 		int year = int.Parse(match.Groups[8].Value, TextUtil.cultureInfo_0);
 		issuedLocal = new DateTime(year, month, day, hour, minute, 0);
@@ -238,9 +238,9 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		// machine's clock and then converted to UTC.
 		issuedUtc = issuedLocal.AddHours(hourShift).ToUniversalTime();
 		// The code returns here, before reading the expiry or the periods, when the computed
-		// minute difference between the issue time and the TextUtil.smethod_0 time is above 30. In
+		// minute difference between the issue time and the TextUtil.GetUtcNow time is above 30. In
 		// that case isUnparsed stays true.
-		if (issuedUtc.Subtract(TextUtil.smethod_0()).TotalMinutes > 30)
+		if (issuedUtc.Subtract(TextUtil.GetUtcNow()).TotalMinutes > 30)
 		{
 			return;
 		}

@@ -27,7 +27,7 @@ public class ConfigFilesTests
             new BinaryFormatter().Serialize(stream, old);
         }
 
-        PageConfig config = PageConfig.FromConfig(TextUtil.smethod_48<ConfigData>(path));
+        PageConfig config = PageConfig.FromConfig(TextUtil.DeserializeFile<ConfigData>(path));
 
         Assert.Equal("Metro Forecast", config.Title);
         Assert.Equal("KALB", config.CurrentCity.GetStationId());

@@ -24,10 +24,10 @@ public class ConfigWindowTests : IDisposable
         Directory.CreateDirectory(folder);
         Directory.SetCurrentDirectory(folder);
         // What Startup loads on a first run.
-        TextUtil.list_1 = new List<PageConfig> { PageConfig.CreateDefault() };
-        TextUtil.class26_0 = TextUtil.list_1[0];
-        TextUtil.class37_0 = new Slideshow();
-        TextUtil.class37_0.EnsureDefaults();
+        TextUtil.Configs = new List<PageConfig> { PageConfig.CreateDefault() };
+        TextUtil.CurrentConfig = TextUtil.Configs[0];
+        TextUtil.Profile = new Slideshow();
+        TextUtil.Profile.EnsureDefaults();
         RadarLayer.SetBounds(Rectangle.Empty);
     }
 
@@ -89,7 +89,7 @@ public class ConfigWindowTests : IDisposable
     [Fact]
     public void EditsMadeInTheWindowAreSavedOnCloseForTheSimulator()
     {
-        TextUtil.list_1.Add(new PageConfig { Name = "Other" });
+        TextUtil.Configs.Add(new PageConfig { Name = "Other" });
         using (ConfigWindow window = new ConfigWindow())
         {
             window.Show();
@@ -122,7 +122,7 @@ public class ConfigWindowTests : IDisposable
         Assert.EndsWith("№3=ny№4=052", page.Overlay.Serialize());
         Assert.Equal(5, profile.RefreshMinutes);
         Assert.Equal("Welcome to the Capital Region", profile.CrawlMessages[1][1]);
-        Assert.Equal(10, TextUtil.smethod_74().Selections.Count);
+        Assert.Equal(10, TextUtil.LoadProfile().Selections.Count);
     }
 
     [Fact]
@@ -130,12 +130,12 @@ public class ConfigWindowTests : IDisposable
     {
         PageConfig other = new PageConfig { Name = "Other" };
         other.AlmanacCity.SetDistrictCode("BOX");
-        TextUtil.list_1.Add(other);
+        TextUtil.Configs.Add(other);
         using (ConfigWindow window = new ConfigWindow())
         {
             window.Show();
             window.Reload();
-            TextUtil.class26_0 = other;
+            TextUtil.CurrentConfig = other;
             window.ReloadFromProfile();
 
             Assert.Equal("BOX", Find(window, "tbOffice").Text);

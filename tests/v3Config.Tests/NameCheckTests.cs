@@ -7,11 +7,11 @@ public class NameCheckTests
     [Fact]
     public void ConfigNamesMustBeNewAndStartWithALetter()
     {
-        TextUtil.list_1 = new List<PageConfig> { PageConfig.CreateDefault() };
-        TextUtil.class26_0 = TextUtil.list_1[0];
+        TextUtil.Configs = new List<PageConfig> { PageConfig.CreateDefault() };
+        TextUtil.CurrentConfig = TextUtil.Configs[0];
         using (var manager = new ConfigManagerControl())
         {
-            manager.SetConfigList(TextUtil.list_1);
+            manager.SetConfigList(TextUtil.Configs);
 
             Assert.False(manager.IsValidName(string.Empty));
             Assert.False(manager.IsValidName("Default"));
@@ -23,13 +23,13 @@ public class NameCheckTests
     [Fact]
     public void NameDialogEnablesOkOnlyForNamesItsCheckerAccepts()
     {
-        TextUtil.class37_0 = new Slideshow();
+        TextUtil.Profile = new Slideshow();
         using (var playlist = new PlaylistControl())
         using (var seasons = new SeasonControl())
         using (var dialog = new InputForm("New Season", "Type the name of the new season.", seasons))
         {
             seasons.SetPlaylistControl(playlist);
-            seasons.SetSeasons(TextUtil.class37_0.Seasons);
+            seasons.SetSeasons(TextUtil.Profile.Seasons);
             var input = (TextBox)dialog.Controls.Find("tbInput", true)[0];
             var ok = (Button)dialog.Controls.Find("btnOK", true)[0];
 
