@@ -33,8 +33,6 @@ internal sealed class Bomb : Form
 		details += exceptionText;
 	}
 
-	public void method_0(string exceptionText) { AppendDetails(exceptionText); }
-
 	private void button1_Click(object sender, EventArgs e)
 	{
 		// Passing true keeps the text on the clipboard after the simulator exits.

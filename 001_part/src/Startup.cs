@@ -130,7 +130,7 @@ internal static class Startup {
 		} catch (Exception fatalException) {
 			// Last resort: logs the error and shows the crash window on its own message loop.
 			Bomb bomb = new Bomb();
-			bomb.method_0(fatalException.ToString());
+			bomb.AppendDetails(fatalException.ToString());
 			TextUtil.WriteCrashLog(fatalException.ToString());
 			Application.Run(bomb);
 		}
@@ -138,14 +138,14 @@ internal static class Startup {
 
 	private static void OnUnhandledException(object sender, UnhandledExceptionEventArgs e) {
 		Bomb bomb = new Bomb();
-		bomb.method_0(e.ExceptionObject.ToString());
+		bomb.AppendDetails(e.ExceptionObject.ToString());
 		TextUtil.WriteCrashLog(e.ExceptionObject.ToString());
 		Application.Run(bomb);
 	}
 
 	private static void OnThreadException(object sender, ThreadExceptionEventArgs e) {
 		Bomb bomb = new Bomb();
-		bomb.method_0(e.Exception.ToString());
+		bomb.AppendDetails(e.Exception.ToString());
 		TextUtil.WriteCrashLog(e.Exception.ToString());
 		Application.Run(bomb);
 	}
