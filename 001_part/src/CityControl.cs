@@ -273,17 +273,4 @@ internal class CityControl : UserControl
 			changeListener.Reload();
 		}
 	}
-
-	// Names of the members above as their callers use them.
-	protected static Regex regex_0 { get { return CityNamePattern; } }
-	protected static Regex regex_3 { get { return StatePattern; } }
-	protected static Regex regex_4 { get { return ThreeDigitPattern; } }
-	protected Dictionary<string, Regex> dictionary_0 { get { return Validators; } }
-	protected LocationInfo class25_0 { get { return CurrentCity; } }
-	public void method_2(ControlChangedHandler handler) { AddSaved(handler); }
-	protected void method_4(object sender, EventArgs e) { OnInputChanged(sender, e); }
-	public LocationInfo method_10() { return GetCity(); }
-	public void method_11(LocationInfo city) { SetCity(city); }
-	public IListSource method_12() { return GetChangeListener(); }
-	public void method_13(IListSource listener) { SetChangeListener(listener); }
 }

@@ -353,12 +353,4 @@ internal class CityListbox : UserControl
 		Size = new System.Drawing.Size(224, 165);
 		ResumeLayout(false);
 	}
-
-	// Names of the members above as their callers use them.
-	public void method_0(ItemSelectedHandler handler) { AddCitySelected(handler); }
-	public void method_4(ItemDeletedHandler handler) { AddCityDeleted(handler); }
-	public void method_8(IListSource listener) { SetChangeListener(listener); }
-	public void method_11(CloneableList<LocationInfo> cities) { SetCities(cities); }
-	public void method_13(LocationInfo city) { SelectCity(city); }
-	public void vmethod_3(LocationInfo city) { UpdateCity(city); }
 }

@@ -39,55 +39,55 @@ abstract class CityManager : UserControl
 	{
 		cityListbox = listbox;
 		cityControl = control;
-		listbox.method_0(new CityListbox.ItemSelectedHandler(OnItemSelected));
-		control.method_2(new CityControl.ControlChangedHandler(OnControlChanged));
-		listbox.method_4(new CityListbox.ItemDeletedHandler(OnItemDeleted));
+		listbox.AddCitySelected(new CityListbox.ItemSelectedHandler(OnItemSelected));
+		control.AddSaved(new CityControl.ControlChangedHandler(OnControlChanged));
+		listbox.AddCityDeleted(new CityListbox.ItemDeletedHandler(OnItemDeleted));
 	}
 	public void LoadItems(CloneableList<LocationInfo> items)
 	{
 		// Clear the selection first so the editor does not keep an item from the previous list.
 		SetSelectedItem(null);
-		cityListbox.method_11(items);
+		cityListbox.SetCities(items);
 	}
 	private void OnItemDeleted(LocationInfo item)
 	{
-		if (cityControl.method_12() != null)
+		if (cityControl.GetChangeListener() != null)
 		{
-			cityControl.method_12().Reload();
+			cityControl.GetChangeListener().Reload();
 		}
 		// Reference equality: only the exact deleted instance clears the editor, not an equal
 		// copy.
-		if (object.ReferenceEquals(item, cityControl.method_10()))
+		if (object.ReferenceEquals(item, cityControl.GetCity()))
 		{
-			cityControl.method_11(null);
+			cityControl.SetCity(null);
 		}
 	}
 	public LocationInfo GetSelectedItem()
 	{
-		return cityControl.method_10();
+		return cityControl.GetCity();
 	}
 	public void SetSelectedItem(LocationInfo item)
 	{
-		cityControl.method_11(item);
-		cityListbox.method_13(item);
+		cityControl.SetCity(item);
+		cityListbox.SelectCity(item);
 	}
 	public IListSource GetSelectedInterface()
 	{
-		return cityControl.method_12();
+		return cityControl.GetChangeListener();
 	}
 	public void SetSelectedInterface(IListSource source)
 	{
 		// The editor takes the new source before subclasses react to it in ApplySelection.
-		cityControl.method_13(source);
+		cityControl.SetChangeListener(source);
 		ApplySelection(source);
 	}
 	private void OnControlChanged()
 	{
-		cityListbox.vmethod_3(cityControl.method_10());
+		cityListbox.UpdateCity(cityControl.GetCity());
 	}
 	private void OnItemSelected(LocationInfo item)
 	{
-		cityControl.method_11(item);
+		cityControl.SetCity(item);
 	}
 	protected abstract void ApplySelection(IListSource source);
 }

@@ -14,16 +14,16 @@ internal sealed class TCFCityControl : DNCityControl
     {            
         InitializeComponent_2();
         // Each text box is validated by the pattern stored under its control name.
-        dictionary_0.Add(this.tbZone.Name, CityControl.regex_4);
-        dictionary_0.Add(this.tbState.Name, CityControl.regex_3);
+        Validators.Add(this.tbZone.Name, CityControl.ThreeDigitPattern);
+        Validators.Add(this.tbState.Name, CityControl.StatePattern);
         // Display names are capped at 14 characters.
         this.tbDisplayName.MaxLength = 14;
         // Edits to the zone or state go to the same handler as the base fields.
-        this.tbZone.TextChanged += new EventHandler(this.method_4);
-        this.tbState.TextChanged += new EventHandler(this.method_4);
+        this.tbZone.TextChanged += new EventHandler(this.OnInputChanged);
+        this.tbState.TextChanged += new EventHandler(this.OnInputChanged);
         // Replaces the display-name pattern the base registered, so it must run after the base
         // constructor.
-        dictionary_0[this.tbDisplayName.Name] = CityControl.regex_0;
+        Validators[this.tbDisplayName.Name] = CityControl.CityNamePattern;
     }
 
     protected override void SaveDisplayName()
@@ -31,16 +31,16 @@ internal sealed class TCFCityControl : DNCityControl
         base.SaveDisplayName();
         // The zone and state are saved after the base save, and the city name is then written from
         // the display-name box.
-        class25_0.SetZoneId(this.tbZone.Text);
-        class25_0.SetRegion(this.tbState.Text);
-        class25_0.SetCityName(this.tbDisplayName.Text);
+        CurrentCity.SetZoneId(this.tbZone.Text);
+        CurrentCity.SetRegion(this.tbState.Text);
+        CurrentCity.SetCityName(this.tbDisplayName.Text);
     }
 
     protected override void LoadDisplayName()
     {
         base.LoadDisplayName();
-        this.tbZone.Text = this.class25_0.GetZoneId();
-        this.tbState.Text = this.class25_0.GetRegion();
+        this.tbZone.Text = this.CurrentCity.GetZoneId();
+        this.tbState.Text = this.CurrentCity.GetRegion();
     }
 
     #region Fields

@@ -20,7 +20,7 @@ internal sealed class TCFCityManager : CityManager
     /// </summary>
     protected override void ApplySelection(IListSource source)
     {
-        lotcfCityListbox1.method_8(source);
+        lotcfCityListbox1.SetChangeListener(source);
     }
 
 
@@ -48,7 +48,7 @@ internal sealed class TCFCityManager : CityManager
         this.tcfCityControl1 = new TCFCityControl();
         this.lotcfCityListbox1 = new LOTCFCityListbox();
         base.SuspendLayout();
-        this.tcfCityControl1.method_11(null);
+        this.tcfCityControl1.SetCity(null);
         this.tcfCityControl1.Location = new Point(0xe0, 0x2f);
         this.tcfCityControl1.MaximumSize = new Size(0x105, 0x49);
         this.tcfCityControl1.MinimumSize = new Size(0x105, 0x49);
