@@ -300,15 +300,15 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 	private void btnRename_Click(object sender, EventArgs e)
 	{
 		InputForm renameForm = new InputForm("Rename Config", "Type the new name of this config:", this);
-		renameForm.method_3(this.GetSelectedConfig().Name);
+		renameForm.SetInitialText(this.GetSelectedConfig().Name);
 		if (renameForm.ShowDialog() == DialogResult.OK)
 		{
-			this.GetSelectedConfig().Name = renameForm.method_2();
+			this.GetSelectedConfig().Name = renameForm.GetInput();
 			// Sorting reorders configs, so the list is rebuilt and the renamed entry is found
 			// again by its new name.
 			this.configs.Sort();
 			this.RefreshList();
-			int selectedIndex = this.configs.FindIndex((PageConfig config) => config.Name.Equals(renameForm.method_2()));
+			int selectedIndex = this.configs.FindIndex((PageConfig config) => config.Name.Equals(renameForm.GetInput()));
 			this.lbConfigs.SelectedIndex = selectedIndex;
 		}
 	}
@@ -319,7 +319,7 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 		if (inputForm.ShowDialog() == DialogResult.OK)
 		{
 			PageConfig pageConfig = new PageConfig();
-			pageConfig.Name = inputForm.method_2();
+			pageConfig.Name = inputForm.GetInput();
 			this.configs.Add(pageConfig);
 			this.configs.Sort();
 			this.RefreshList();
@@ -333,13 +333,13 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 		if (name == null || !this.IsValidName(name))
 		{
 			InputForm inputForm = new InputForm(fileName + " - Duplicate or null config name", "Input a different config name. Cancel will skip loading this configuration.", this);
-			// Passes 30 into the input form, by way of method_1.
-			inputForm.method_1(30);
+			// Passes 30 into the input form, by way of SetMaxLength.
+			inputForm.SetMaxLength(30);
 			if (inputForm.ShowDialog() != DialogResult.OK)
 			{
 				return false;
 			}
-			name = inputForm.method_2();
+			name = inputForm.GetInput();
 		}
 		return true;
 	}

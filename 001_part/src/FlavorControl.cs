@@ -919,7 +919,7 @@ internal sealed class FlavorControl : UserControl, ISegmentView, INameChecker
             // A new flavor copies the currently selected one when there is a selection. Otherwise
             // it starts from ForecastSet.CreateDefault.
             ForecastSet item = (selectedIndex > -1) ? this.flavors[selectedIndex].Duplicate() : ForecastSet.CreateDefault();
-            item.SetTitle(this.inputForm.method_2());
+            item.SetTitle(this.inputForm.GetInput());
             this.flavors.Add(item);
             this.RefreshFlavorList();
             // The new flavor is found again by title after the re-sort. IsValidName has already

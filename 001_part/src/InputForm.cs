@@ -35,25 +35,15 @@ internal sealed class InputForm : Form
         this.tbInput.MaxLength = length;
     }
 
-    public void method_1(int length)
-    {
-        this.SetMaxLength(length);
-    }
-
     public string GetInput()
     {
         return this.tbInput.Text;
     }
 
-    public string method_2()
-    {
-        return this.GetInput();
-    }
-
     /// <summary>
     /// Sets the starting text; it runs the check like typing does.
     /// </summary>
-    public void method_3(string text)
+    public void SetInitialText(string text)
     {
         this.tbInput.Text = text;
         this.tbInput.SelectAll();
