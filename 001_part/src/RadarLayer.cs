@@ -419,13 +419,13 @@ sealed class RadarLayer : WorkerTask {
         } else { return null; }
     }
 
-    Bitmap GetBitmapFromScan(Image image_0) {
+    Bitmap GetBitmapFromScan(Image scan) {
 		Bitmap bitmap0 = new Bitmap(LayerBounds.Width, LayerBounds.Height);
 		Bitmap bitmap1 = new Bitmap(LayerBounds.Width, LayerBounds.Height);
 
         //Find sizes and positions on server image that mirror the sizes on the local bitmap
-        double num1 = (double)(image_0.Width / 7066.0);
-        double num2 = (double)(image_0.Height / 4248.0); //Source mosaic dimensions
+        double num1 = (double)(scan.Width / 7066.0);
+        double num2 = (double)(scan.Height / 4248.0); //Source mosaic dimensions
         int Width = (int)Math.Round((double)(LayerBounds.Width * num1));
         int Height = (int)Math.Round((double)(LayerBounds.Height * num2));
 		int x = (int)Math.Round((double)(LayerBounds.X * num1));
@@ -442,13 +442,13 @@ sealed class RadarLayer : WorkerTask {
         graphics.InterpolationMode = InterpolationMode.NearestNeighbor;
         // Nearest-neighbour keeps the exact palette colours so the ColorMap lookup below still
         // matches them.
-        graphics.DrawImage(image_0, new Rectangle(0, 0, bitmap0.Width, bitmap0.Height), sourceData, GraphicsUnit.Pixel);
+        graphics.DrawImage(scan, new Rectangle(0, 0, bitmap0.Width, bitmap0.Height), sourceData, GraphicsUnit.Pixel);
         graphics.Dispose();
 
 		if (!Advance()) { return null; }
 
         // The source image is disposed here, so callers must not reuse the Image they pass in.
-        image_0.Dispose();
+        scan.Dispose();
         if (ColorMap == null) {
             this.LoadColorMapChart();
         }
