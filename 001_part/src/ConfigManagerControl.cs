@@ -150,8 +150,8 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 		}
 		int num = this.lbConfigs.SelectedIndices[0];
 		// The entry marked as loaded is found by reference, not by name, so it must be the very
-		// object held in TextUtil.CurrentConfig.
-		int num2 = this.configs.FindIndex((PageConfig config) => object.ReferenceEquals(config, TextUtil.CurrentConfig));
+		// object held in TextUtil.Settings.
+		int num2 = this.configs.FindIndex((PageConfig config) => object.ReferenceEquals(config, TextUtil.Settings));
 		if (num != num2)
 		{
 			bool flag = this.configWindow.HasUnvalidatedChanges();
@@ -162,10 +162,10 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 				this.lbConfigs.SelectedIndex = -1;
 				return;
 			}
-			PageConfig previousConfig = TextUtil.CurrentConfig;
+			PageConfig previousConfig = TextUtil.Settings;
 			PageConfig newConfig = this.GetSelectedConfig();
-			TextUtil.CurrentConfig = newConfig;
-			RadarLayer.SetBounds(TextUtil.CurrentConfig.MapViewport);
+			TextUtil.Settings = newConfig;
+			RadarLayer.SetBounds(TextUtil.Settings.MapViewport);
 			// Both entries are redrawn in place, without a full refresh, so that only the asterisk
 			// moves from the old entry to the new one.
 			this.lbConfigs.Items[num] = this.FormatEntry(this.GetSelectedConfig().Name, this.GetSelectedConfig().IsDefault, true);
@@ -200,7 +200,7 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 		this.SetSelectionButtonsEnabled(this.lbConfigs.SelectedIndices.Count > 0);
 		// Delete needs a selection, at least two configs, and a selected entry that is neither the
 		// default nor the one loaded in memory.
-		this.btnDelete.Enabled = (this.HasSelection() && this.configs.Count > 1 && !this.GetSelectedConfig().IsDefault && this.GetSelectedConfig() != TextUtil.CurrentConfig);
+		this.btnDelete.Enabled = (this.HasSelection() && this.configs.Count > 1 && !this.GetSelectedConfig().IsDefault && this.GetSelectedConfig() != TextUtil.Settings);
 		this.btnDefault.Enabled = (this.HasSelection() && !this.GetSelectedConfig().IsDefault);
 	}
 
@@ -212,7 +212,7 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 		// configs only while both refer to the same list.
 		foreach (PageConfig config in TextUtil.Configs)
 		{
-			this.lbConfigs.Items.Add(this.FormatEntry(config.Name, config.IsDefault, config == TextUtil.CurrentConfig));
+			this.lbConfigs.Items.Add(this.FormatEntry(config.Name, config.IsDefault, config == TextUtil.Settings));
 		}
 		this.lbConfigs.EndUpdate();
 		// Mono raises no SelectedIndexChanged on Clear: the buttons follow the empty selection here.
@@ -267,10 +267,10 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 		int num = this.configs.FindIndex((PageConfig config) => config.IsDefault);
 		// The old default's entry is redrawn without brackets before its flag is cleared, while
 		// the index found for it is still valid.
-		this.lbConfigs.Items[num] = this.FormatEntry(this.configs[num].Name, false, TextUtil.CurrentConfig == this.configs[num]);
+		this.lbConfigs.Items[num] = this.FormatEntry(this.configs[num].Name, false, TextUtil.Settings == this.configs[num]);
 		this.configs[num].IsDefault = false;
 		this.GetSelectedConfig().IsDefault = true;
-		this.lbConfigs.Items[this.configs.IndexOf(this.GetSelectedConfig())] = this.FormatEntry(this.GetSelectedConfig().Name, true, TextUtil.CurrentConfig == this.GetSelectedConfig());
+		this.lbConfigs.Items[this.configs.IndexOf(this.GetSelectedConfig())] = this.FormatEntry(this.GetSelectedConfig().Name, true, TextUtil.Settings == this.GetSelectedConfig());
 		this.btnDefault.Enabled = (this.btnDelete.Enabled = false);
 	}
 
@@ -381,7 +381,7 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 								// its configs were already added. For example, at file index 1 of
 								// 3 it reports 2.
 								int value = openFileDialog.FileNames.Length - i;
-								MessageBox.Show(message + value.ToString(TextUtil.cultureInfo_0) + " config file(s) were not processed.", "Config limit reached", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+								MessageBox.Show(message + value.ToString(TextUtil.Culture) + " config file(s) were not processed.", "Config limit reached", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 								limitReached = true;
 								break;
 							}
@@ -409,7 +409,7 @@ sealed class ConfigManagerControl : UserControl, INameChecker
 						{
 							string message = "The maximum number of allowable configs has been reached. ";
 							int value = openFileDialog.FileNames.Length - i;
-							MessageBox.Show(message + value.ToString(TextUtil.cultureInfo_0) + " config file(s) were not processed.", "Config limit reached", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
+							MessageBox.Show(message + value.ToString(TextUtil.Culture) + " config file(s) were not processed.", "Config limit reached", MessageBoxButtons.OK, MessageBoxIcon.Exclamation);
 							limitReached = true;
 						}
 						else

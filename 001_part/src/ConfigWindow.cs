@@ -7,8 +7,8 @@ using System.Reflection;
 using System.Windows.Forms;
 
 /// <summary>
-/// The main window of the configuration utility. It edits the loaded config (TextUtil.CurrentConfig)
-/// and the profile (TextUtil.Profile), validates the config, and writes main.cfglist and
+/// The main window of the configuration utility. It edits the loaded config (TextUtil.Settings)
+/// and the profile (TextUtil.Config), validates the config, and writes main.cfglist and
 /// profile.dat when it closes. To open the map picker it closes itself; Startup then runs the
 /// picker and builds a new window from this one, which applies the picker's result.
 /// </summary>
@@ -108,7 +108,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 		// The playlist must be set before the flavors, and both editors get the profile's own
 		// lists, so their edits change the profile.
 		this.flavorControl1.SetPlaylist(this.playlistControl1);
-		this.flavorControl1.SetFlavors(TextUtil.Profile.Sources);
+		this.flavorControl1.SetFlavors(TextUtil.Config.Sources);
 		this.seasonControl1.SetPlaylistControl(this.playlistControl1);
 		this.seasonControl1.SetSeasons(TextUtil.Config.Seasons);
 		this.LoadProfileOptions();
@@ -135,7 +135,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 			else
 			{
 				TextUtil.Settings.RegionalMapOrigin = origin;
-				TextUtil.Settings.RegionalMap = TextUtil.CropResourceImage("Regional.Regional Map Super copy.png", origin.X, origin.Y, 640, 309);
+				TextUtil.Settings.RegionalMap = TextUtil.GenerateBitmapFromResource("Regional.Regional Map Super copy.png", origin.X, origin.Y, 640, 309);
 			}
 			this.ShowMaps();
 		}
@@ -637,7 +637,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 	}
 
 	/// <summary>
-	/// Shows the config now in TextUtil.CurrentConfig in every editor. Edits of the previous config
+	/// Shows the config now in TextUtil.Settings in every editor. Edits of the previous config
 	/// that were not validated no longer count.
 	/// </summary>
 	public void ReloadFromProfile()
@@ -673,7 +673,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 	/// </summary>
 	private void LoadProfileOptions()
 	{
-		Slideshow profile = TextUtil.Profile;
+		Slideshow profile = TextUtil.Config;
 		while (profile.Selections.Count < this.tbCrawlMessages.Length)
 		{
 			profile.Selections.Add(new string[2]);
@@ -693,7 +693,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 
 	private void SaveProfileOptions()
 	{
-		Slideshow profile = TextUtil.Profile;
+		Slideshow profile = TextUtil.Config;
 		for (int i = 0; i < this.tbCrawlMessages.Length; i++)
 		{
 			string text = this.tbCrawlMessages[i].Text;
@@ -737,7 +737,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 		if (!this.IsOpeningMapPicker())
 		{
 			TextUtil.SaveConfigList(TextUtil.Configs);
-			TextUtil.SaveProfile(TextUtil.Profile);
+			TextUtil.SaveProfile(TextUtil.Config);
 		}
 	}
 

@@ -15,7 +15,7 @@ internal sealed class DateLabel : IComparable<DateLabel>
 	}
 	public string FormatMonthDay()
 	{
-		return this.date.ToString("MMM d", TextUtil.cultureInfo_0);
+		return this.date.ToString("MMM d", TextUtil.Culture);
 	}
 	public int CompareTo(DateLabel other)
 	{

@@ -70,14 +70,14 @@ internal abstract class EllipsisTextValue : WorkerTask
 
     protected override void ParseString(string value, string context)
     {
-        string[] strArray = TextUtil.SplitKeepEmpty(value, "|");
-        string[] strArray2 = TextUtil.SplitKeepEmpty(strArray[0], "=", 2);
+        string[] strArray = TextUtil.Split(value, "|");
+        string[] strArray2 = TextUtil.Split(strArray[0], "=", 2);
         this.extractedValues = new List<string>();
         // An empty field after "1=" means there are no segments, so the list is left empty rather
         // than holding one blank entry.
         if (strArray2[1] != string.Empty)
         {
-            foreach (string str in TextUtil.SplitWithEmptyOption(strArray2[1], "‼", true))
+            foreach (string str in TextUtil.SplitList(strArray2[1], "‼", true))
             {
                 this.extractedValues.Add(str);
             }

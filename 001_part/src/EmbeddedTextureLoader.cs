@@ -250,7 +250,7 @@ internal sealed class EmbeddedTextureLoader
             // The offset written here is the total of bytes read so far. The numbers are formatted
             // with the shared culture so the generated lines do not depend on the machine's
             // locale.
-            writer.WriteLine("imgInfo.Add(@\"" + GetImageKey(info.FullName) + "\", new ImageInfo(" + num.ToString(TextUtil.cultureInfo_0) + ", " + info.Length.ToString(TextUtil.cultureInfo_0) + "));");
+            writer.WriteLine("imgInfo.Add(@\"" + GetImageKey(info.FullName) + "\", new ImageInfo(" + num.ToString(TextUtil.Culture) + ", " + info.Length.ToString(TextUtil.Culture) + "));");
             num += stream2.Read(buffer, 0, (int) info.Length);
             stream2.Close();
             // Writes exactly info.Length bytes, so each file's slot in Data.000 matches the length

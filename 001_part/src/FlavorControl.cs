@@ -786,7 +786,7 @@ internal sealed class FlavorControl : UserControl, ISegmentView, INameChecker
         {
             // The format is three integer digits and three decimals in the culture from TextUtil.
             // For example, 5.5 shows as "ON  - 005.500".
-            listBox.Items.Add(((flag ? str : str2) + num.ToString("000.000", TextUtil.cultureInfo_0)));
+            listBox.Items.Add(((flag ? str : str2) + num.ToString("000.000", TextUtil.Culture)));
             flag = !flag;
         }
         listBox.EndUpdate();
@@ -942,8 +942,8 @@ internal sealed class FlavorControl : UserControl, ISegmentView, INameChecker
         // above -1.
         ForecastSet item = this.flavors[this.cbFlavors.SelectedIndex];
         this.flavors.Remove(item);
-        // The removed flavor is also passed to TextUtil.Profile, beyond the local list.
-        TextUtil.Profile.DetachSource(item);
+        // The removed flavor is also passed to TextUtil.Config, beyond the local list.
+        TextUtil.Config.DetachSource(item);
         this.RefreshFlavorList();
     }
 
@@ -956,11 +956,11 @@ internal sealed class FlavorControl : UserControl, ISegmentView, INameChecker
             // entry is replaced by the fresh copy, and custom flavors with other titles stay.
             this.flavors.RemoveAll(i => list.Exists(j => j.GetTitle().Equals(i.GetTitle())));
             this.flavors.AddRange(list);
-            // Objects from TextUtil.Profile.GetAllPhotos that point at a flavor are repointed to the
+            // Objects from TextUtil.Config.GetAllPhotos that point at a flavor are repointed to the
             // flavor now in the list with the same title. Otherwise they would keep referring to
             // the discarded instance. A null location, or a title no longer in the list, is left
             // as it was.
-            TextUtil.Profile.GetAllPhotos().ForEach(c => c.SetLocation((((c.GetLocation() != null) && this.flavors.Exists(f => f.GetTitle().Equals(c.GetLocation().GetTitle()))) ? this.flavors.Find(m => m.GetTitle().Equals(c.GetLocation().GetTitle())) : c.GetLocation())));
+            TextUtil.Config.GetAllPhotos().ForEach(c => c.SetLocation((((c.GetLocation() != null) && this.flavors.Exists(f => f.GetTitle().Equals(c.GetLocation().GetTitle()))) ? this.flavors.Find(m => m.GetTitle().Equals(c.GetLocation().GetTitle())) : c.GetLocation())));
             this.RefreshFlavorList();
         }
     }

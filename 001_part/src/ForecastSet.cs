@@ -87,11 +87,11 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
 
         var set = new ForecastSet();
 
-        foreach (string entry in TextUtil.SplitKeepEmpty(text, "`"))
+        foreach (string entry in TextUtil.Split(text, "`"))
         {
             // The split is limited to two parts, so an '=' inside the value (for example in the
             // title) stays in the value.
-            string[] pair = TextUtil.SplitKeepEmpty(entry, "=", 2);
+            string[] pair = TextUtil.Split(entry, "=", 2);
             string key;
             if ((key = pair[0]) != null)
             {
@@ -180,7 +180,7 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
                             continue;
                     }
 
-                    var values = TextUtil.SplitWithEmptyOption(pair[1], ",", true);
+                    var values = TextUtil.SplitList(pair[1], ",", true);
                     // When key 8 carries no values, flags stays null. GetFlags later replaces it
                     // with four false entries.
                     if (values.Length > 0)
@@ -210,15 +210,15 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
     {
         var lists = new List<List<double>>();
 
-        foreach (string group in TextUtil.SplitKeepEmpty(text, ","))
+        foreach (string group in TextUtil.Split(text, ","))
         {
             var numbers = new List<double>();
 
-            foreach (string number in TextUtil.SplitWithEmptyOption(group, " ", true))
+            foreach (string number in TextUtil.SplitList(group, " ", true))
             {
                 // The fixed culture keeps the decimal separator identical between save and load,
                 // whatever the machine's locale.
-                numbers.Add(double.Parse(number, TextUtil.cultureInfo_0));
+                numbers.Add(double.Parse(number, TextUtil.Culture));
             }
 
             lists.Add(numbers);
@@ -235,11 +235,11 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
     {
         var groups = new CloneableList<CloneableList<WeatherProduct>>();
 
-        foreach (string groupText in TextUtil.SplitKeepEmpty(text, "#"))
+        foreach (string groupText in TextUtil.Split(text, "#"))
         {
             var group = new CloneableList<WeatherProduct>();
 
-            foreach (string entry in TextUtil.SplitWithEmptyOption(groupText, "%", true))
+            foreach (string entry in TextUtil.SplitList(groupText, "%", true))
             {
                 group.Add(WeatherProduct.Deserialize(entry));
             }
@@ -264,7 +264,7 @@ internal sealed class ForecastSet : IComparable<ForecastSet>, ICloneable
             {
                 // Must use the same culture as ParseNumberLists, or values like 5.466666666666667
                 // would not read back.
-                text = text + number.ToString(TextUtil.cultureInfo_0) + " ";
+                text = text + number.ToString(TextUtil.Culture) + " ";
             }
 
             // Only the space after the last number is trimmed. An empty inner list still writes a

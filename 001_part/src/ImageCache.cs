@@ -56,7 +56,7 @@ internal sealed class ImageCache
 		SortedList<DateTime, Bitmap> decoded = new SortedList<DateTime, Bitmap>(encoded.Count);
 		// Each call decodes fresh Bitmap objects from the stored PNG bytes, so callers own the
 		// results and must dispose of them.
-		new List<DateTime>(encoded.Keys).ForEach((DateTime time) => decoded.Add(time, new Bitmap(TextUtil.ImageFromBytes(encoded[time]))));
+		new List<DateTime>(encoded.Keys).ForEach((DateTime time) => decoded.Add(time, new Bitmap(TextUtil.GetImageFromByteArray(encoded[time]))));
 		return decoded;
 	}
 
@@ -73,7 +73,7 @@ internal sealed class ImageCache
 			return null;
 		}
 		Dictionary<string, Bitmap> decoded = new Dictionary<string, Bitmap>(encoded.Count);
-		new List<string>(encoded.Keys).ForEach((string key) => decoded.Add(key, new Bitmap(TextUtil.ImageFromBytes(encoded[key]))));
+		new List<string>(encoded.Keys).ForEach((string key) => decoded.Add(key, new Bitmap(TextUtil.GetImageFromByteArray(encoded[key]))));
 		return decoded;
 	}
 

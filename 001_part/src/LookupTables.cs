@@ -17,6 +17,6 @@ internal static class LookupTables {
 	// Methods
 	// The string table these indexes point into was not shipped with the program.
 	public static string smethod_0(int index) {
-		throw new NotSupportedException("Hidden string " + index.ToString(TextUtil.cultureInfo_0) + " is not available: the program's string table was not shipped.");
+		throw new NotSupportedException("Hidden string " + index.ToString(TextUtil.Culture) + " is not available: the program's string table was not shipped.");
 	}
 }

@@ -34,7 +34,7 @@ internal sealed class MonthlyPrecipitation : WorkerTask, ICloneable
 			"1=",
 			this.BuildString("‗"),
 			"ℓ2=",
-			this.precipitation.ToString(TextUtil.cultureInfo_0),
+			this.precipitation.ToString(TextUtil.Culture),
 			"ℓ3=",
 			this.locationCode
 		});
@@ -48,9 +48,9 @@ internal sealed class MonthlyPrecipitation : WorkerTask, ICloneable
 			return null;
 		}
 		var result = new MonthlyPrecipitation();
-		foreach (string entry in TextUtil.SplitKeepEmpty(text, "ℓ"))
+		foreach (string entry in TextUtil.Split(text, "ℓ"))
 		{
-			var array = TextUtil.SplitKeepEmpty(entry, "=", 2);
+			var array = TextUtil.Split(entry, "=", 2);
 			string a;
 			if ((a = array[0]) != null)
 			{
@@ -67,7 +67,7 @@ internal sealed class MonthlyPrecipitation : WorkerTask, ICloneable
 					}
 					else
 					{
-						result.precipitation = float.Parse(array[1], TextUtil.cultureInfo_0);
+						result.precipitation = float.Parse(array[1], TextUtil.Culture);
 					}
 				}
 				else
@@ -126,7 +126,7 @@ internal sealed class MonthlyPrecipitation : WorkerTask, ICloneable
 
 	public string GetMonthName()
 	{
-		return this.StartTime.ToLocalTime().ToString("MMMM", TextUtil.cultureInfo_0);
+		return this.StartTime.ToLocalTime().ToString("MMMM", TextUtil.Culture);
 	}
 
 	public override void Run()

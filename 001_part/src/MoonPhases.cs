@@ -41,10 +41,10 @@ internal sealed class MoonPhases : WorkerTask
 	public static MoonPhases Deserialize(string text)
 	{
 		MoonPhases moonPhases = new MoonPhases();
-		string[] parts = TextUtil.SplitKeepEmpty(text, "&");
+		string[] parts = TextUtil.Split(text, "&");
 		for (int i = 0; i < parts.Length; i++)
 		{
-			string[] pair = TextUtil.SplitKeepEmpty(parts[i], "=", 2);
+			string[] pair = TextUtil.Split(parts[i], "=", 2);
 			switch (pair[0])
 			{
 				case "2":
@@ -67,18 +67,18 @@ internal sealed class MoonPhases : WorkerTask
 		Dictionary<MoonPhases.Phase, List<DateTime>> parsed = new Dictionary<MoonPhases.Phase, List<DateTime>>();
 		// Each phase is written as "Name d1,d2". Keys come from the enum names, and a repeated
 		// name makes Add throw.
-		string[] entries = TextUtil.SplitWithEmptyOption(text, "^", true);
+		string[] entries = TextUtil.SplitList(text, "^", true);
 		for (int i = 0; i < entries.Length; i++)
 		{
-			string[] fields = TextUtil.SplitWithEmptyOption(entries[i], " ", true);
+			string[] fields = TextUtil.SplitList(entries[i], " ", true);
 			MoonPhases.Phase phase = (MoonPhases.Phase)Enum.Parse(typeof(MoonPhases.Phase), fields[0]);
 			parsed.Add(phase, new List<DateTime>());
 			if (fields.Length > 1)
 			{
-				string[] dates = TextUtil.SplitKeepEmpty(fields[1], ",");
+				string[] dates = TextUtil.Split(fields[1], ",");
 				for (int j = 0; j < dates.Length; j++)
 				{
-					parsed[phase].Add(TextUtil.ParseRoundTrip(dates[j]));
+					parsed[phase].Add(TextUtil.ParseDate(dates[j]));
 				}
 			}
 		}
@@ -94,7 +94,7 @@ internal sealed class MoonPhases : WorkerTask
 			text = text + phase.ToString() + " ";
 			foreach (DateTime date in phaseDates[phase])
 			{
-				text = text + TextUtil.FormatRoundTrip(date) + ",";
+				text = text + TextUtil.FormatDate(date) + ",";
 			}
 			text = text.TrimEnd(new char[] { ',' });
 			text = text + "^";
@@ -105,7 +105,7 @@ internal sealed class MoonPhases : WorkerTask
 	private void Download(int year)
 	{
 		this.CompletedSteps = 0;
-		WebTextFetcher fetcher = new WebTextFetcher("https://tables.example/v3/astro/aa_moonphases.pl?year=" + year.ToString(TextUtil.cultureInfo_0) + "&ZZZZ=END");
+		WebTextFetcher fetcher = new WebTextFetcher("https://tables.example/v3/astro/aa_moonphases.pl?year=" + year.ToString(TextUtil.Culture) + "&ZZZZ=END");
 		fetcher.Fetch(false);
 		if (!this.Advance())
 		{
@@ -132,9 +132,9 @@ internal sealed class MoonPhases : WorkerTask
 					// 4.
 					MoonPhases.Phase phase = (MoonPhases.Phase)i;
 					int month = TextUtil.GetMonthNumber(entry.Groups[1].Value.Trim());
-					int day = int.Parse(entry.Groups[2].Value, TextUtil.cultureInfo_0);
-					int hour = int.Parse(entry.Groups[3].Value, TextUtil.cultureInfo_0);
-					int minute = int.Parse(entry.Groups[4].Value, TextUtil.cultureInfo_0);
+					int day = int.Parse(entry.Groups[2].Value, TextUtil.Culture);
+					int hour = int.Parse(entry.Groups[3].Value, TextUtil.Culture);
+					int minute = int.Parse(entry.Groups[4].Value, TextUtil.Culture);
 					this.phases[phase].Add(new DateTime(year, month, day, hour, minute, 0));
 				}
 			}

@@ -75,7 +75,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 		str = str + this.Title + "⁄ⁿ₣9=";
 		str = str + ((this.Outlook == null) ? string.Empty : this.Outlook.Serialize()) + "⁄ⁿ₣10=";
 		string str2 = str;
-		str = str2 + this.RegionalMapOrigin.X.ToString(TextUtil.cultureInfo_0) + "," + this.RegionalMapOrigin.Y.ToString(TextUtil.cultureInfo_0) + "⁄ⁿ₣11=";
+		str = str2 + this.RegionalMapOrigin.X.ToString(TextUtil.Culture) + "," + this.RegionalMapOrigin.Y.ToString(TextUtil.Culture) + "⁄ⁿ₣11=";
 		str = str + ((this.PrimaryRadar == null) ? string.Empty : this.PrimaryRadar.Serialize()) + "⁄ⁿ₣12=";
 		str += ((this.SecondaryRadar == null) ? string.Empty : this.SecondaryRadar.Serialize());
 		str = str + "⁄ⁿ₣13=" + this.Extra.Serialize();
@@ -85,11 +85,11 @@ internal sealed class PageConfig : IComparable<PageConfig>
 		str = str + "⁄ⁿ₣17=" + this.IsDefault.ToString();
 		str = str + "⁄ⁿ₣18=" + this.IsExtended.ToString();
 		string str3 = str;
-		return str3 + "⁄ⁿ₣19=" + this.MapViewport.X.ToString(TextUtil.cultureInfo_0) + "," + this.MapViewport.Y.ToString(TextUtil.cultureInfo_0) + "," + this.MapViewport.Width.ToString(TextUtil.cultureInfo_0) + "," + this.MapViewport.Height.ToString(TextUtil.cultureInfo_0);
+		return str3 + "⁄ⁿ₣19=" + this.MapViewport.X.ToString(TextUtil.Culture) + "," + this.MapViewport.Y.ToString(TextUtil.Culture) + "," + this.MapViewport.Width.ToString(TextUtil.Culture) + "," + this.MapViewport.Height.ToString(TextUtil.Culture);
 	}
 	public static PageConfig Parse(string text)
 	{
-		string[] array = TextUtil.SplitKeepEmpty(text, LookupTables.smethod_0(1621));
+		string[] array = TextUtil.Split(text, LookupTables.smethod_0(1621));
 		bool flag = array.Length >= 17 && array.Length <= 19;
 		PageConfig result;
 		if (!flag)
@@ -101,7 +101,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 		for (int i = 0; i < array2.Length; i++)
 		{
 			string entry = array2[i];
-			string[] array3 = TextUtil.SplitKeepEmpty(entry, "=", 2);
+			string[] array3 = TextUtil.Split(entry, "=", 2);
 			string a = array3[0];
 			bool flag2 = a == null;
 			if (!flag2)
@@ -198,7 +198,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 						continue;
 					case 1:
 					{
-						string[] array4 = TextUtil.SplitWithEmptyOption(array3[1], "‰", true);
+						string[] array4 = TextUtil.SplitList(array3[1], "‰", true);
 						for (int j = 0; j < array4.Length; j++)
 						{
 							string cityText = array4[j];
@@ -208,7 +208,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 					}
 					case 2:
 					{
-						string[] array5 = TextUtil.SplitWithEmptyOption(array3[1], "‰", true);
+						string[] array5 = TextUtil.SplitList(array3[1], "‰", true);
 						for (int k = 0; k < array5.Length; k++)
 						{
 							string cityText2 = array5[k];
@@ -218,7 +218,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 					}
 					case 3:
 					{
-						string[] array6 = TextUtil.SplitWithEmptyOption(array3[1], "‰", true);
+						string[] array6 = TextUtil.SplitList(array3[1], "‰", true);
 						for (int l = 0; l < array6.Length; l++)
 						{
 							string cityText3 = array6[l];
@@ -243,8 +243,8 @@ internal sealed class PageConfig : IComparable<PageConfig>
 						continue;
 					case 9:
 					{
-						string[] array7 = TextUtil.SplitKeepEmpty(array3[1], ",");
-						config.RegionalMapOrigin = new Point(int.Parse(array7[0], TextUtil.cultureInfo_0), int.Parse(array7[1], TextUtil.cultureInfo_0));
+						string[] array7 = TextUtil.Split(array3[1], ",");
+						config.RegionalMapOrigin = new Point(int.Parse(array7[0], TextUtil.Culture), int.Parse(array7[1], TextUtil.Culture));
 						continue;
 					}
 					case 10:
@@ -273,8 +273,8 @@ internal sealed class PageConfig : IComparable<PageConfig>
 						continue;
 					case 18:
 					{
-						string[] array8 = TextUtil.SplitKeepEmpty(array3[1], ",");
-						config.MapViewport = new Rectangle(int.Parse(array8[0], TextUtil.cultureInfo_0), int.Parse(array8[1], TextUtil.cultureInfo_0), int.Parse(array8[2], TextUtil.cultureInfo_0), int.Parse(array8[3], TextUtil.cultureInfo_0));
+						string[] array8 = TextUtil.Split(array3[1], ",");
+						config.MapViewport = new Rectangle(int.Parse(array8[0], TextUtil.Culture), int.Parse(array8[1], TextUtil.Culture), int.Parse(array8[2], TextUtil.Culture), int.Parse(array8[3], TextUtil.Culture));
 						continue;
 					}
 					default:
@@ -286,7 +286,7 @@ internal sealed class PageConfig : IComparable<PageConfig>
 		bool flag3 = !config.RegionalMapOrigin.IsEmpty;
 		if (flag3)
 		{
-			config.RegionalMap = TextUtil.CropResourceImage("Regional.Regional Map Super copy.png", config.RegionalMapOrigin.X, config.RegionalMapOrigin.Y, 640, 309);
+			config.RegionalMap = TextUtil.GenerateBitmapFromResource("Regional.Regional Map Super copy.png", config.RegionalMapOrigin.X, config.RegionalMapOrigin.Y, 640, 309);
 		}
 		result = config;
 		return result;

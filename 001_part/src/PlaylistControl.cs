@@ -51,7 +51,7 @@ internal sealed class PlaylistControl : UserControl
         this.StopPreview();
         // Cleared first, so no row of the previous season indexes the new list.
         this.lbSongs.SelectedIndex = -1;
-        this.songs = (season == null) ? null : TextUtil.Profile.GetSeasonPhotos(season);
+        this.songs = (season == null) ? null : TextUtil.Config.GetSeasonPhotos(season);
         this.groupBox1.Text = (season == null) ? "Songs" : (season.GetName() + " Songs");
         base.Enabled = season != null;
         this.RefreshSongs();
@@ -67,7 +67,7 @@ internal sealed class PlaylistControl : UserControl
         this.cbFlavor.Items.Clear();
         // Entry 0 stands for a song with no flavor, so flavor i is entry i + 1.
         this.cbFlavor.Items.Add("<no flavor>");
-        foreach (ForecastSet flavor in TextUtil.Profile.Sources)
+        foreach (ForecastSet flavor in TextUtil.Config.Sources)
         {
             this.cbFlavor.Items.Add(flavor.GetTitle());
         }
@@ -113,7 +113,7 @@ internal sealed class PlaylistControl : UserControl
             return;
         }
         this.loading = true;
-        List<ForecastSet> flavors = TextUtil.Profile.Sources;
+        List<ForecastSet> flavors = TextUtil.Config.Sources;
         this.cbFlavor.SelectedIndex = (this.cbFlavor.Items.Count == flavors.Count + 1) ? (flavors.IndexOf(song.GetLocation()) + 1) : -1;
         this.nudStart.Value = Math.Min(this.nudStart.Maximum, Math.Max(0, song.GetPriority()));
         this.tbVolume.Value = Math.Min(this.tbVolume.Maximum, Math.Max(0, song.GetInterval()));
@@ -165,7 +165,7 @@ internal sealed class PlaylistControl : UserControl
     {
         if (!this.loading && (this.GetSelectedSong() != null) && (this.cbFlavor.SelectedIndex > -1))
         {
-            this.GetSelectedSong().SetLocation((this.cbFlavor.SelectedIndex == 0) ? null : TextUtil.Profile.Sources[this.cbFlavor.SelectedIndex - 1]);
+            this.GetSelectedSong().SetLocation((this.cbFlavor.SelectedIndex == 0) ? null : TextUtil.Config.Sources[this.cbFlavor.SelectedIndex - 1]);
         }
     }
 

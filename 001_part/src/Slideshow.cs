@@ -64,7 +64,7 @@ internal sealed class Slideshow
         }
         public void AppendPhotoIndex(string[] array)
         {
-            this.Output = this.Output + this.Owner.PhotoEntries.IndexOf(array).ToString(TextUtil.cultureInfo_0) + "⅝";
+            this.Output = this.Output + this.Owner.PhotoEntries.IndexOf(array).ToString(TextUtil.Culture) + "⅝";
         }
     }
     private sealed class SeasonEventCollector
@@ -184,13 +184,13 @@ internal sealed class Slideshow
             "∂∏∆9=",
             this.ShowTitles.ToString(),
             "∂∏∆10=",
-            this.WindowPosition.X.ToString(TextUtil.cultureInfo_0),
+            this.WindowPosition.X.ToString(TextUtil.Culture),
             ",",
-            this.WindowPosition.Y.ToString(TextUtil.cultureInfo_0),
+            this.WindowPosition.Y.ToString(TextUtil.Culture),
             "∂∏∆11=",
-            this.CurrentIndex.ToString(TextUtil.cultureInfo_0),
+            this.CurrentIndex.ToString(TextUtil.Culture),
             "∂∏∆12=",
-            this.IntervalSeconds.ToString(TextUtil.cultureInfo_0),
+            this.IntervalSeconds.ToString(TextUtil.Culture),
             "∂∏∆13=",
             (this.PendingPhoto == null) ? string.Empty : this.PendingPhoto.Serialize()
         });
@@ -202,9 +202,9 @@ internal sealed class Slideshow
         {
             str3,
             "∂∏∆16=",
-            this.WindowSize.X.ToString(TextUtil.cultureInfo_0),
+            this.WindowSize.X.ToString(TextUtil.Culture),
             ",",
-            this.WindowSize.Y.ToString(TextUtil.cultureInfo_0)
+            this.WindowSize.Y.ToString(TextUtil.Culture)
         });
         @class.Output = @class.Output + "∂∏∆17=" + this.ShowDate.ToString();
         return @class.Output;
@@ -220,9 +220,9 @@ internal sealed class Slideshow
     {
         Slideshow.SeasonNameFilter @class = new Slideshow.SeasonNameFilter();
         Slideshow result = new Slideshow(true);
-        foreach (string current in TextUtil.SplitKeepEmpty(data, "∂∏∆"))
+        foreach (string current in TextUtil.Split(data, "∂∏∆"))
         {
-            string[] array = TextUtil.SplitKeepEmpty(current, "=", 2);
+            string[] array = TextUtil.Split(current, "=", 2);
             string text;
             if ((text = array[0]) != null)
             {
@@ -304,7 +304,7 @@ internal sealed class Slideshow
                         case 0:
                             {
                                 result.Sources = new List<ForecastSet>();
-                                foreach (string current2 in TextUtil.SplitWithEmptyOption(array[1], "⅓", true))
+                                foreach (string current2 in TextUtil.SplitList(array[1], "⅓", true))
                                 {
                                     result.Sources.Add(ForecastSet.Parse(current2));
                                 }
@@ -313,7 +313,7 @@ internal sealed class Slideshow
                         case 1:
                             {
                                 result.Seasons = new List<DateSeries>();
-                                foreach (string current3 in TextUtil.SplitKeepEmpty(array[1], "⅓"))
+                                foreach (string current3 in TextUtil.Split(array[1], "⅓"))
                                 {
                                     result.Seasons.Add(DateSeries.Deserialize(current3));
                                 }
@@ -322,16 +322,16 @@ internal sealed class Slideshow
                         case 2:
                             {
                                 result.schedules = new Dictionary<DateSeries, List<QueueItem>>();
-                                string[] array2 = TextUtil.SplitWithEmptyOption(array[1], "⅔", true);
+                                string[] array2 = TextUtil.SplitList(array[1], "⅔", true);
                                 int i = 0;
                                 while (i < array2.Length)
                                 {
                                     string text2 = array2[i];
-                                    @class.Names = TextUtil.SplitKeepEmpty(text2, "⅛");
+                                    @class.Names = TextUtil.Split(text2, "⅛");
                                     // The schedule key is the season matched by name; if no season
                                     // matches, the key is null and Dictionary.Add throws.
                                     DateSeries key = result.Seasons.Find(new Predicate<DateSeries>(@class.MatchesName));
-                                    string[] array3 = TextUtil.SplitWithEmptyOption(@class.Names[1], "⅓", true);
+                                    string[] array3 = TextUtil.SplitList(@class.Names[1], "⅓", true);
                                     List<QueueItem> list = new List<QueueItem>();
                                     string[] array4 = array3;
                                     for (int j = 0; j < array4.Length; j++)
@@ -349,11 +349,11 @@ internal sealed class Slideshow
                         case 3:
                             {
                                 result.PhotoEntries = new List<string[]>();
-                                string[] array5 = TextUtil.SplitWithEmptyOption(array[1], "⅝", true);
+                                string[] array5 = TextUtil.SplitList(array[1], "⅝", true);
                                 for (int k = 0; k < array5.Length; k++)
                                 {
                                     string text3 = array5[k];
-                                    @class.Names = TextUtil.SplitKeepEmpty(text3, "⅜");
+                                    @class.Names = TextUtil.Split(text3, "⅜");
                                     // Only the first two parts of each entry are kept; an entry
                                     // with fewer than two parts throws.
                                     string[] item = new string[]
@@ -369,7 +369,7 @@ internal sealed class Slideshow
                             {
                                 result.Selections = new List<string[]>();
                                 int num2;
-                                foreach (string current4 in TextUtil.SplitKeepEmpty(array[1], "⅝"))
+                                foreach (string current4 in TextUtil.Split(array[1], "⅝"))
                                 {
                                     // Negative or unparsable indexes become an empty two-slot
                                     // entry so list positions stay aligned; an index past the end
@@ -402,18 +402,18 @@ internal sealed class Slideshow
                             }
                         case 8:
                             {
-                                string[] array6 = TextUtil.SplitKeepEmpty(array[1], ",");
-                                result.WindowPosition = new Point(int.Parse(array6[0], TextUtil.cultureInfo_0), int.Parse(array6[1], TextUtil.cultureInfo_0));
+                                string[] array6 = TextUtil.Split(array[1], ",");
+                                result.WindowPosition = new Point(int.Parse(array6[0], TextUtil.Culture), int.Parse(array6[1], TextUtil.Culture));
                                 break;
                             }
                         case 9:
                             {
-                                result.CurrentIndex = int.Parse(array[1], TextUtil.cultureInfo_0);
+                                result.CurrentIndex = int.Parse(array[1], TextUtil.Culture);
                                 break;
                             }
                         case 10:
                             {
-                                result.IntervalSeconds = int.Parse(array[1], TextUtil.cultureInfo_0);
+                                result.IntervalSeconds = int.Parse(array[1], TextUtil.Culture);
                                 break;
                             }
                         case 11:
@@ -433,8 +433,8 @@ internal sealed class Slideshow
                             }
                         case 14:
                             {
-                                string[] array7 = TextUtil.SplitKeepEmpty(array[1], ",");
-                                result.WindowSize = new Point(int.Parse(array7[0], TextUtil.cultureInfo_0), int.Parse(array7[1], TextUtil.cultureInfo_0));
+                                string[] array7 = TextUtil.Split(array[1], ",");
+                                result.WindowSize = new Point(int.Parse(array7[0], TextUtil.Culture), int.Parse(array7[1], TextUtil.Culture));
                                 break;
                             }
                         case 15:

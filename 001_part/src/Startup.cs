@@ -63,8 +63,8 @@ internal static class Startup {
 						if (TextUtil.Configs == null) {
 							TextUtil.Configs = TextUtil.LoadConfigList();
 						}
-						if (TextUtil.Profile == null) {
-							TextUtil.Profile = TextUtil.LoadProfile();
+						if (TextUtil.Config == null) {
+							TextUtil.Config = TextUtil.LoadProfile();
 						}
 						loaded = true;
 					} catch (FileNotFoundException) {
@@ -74,7 +74,7 @@ internal static class Startup {
 							CreateDefaultConfigList();
 						}
 						else {
-							TextUtil.Profile = new Slideshow();
+							TextUtil.Config = new Slideshow();
 						}
 					} catch (Exception exception) {
 						fileDescription = ((configMissing = TextUtil.Configs == null) ? "config file" : "profile file");
@@ -85,18 +85,18 @@ internal static class Startup {
 							CreateDefaultConfigList();
 						}
 						else {
-							TextUtil.Profile = new Slideshow();
+							TextUtil.Config = new Slideshow();
 						}
 					}
 				}
 				// Requires a page with IsDefault set; if none is found, Find returns null and the
 				// next line throws.
-				TextUtil.CurrentConfig = TextUtil.Configs.Find(new Predicate<PageConfig>(Startup.IsDefaultPage));
-				RadarLayer.SetBounds(TextUtil.CurrentConfig.MapViewport);
-				TextUtil.CurrentConfig.NormalizeTravelCities();
+				TextUtil.Settings = TextUtil.Configs.Find(new Predicate<PageConfig>(Startup.IsDefaultPage));
+				RadarLayer.SetBounds(TextUtil.Settings.MapViewport);
+				TextUtil.Settings.NormalizeTravelCities();
 				EmbeddedTextureLoader.SetAssembly(Assembly.GetExecutingAssembly());
 				EmbeddedTextureLoader.SetResourceName("v3Config.Resources.Sun.png");
-				TextUtil.Profile.EnsureDefaults();
+				TextUtil.Config.EnsureDefaults();
 				ConfigWindow configWindow = new ConfigWindow();
 				if (TextUtil.GetScreenHeight() < 800) {
 					if (MessageBox.Show("Your display resolution is set to an abnormally low value. This program is unable to fit on the screen at this low a resolution. It is STRONGLY ADVISABLE that you increase your resolution to at least " + 800.ToString() + " pixels in height before using this program.\n\nIf you are SURE THAT YOU KNOW WHAT YOU'RE DOING, you can attempt to run this program anyway, however it may not be completely usable because of inaccessible controls off the edge of your screen. Do you want to run this program anyway?", "Resolution too low", MessageBoxButtons.YesNo, MessageBoxIcon.Exclamation) == DialogResult.No) {

@@ -120,14 +120,14 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 		SunTimes sunTimes = new SunTimes();
 		// Field 1 holds the base task state, with its own "‗" separator, so it must not contain
 		// "₪".
-		string[] parts = TextUtil.SplitKeepEmpty(text, "₪");
+		string[] parts = TextUtil.Split(text, "₪");
 		if (parts.Length != 11)
 		{
 			throw new FormatException("Invalid string.");
 		}
 		for (int i = 0; i < parts.Length; i++)
 		{
-			string[] pair = TextUtil.SplitKeepEmpty(parts[i], "=", 2);
+			string[] pair = TextUtil.Split(parts[i], "=", 2);
 			string key = pair[0];
 			if (key != null)
 			{
@@ -219,10 +219,10 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 
 	private static void ParseDates(string text, List<DateTime> dates)
 	{
-		string[] values = TextUtil.SplitWithEmptyOption(text, ",", true);
+		string[] values = TextUtil.SplitList(text, ",", true);
 		for (int i = 0; i < values.Length; i++)
 		{
-			dates.Add(TextUtil.ParseRoundTrip(values[i]));
+			dates.Add(TextUtil.ParseDate(values[i]));
 		}
 	}
 
@@ -238,7 +238,7 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 		string text = string.Empty;
 		foreach (DateTime date in dates)
 		{
-			text = (text + TextUtil.FormatRoundTrip(date) + ",");
+			text = (text + TextUtil.FormatDate(date) + ",");
 		}
 		return text.TrimEnd(new char[] { ',' });
 	}
@@ -303,7 +303,7 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 
 		foreach (Match dayLine in dayLines)
 		{
-			int day = int.Parse(dayLine.Groups[1].Value, TextUtil.cultureInfo_0);
+			int day = int.Parse(dayLine.Groups[1].Value, TextUtil.Culture);
 			Group riseGroup = dayLine.Groups[2];
 			Group setGroup = dayLine.Groups[3];
 			// Both groups repeat once per month column, so both should hold 12 captures. A
@@ -320,16 +320,16 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 				// this check and add no entry.
 				if (SunTimes.TimeRegex.Match(rise.Value).Success)
 				{
-					int riseHour = int.Parse(rise.Value.Substring(0, 2), TextUtil.cultureInfo_0);
-					int riseMinute = int.Parse(rise.Value.Substring(2, 2), TextUtil.cultureInfo_0);
+					int riseHour = int.Parse(rise.Value.Substring(0, 2), TextUtil.Culture);
+					int riseMinute = int.Parse(rise.Value.Substring(2, 2), TextUtil.Culture);
 					// The table gives local standard time. Subtracting the negative offset
 					// converts it to UTC. For example, 0712 Eastern (-5) becomes 12:12 UTC.
 					this.rises.Add((new DateTime(year, month, day, riseHour, riseMinute, 0)).AddHours(-1d * (int)this.timeZone));
 				}
 				if (SunTimes.TimeRegex.Match(set.Value).Success)
 				{
-					int setHour = int.Parse(set.Value.Substring(0, 2), TextUtil.cultureInfo_0);
-					int setMinute = int.Parse(set.Value.Substring(2, 2), TextUtil.cultureInfo_0);
+					int setHour = int.Parse(set.Value.Substring(0, 2), TextUtil.Culture);
+					int setMinute = int.Parse(set.Value.Substring(2, 2), TextUtil.Culture);
 					this.sets.Add((new DateTime(year, month, day, setHour, setMinute, 0)).AddHours(-1d * (int)this.timeZone));
 				}
 			}
@@ -343,7 +343,7 @@ internal sealed class SunTimes : WorkerTask, ICloneable
 
 	private string FormatDateKey(DateTime date)
 	{
-		return date.Month.ToString("00", TextUtil.cultureInfo_0) + date.Day.ToString("00", TextUtil.cultureInfo_0) + date.Year.ToString(TextUtil.cultureInfo_0);
+		return date.Month.ToString("00", TextUtil.Culture) + date.Day.ToString("00", TextUtil.Culture) + date.Year.ToString(TextUtil.Culture);
 	}
 
 	public bool IsNight()

@@ -25,9 +25,9 @@ using Rectangle = System.Drawing.Rectangle;
 internal static class TextUtil {
 	// Fields
 	public static List<PageConfig> Configs;
-	public static PageConfig CurrentConfig;
-	public static Slideshow Profile;
-	public static CultureInfo cultureInfo_0 = new CultureInfo("en-US");
+	public static PageConfig Settings;
+	public static Slideshow Config;
+	public static CultureInfo Culture = new CultureInfo("en-US");
 	public static Color PrimaryColor = Color.White;
 	public static Color SecondaryColor = new Color(255, 255, 0);
 	private static bool isSimulator;
@@ -40,10 +40,7 @@ internal static class TextUtil {
 	private const string ProfileFile = "profile.dat";
 
 	// Properties: other names of the fields above
-	public static PageConfig Settings { get { return CurrentConfig; } }
-	public static Slideshow Config { get { return Profile; } }
-	public static Slideshow Preferences { get { return Profile; } }
-	public static CultureInfo Culture { get { return cultureInfo_0; } }
+	public static Slideshow Preferences { get { return Config; } }
 
 	// Start-up checks
 	public static void SetIsSimulator(bool simulator) {
@@ -91,7 +88,7 @@ internal static class TextUtil {
 
 	public static void WriteCrashLog(string exceptionText) {
 		WriteTextFile(GetVersionText() + "\r\n" + exceptionText, "crash.txt");
-		string prefix = "Crash" + DateTime.UtcNow.ToString("yyyyMMdd_HHmmss", cultureInfo_0) + "_";
+		string prefix = "Crash" + DateTime.UtcNow.ToString("yyyyMMdd_HHmmss", Culture) + "_";
 		foreach (string file in new string[] { ConfigListFile, ProfileFile }) {
 			if (File.Exists(file)) {
 				File.Copy(file, prefix + file, true);
@@ -152,15 +149,15 @@ internal static class TextUtil {
 	}
 
 	// Splitting
-	public static string[] SplitKeepEmpty(string s, string separator) {
+	public static string[] Split(string s, string separator) {
 		return s.Split(new string[] { separator }, StringSplitOptions.None);
 	}
 
-	public static string[] SplitKeepEmpty(string s, string separator, int max) {
+	public static string[] Split(string s, string separator, int max) {
 		return s.Split(new string[] { separator }, max, StringSplitOptions.None);
 	}
 
-	public static string[] SplitWithEmptyOption(string s, string separator, bool removeEmpty) {
+	public static string[] SplitList(string s, string separator, bool removeEmpty) {
 		return s.Split(new string[] { separator }, removeEmpty ? StringSplitOptions.RemoveEmptyEntries : StringSplitOptions.None);
 	}
 
@@ -168,30 +165,24 @@ internal static class TextUtil {
 		return s.Substring(0, s.Length - count);
 	}
 
-	public static string[] Split(string s, string separator) { return SplitKeepEmpty(s, separator); }
-	public static string[] SplitAll(string s, string separator) { return SplitKeepEmpty(s, separator); }
-	public static string[] SplitBy(string s, string separator) { return SplitKeepEmpty(s, separator); }
-	public static string[] Split(string s, string separator, int max) { return SplitKeepEmpty(s, separator, max); }
-	public static string[] SplitLimit(string s, string separator, int max) { return SplitKeepEmpty(s, separator, max); }
-	public static string[] SplitLimited(string s, string separator, int max) { return SplitKeepEmpty(s, separator, max); }
-	public static string[] SplitByLimited(string s, string separator, int max) { return SplitKeepEmpty(s, separator, max); }
-	public static string[] SplitList(string s, string separator, bool removeEmpty) { return SplitWithEmptyOption(s, separator, removeEmpty); }
+	public static string[] SplitAll(string s, string separator) { return Split(s, separator); }
+	public static string[] SplitBy(string s, string separator) { return Split(s, separator); }
+	public static string[] SplitLimit(string s, string separator, int max) { return Split(s, separator, max); }
+	public static string[] SplitLimited(string s, string separator, int max) { return Split(s, separator, max); }
+	public static string[] SplitByLimited(string s, string separator, int max) { return Split(s, separator, max); }
 
 	// Dates and times
 	public static DateTime GetUtcNow() {
 		return DateTime.UtcNow;
 	}
 
-	public static string FormatRoundTrip(DateTime date) {
-		return date.ToString("o", cultureInfo_0);
+	public static string FormatDate(DateTime date) {
+		return date.ToString("o", Culture);
 	}
 
-	public static DateTime ParseRoundTrip(string text) {
-		return DateTime.Parse(text, cultureInfo_0, DateTimeStyles.RoundtripKind);
+	public static DateTime ParseDate(string text) {
+		return DateTime.Parse(text, Culture, DateTimeStyles.RoundtripKind);
 	}
-
-	public static string FormatDate(DateTime date) { return FormatRoundTrip(date); }
-	public static DateTime ParseDate(string text) { return ParseRoundTrip(text); }
 
 	public static bool TryParseExactLogged(string s, string format, IFormatProvider provider, DateTimeStyles styles, out DateTime result, string context) {
 		if (DateTime.TryParseExact(s, format, provider, styles, out result)) {
@@ -232,7 +223,7 @@ internal static class TextUtil {
 	}
 
 	public static string FormatDuration(TimeSpan duration) {
-		return ((int)duration.TotalHours).ToString(cultureInfo_0) + ":" + duration.Minutes.ToString("00", cultureInfo_0) + ":" + duration.Seconds.ToString("00", cultureInfo_0);
+		return ((int)duration.TotalHours).ToString(Culture) + ":" + duration.Minutes.ToString("00", Culture) + ":" + duration.Seconds.ToString("00", Culture);
 	}
 
 	// Text drawing (XNA)
@@ -267,12 +258,10 @@ internal static class TextUtil {
 	}
 
 	// Images
-	public static Image ImageFromBytes(byte[] bytes) {
+	public static Image GetImageFromByteArray(byte[] bytes) {
 		// Image wants its stream kept open for as long as it lives.
 		return Image.FromStream(new MemoryStream(bytes));
 	}
-
-	public static Image GetImageFromByteArray(byte[] bytes) { return ImageFromBytes(bytes); }
 
 	public static byte[] ImageToBytes(Image image, ImageFormat format) {
 		using (MemoryStream stream = new MemoryStream()) {
@@ -289,7 +278,7 @@ internal static class TextUtil {
 		return bitmap;
 	}
 
-	public static Bitmap CropResourceImage(string resourceName, int x, int y, int width, int height) {
+	public static Bitmap GenerateBitmapFromResource(string resourceName, int x, int y, int width, int height) {
 		Assembly assembly = Assembly.GetExecutingAssembly();
 		using (Stream stream = assembly.GetManifestResourceStream(assembly.GetName().Name + ".Resources." + resourceName)) {
 			if (stream == null) {
@@ -300,8 +289,6 @@ internal static class TextUtil {
 			}
 		}
 	}
-
-	public static Bitmap GenerateBitmapFromResource(string resourceName, int x, int y, int width, int height) { return CropResourceImage(resourceName, x, y, width, height); }
 
 	// Text and numbers
 	public static string CleanText(string html) {
@@ -326,7 +313,7 @@ internal static class TextUtil {
 	public static string smethod_53(byte[] bytes) {
 		StringBuilder builder = new StringBuilder(bytes.Length * 2);
 		foreach (byte b in bytes) {
-			builder.Append(b.ToString("X2", cultureInfo_0));
+			builder.Append(b.ToString("X2", Culture));
 		}
 		return builder.ToString();
 	}

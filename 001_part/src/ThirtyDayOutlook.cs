@@ -22,7 +22,7 @@ internal sealed class ThirtyDayOutlook : WorkerTask {
 	public string Serialize() {
 		// Fields are separated with Ω and nested base data with ‗, so these characters must not
 		// appear inside the values.
-		string str = "1=" + base.BuildString("‗") + "Ω2=" + this.sampleArea.X.ToString(TextUtil.cultureInfo_0) + "," + this.sampleArea.Y.ToString(TextUtil.cultureInfo_0) + "," + this.sampleArea.Width.ToString(TextUtil.cultureInfo_0) + "," + this.sampleArea.Height.ToString(TextUtil.cultureInfo_0);
+		string str = "1=" + base.BuildString("‗") + "Ω2=" + this.sampleArea.X.ToString(TextUtil.Culture) + "," + this.sampleArea.Y.ToString(TextUtil.Culture) + "," + this.sampleArea.Width.ToString(TextUtil.Culture) + "," + this.sampleArea.Height.ToString(TextUtil.Culture);
 		return (str + "Ω3=" + this.precipitationOutlook + "Ω4=" + this.temperatureOutlook + "Ω5=" + this.periodLabel);
 	}
 
@@ -32,15 +32,15 @@ internal sealed class ThirtyDayOutlook : WorkerTask {
 			return null;
 		}
 		ThirtyDayOutlook outlook = new ThirtyDayOutlook();
-		foreach (string entry in TextUtil.SplitKeepEmpty(data, "Ω")) {
-			string[] parts = TextUtil.SplitKeepEmpty(entry, "=", 2);
+		foreach (string entry in TextUtil.Split(data, "Ω")) {
+			string[] parts = TextUtil.Split(entry, "=", 2);
 			switch (parts[0]) {
 				case "1":
 					outlook.ParseString(parts[1], "‗");
 					break;
 				case "2":
-					string[] values = TextUtil.SplitKeepEmpty(parts[1], ",");
-					outlook.sampleArea = new Rectangle(int.Parse(values[0], TextUtil.cultureInfo_0), int.Parse(values[1], TextUtil.cultureInfo_0), int.Parse(values[2], TextUtil.cultureInfo_0), int.Parse(values[3], TextUtil.cultureInfo_0));
+					string[] values = TextUtil.Split(parts[1], ",");
+					outlook.sampleArea = new Rectangle(int.Parse(values[0], TextUtil.Culture), int.Parse(values[1], TextUtil.Culture), int.Parse(values[2], TextUtil.Culture), int.Parse(values[3], TextUtil.Culture));
 					break;
 				case "3":
 					outlook.precipitationOutlook = parts[1];
@@ -104,7 +104,7 @@ internal sealed class ThirtyDayOutlook : WorkerTask {
 			Match match = MonthPattern.Match(indexPage.GetResponseText());
 			if (match.Success) {
 				// The heading's month and year become the first day of that month.
-				DateTime time = DateTime.Parse(match.Groups[1] + " 1," + match.Groups[2], TextUtil.cultureInfo_0);
+				DateTime time = DateTime.Parse(match.Groups[1] + " 1," + match.Groups[2], TextUtil.Culture);
 				Match temperatureMatch = TemperatureImagePattern.Match(indexPage.GetResponseText());
 				Match precipitationMatch = PrecipitationImagePattern.Match(indexPage.GetResponseText());
 				if (temperatureMatch.Success && precipitationMatch.Success) {
@@ -123,7 +123,7 @@ internal sealed class ThirtyDayOutlook : WorkerTask {
 							// If that month hasn't started yet, the label spans the middle of the
 							// previous month to the middle of this one, for example "MID-JAN TO
 							// MID-FEB". Otherwise it is the full month name.
-							this.periodLabel = (DateTime.Now < time) ? ("MID-" + time.AddMonths(-1).ToString("MMM", TextUtil.cultureInfo_0) + " TO MID-" + time.ToString("MMM", TextUtil.cultureInfo_0)) : time.ToString("MMMM", TextUtil.cultureInfo_0);
+							this.periodLabel = (DateTime.Now < time) ? ("MID-" + time.AddMonths(-1).ToString("MMM", TextUtil.Culture) + " TO MID-" + time.ToString("MMM", TextUtil.Culture)) : time.ToString("MMMM", TextUtil.Culture);
 							this.periodLabel = this.periodLabel.ToUpper();
 							this.StartTime = DateTime.UtcNow;
 							this.EndTime = this.StartTime.AddDays(1.0);

@@ -49,7 +49,7 @@ internal sealed class Warning : IComparable<Warning> {
         // Fields are numbered "n=value" pairs separated by "™". Field 9 is a comma list of area
         // IDs, and Deserialize reads the same layout.
         lambda.Text = "1=" + this.key + "™2=" + this.bodyText + "™3=" + this.isZoneCoded + "™4=" + this.isValid +
-                   "™5=" + this.isSevere + "™6=" + this.priority.ToString(TextUtil.cultureInfo_0) + "™7=" + TextUtil.FormatRoundTrip(this.issued) + "™8=" + TextUtil.FormatRoundTrip(this.expires) + "™9=";
+                   "™5=" + this.isSevere + "™6=" + this.priority.ToString(TextUtil.Culture) + "™7=" + TextUtil.FormatDate(this.issued) + "™8=" + TextUtil.FormatDate(this.expires) + "™9=";
 
         this.areaIds.ForEach(lambda.AppendId);
 
@@ -65,10 +65,10 @@ internal sealed class Warning : IComparable<Warning> {
         }
 
         var warning = new Warning();
-        var entries = TextUtil.SplitKeepEmpty(data, "™");
+        var entries = TextUtil.Split(data, "™");
         foreach (var entry in entries) {
             // Splitting into at most 2 parts keeps any "=" inside the body text.
-            var pair = TextUtil.SplitKeepEmpty(entry, "=", 2);
+            var pair = TextUtil.Split(entry, "=", 2);
             // Unknown field numbers are ignored. A missing field keeps the type's default, and a
             // missing field 9 leaves areaIds null.
             switch (pair[0]) {
@@ -88,21 +88,21 @@ internal sealed class Warning : IComparable<Warning> {
                     warning.isSevere = bool.Parse(pair[1]);
                     break;
                 case "6":
-                    warning.priority = ulong.Parse(pair[1], TextUtil.cultureInfo_0);
+                    warning.priority = ulong.Parse(pair[1], TextUtil.Culture);
                     break;
                 case "7":
-                    warning.issued = TextUtil.ParseRoundTrip(pair[1]);
+                    warning.issued = TextUtil.ParseDate(pair[1]);
                     break;
                 case "8":
-                    warning.expires = TextUtil.ParseRoundTrip(pair[1]);
+                    warning.expires = TextUtil.ParseDate(pair[1]);
                     break;
                 case "9": {
-                    var ids = TextUtil.SplitKeepEmpty(pair[1], ",");
+                    var ids = TextUtil.Split(pair[1], ",");
                     warning.areaIds = new List<int>();
                     var id = -1;
                     foreach (var idText in ids) {
                         // IDs that do not parse are skipped rather than failing the whole record.
-                        if (int.TryParse(idText, NumberStyles.Integer, TextUtil.cultureInfo_0, out id)) {
+                        if (int.TryParse(idText, NumberStyles.Integer, TextUtil.Culture, out id)) {
                             warning.areaIds.Add(id);
                         }
                     }
@@ -137,8 +137,8 @@ internal sealed class Warning : IComparable<Warning> {
 
     public static void ConfigureFrom(LocationInfo location) {
         // The IDs are parsed as integers, so a text ID that is not numeric throws here.
-        currentZoneId = int.Parse(location.GetZoneId(), TextUtil.cultureInfo_0);
-        currentCountyId = int.Parse(location.GetCountyId(), TextUtil.cultureInfo_0);
+        currentZoneId = int.Parse(location.GetZoneId(), TextUtil.Culture);
+        currentCountyId = int.Parse(location.GetCountyId(), TextUtil.Culture);
         currentRegion = location.GetRegion();
         currentDistrictCode = location.GetDistrictCode();
     }
@@ -222,11 +222,11 @@ internal sealed class Warning : IComparable<Warning> {
             foreach (var group in groups) {
                 var bounds = group.Split('>');
                 if (bounds.Length > 1) {
-                    for (var i = int.Parse(bounds[0], TextUtil.cultureInfo_0); i <= int.Parse(bounds[1], TextUtil.cultureInfo_0); i++) {
+                    for (var i = int.Parse(bounds[0], TextUtil.Culture); i <= int.Parse(bounds[1], TextUtil.Culture); i++) {
                         ids.Add(i);
                     }
                 } else {
-                    ids.Add(int.Parse(bounds[0], TextUtil.cultureInfo_0));
+                    ids.Add(int.Parse(bounds[0], TextUtil.Culture));
                 }
             }
         }
@@ -268,17 +268,17 @@ internal sealed class Warning : IComparable<Warning> {
         try {
             // The header holds only day, hour and minute (DDHHMM), so the current year and month
             // are added. For example, "052130" in March becomes 0305 2130 of this year.
-            issued = DateTime.ParseExact(now.Year.ToString(TextUtil.cultureInfo_0) +
-                                                        now.Month.ToString(TextUtil.cultureInfo_0).PadLeft(2, '0') +
-                                                        issueTime.Substring(0, 2) + issueTime.Substring(2, 4), "yyyyMMddHHmm", TextUtil.cultureInfo_0);
+            issued = DateTime.ParseExact(now.Year.ToString(TextUtil.Culture) +
+                                                        now.Month.ToString(TextUtil.Culture).PadLeft(2, '0') +
+                                                        issueTime.Substring(0, 2) + issueTime.Substring(2, 4), "yyyyMMddHHmm", TextUtil.Culture);
         } catch (FormatException) {
             // A day that does not exist in this month, such as 31 in a 30-day month, fails to
             // parse, so the previous month is tried instead. On a second failure the bulletin
             // stays invalid.
             now = now.AddMonths(-1);
-            if (!TextUtil.TryParseExactLogged(now.Year.ToString(TextUtil.cultureInfo_0) +
-                                now.Month.ToString(TextUtil.cultureInfo_0).PadLeft(2, '0') +
-                                issueTime.Substring(0, 2) + issueTime.Substring(2, 4), "yyyyMMddHHmm", TextUtil.cultureInfo_0, parseStyles, out issued, "Warning WFOST: "+ currentDistrictCode + currentRegion + " Header: " + segmentRegex.Match(bulletin).Value)) return;
+            if (!TextUtil.TryParseExactLogged(now.Year.ToString(TextUtil.Culture) +
+                                now.Month.ToString(TextUtil.Culture).PadLeft(2, '0') +
+                                issueTime.Substring(0, 2) + issueTime.Substring(2, 4), "yyyyMMddHHmm", TextUtil.Culture, parseStyles, out issued, "Warning WFOST: "+ currentDistrictCode + currentRegion + " Header: " + segmentRegex.Match(bulletin).Value)) return;
         }
 
         // An issue time can never be in the future. A day later than today means the bulletin came
@@ -302,16 +302,16 @@ internal sealed class Warning : IComparable<Warning> {
 
         var expireTime = expirationLine.Groups[1].Value;
         try {
-            expires = DateTime.ParseExact(now.Year.ToString(TextUtil.cultureInfo_0) +
-                                                        now.Month.ToString(TextUtil.cultureInfo_0).PadLeft(2, '0') +
-                                                        expireTime.Substring(0, 2) + expireTime.Substring(2, 4), "yyyyMMddHHmm", TextUtil.cultureInfo_0);
+            expires = DateTime.ParseExact(now.Year.ToString(TextUtil.Culture) +
+                                                        now.Month.ToString(TextUtil.Culture).PadLeft(2, '0') +
+                                                        expireTime.Substring(0, 2) + expireTime.Substring(2, 4), "yyyyMMddHHmm", TextUtil.Culture);
         } catch (FormatException) {
             // Expiry falls on or after issue, so when the day does not fit this month, the next
             // month is tried.
             now = now.AddMonths(1);
-            if (!TextUtil.TryParseExactLogged(now.Year.ToString(TextUtil.cultureInfo_0) +
-                                now.Month.ToString(TextUtil.cultureInfo_0).PadLeft(2, '0') +
-                                expireTime.Substring(0, 2) + expireTime.Substring(2, 4), "yyyyMMddHHmm", TextUtil.cultureInfo_0, parseStyles, out expires, "Warning WFOST: " + currentDistrictCode + currentRegion + " Header: " + segmentRegex.Match(bulletin).Value)) return;
+            if (!TextUtil.TryParseExactLogged(now.Year.ToString(TextUtil.Culture) +
+                                now.Month.ToString(TextUtil.Culture).PadLeft(2, '0') +
+                                expireTime.Substring(0, 2) + expireTime.Substring(2, 4), "yyyyMMddHHmm", TextUtil.Culture, parseStyles, out expires, "Warning WFOST: " + currentDistrictCode + currentRegion + " Header: " + segmentRegex.Match(bulletin).Value)) return;
         }
 
         // Expiry may cross a month end. For example, issued on the 31st at 2300 and expiring
@@ -322,7 +322,7 @@ internal sealed class Warning : IComparable<Warning> {
 
         // The key is the product type plus the issue time. Bulletins with the same key replace
         // each other in ParseBulletins.
-        key = header.Groups[2].Value + issued.ToString("yyyyMMddHHmm", TextUtil.cultureInfo_0);
+        key = header.Groups[2].Value + issued.ToString("yyyyMMddHHmm", TextUtil.Culture);
         string text = productHeaderRegex.Replace(bulletin, (Match m) => string.Empty);
         // Local header blocks are removed unless they name the issuing service, so that line is
         // kept in the text.
@@ -418,7 +418,7 @@ internal sealed class Warning : IComparable<Warning> {
             List<DatedEntry> list = new List<DatedEntry>();
             foreach (Match match in fileNameRegex.Matches(fetcher.GetResponseText())) {
                 DateTime timestamp;
-                if (!TextUtil.TryParseExactLogged(match.Groups[1].Value + match.Groups[2].Value + match.Groups[3].Value + match.Groups[4].Value + "00", "yyMMddHHmm", TextUtil.cultureInfo_0, parseStyles, out timestamp, "URL: "+url+". URL list element: "+match.Value)) continue;
+                if (!TextUtil.TryParseExactLogged(match.Groups[1].Value + match.Groups[2].Value + match.Groups[3].Value + match.Groups[4].Value + "00", "yyMMddHHmm", TextUtil.Culture, parseStyles, out timestamp, "URL: "+url+". URL list element: "+match.Value)) continue;
                 DatedEntry entry = new DatedEntry(timestamp, match.Value);
                 // Only files stamped within the last 8 hours are fetched.
                 if (TextUtil.GetUtcNow().Subtract(entry.Timestamp).TotalHours < 8.0) {
@@ -466,7 +466,7 @@ internal sealed class Warning : IComparable<Warning> {
         public string Text;
 
         public void AppendId(int id) {
-            Text = Text + id.ToString(TextUtil.cultureInfo_0) + ",";
+            Text = Text + id.ToString(TextUtil.Culture) + ",";
         }
     }
 }

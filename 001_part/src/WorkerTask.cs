@@ -22,31 +22,31 @@ internal abstract class WorkerTask
 	public abstract void Run();
 	protected virtual string BuildString(string separator)
 	{
-		return "1=" + this.Window.TotalSeconds.ToString(TextUtil.cultureInfo_0) + separator + "2=" + TextUtil.FormatRoundTrip(this.StartTime) + separator + "3=" + TextUtil.FormatRoundTrip(this.EndTime) + separator + "4=" + this.TotalSteps.ToString(TextUtil.cultureInfo_0) + separator + "5=" + this.Payload;
+		return "1=" + this.Window.TotalSeconds.ToString(TextUtil.Culture) + separator + "2=" + TextUtil.FormatDate(this.StartTime) + separator + "3=" + TextUtil.FormatDate(this.EndTime) + separator + "4=" + this.TotalSteps.ToString(TextUtil.Culture) + separator + "5=" + this.Payload;
 	}
 	protected virtual void ParseString(string text, string separator)
 	{
-		string[] array = TextUtil.SplitKeepEmpty(text, separator);
+		string[] array = TextUtil.Split(text, separator);
 		for (int i = 0; i < array.Length; i++)
 		{
 			string entry = array[i];
-			string[] array2 = TextUtil.SplitKeepEmpty(entry, "=", 2);
+			string[] array2 = TextUtil.Split(entry, "=", 2);
 			switch (array2[0])
 			{
 			case "5":
 				this.Payload = array2[1];
 				break;
 			case "4":
-				this.TotalSteps = int.Parse(array2[1], TextUtil.cultureInfo_0);
+				this.TotalSteps = int.Parse(array2[1], TextUtil.Culture);
 				break;
 			case "3":
-				this.EndTime = TextUtil.ParseRoundTrip(array2[1]);
+				this.EndTime = TextUtil.ParseDate(array2[1]);
 				break;
 			case "2":
-				this.StartTime = TextUtil.ParseRoundTrip(array2[1]);
+				this.StartTime = TextUtil.ParseDate(array2[1]);
 				break;
 			case "1":
-				this.Window = TimeSpan.FromSeconds(double.Parse(array2[1], TextUtil.cultureInfo_0));
+				this.Window = TimeSpan.FromSeconds(double.Parse(array2[1], TextUtil.Culture));
 				break;
 			}
 		}

@@ -48,8 +48,8 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		});
 		string text = buffer.Text;
 		buffer.Text = text + "₫4=" + region + "₫5=" + zoneNumber + "₫6=" + rawText + "₫7=" + isUnparsed.ToString();
-		buffer.Text = buffer.Text + "₫8=" + TextUtil.FormatRoundTrip(issuedLocal);
-		buffer.Text = buffer.Text + "₫9=" + TextUtil.FormatRoundTrip(issuedUtc);
+		buffer.Text = buffer.Text + "₫8=" + TextUtil.FormatDate(issuedLocal);
+		buffer.Text = buffer.Text + "₫9=" + TextUtil.FormatDate(issuedUtc);
 		return buffer.Text;
 	}
 
@@ -61,7 +61,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 			return null;
 		}
 		ZoneForecast forecast = new ZoneForecast();
-		string[] parts = TextUtil.SplitKeepEmpty(data, "₫");
+		string[] parts = TextUtil.Split(data, "₫");
 		// Seven parts are accepted, and in that case both issue times keep their default values.
 		if (parts.Length != 7 && parts.Length != 9)
 		{
@@ -69,20 +69,20 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		}
 		foreach (string part in parts)
 		{
-			string[] pair = TextUtil.SplitKeepEmpty(part, "=", 2);
+			string[] pair = TextUtil.Split(part, "=", 2);
 			switch (pair[0])
 			{
 			case "1":
 				forecast.ParseString(pair[1], "‗");
 				break;
 			case "2":
-				foreach (string item in TextUtil.SplitWithEmptyOption(pair[1], "‼", true))
+				foreach (string item in TextUtil.SplitList(pair[1], "‼", true))
 				{
 					forecast.descriptions.Add(item);
 				}
 				break;
 			case "3":
-				foreach (string item in TextUtil.SplitWithEmptyOption(pair[1], "‼", true))
+				foreach (string item in TextUtil.SplitList(pair[1], "‼", true))
 				{
 					forecast.headers.Add(item);
 				}
@@ -100,10 +100,10 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 				forecast.isUnparsed = bool.Parse(pair[1]);
 				break;
 			case "8":
-				forecast.issuedLocal = TextUtil.ParseRoundTrip(pair[1]);
+				forecast.issuedLocal = TextUtil.ParseDate(pair[1]);
 				break;
 			case "9":
-				forecast.issuedUtc = TextUtil.ParseRoundTrip(pair[1]);
+				forecast.issuedUtc = TextUtil.ParseDate(pair[1]);
 				break;
 			}
 		}
@@ -215,8 +215,8 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		{
 			throw new ResourceException("Could not parse forecast issue time from data:\n\n" + text);
 		}
-		int hour = int.Parse(match.Groups[1].Value, TextUtil.cultureInfo_0);
-		int minute = int.Parse(match.Groups[2].Value, TextUtil.cultureInfo_0);
+		int hour = int.Parse(match.Groups[1].Value, TextUtil.Culture);
+		int minute = int.Parse(match.Groups[2].Value, TextUtil.Culture);
 		// Converts the 12-hour clock. For example, 12 AM becomes 0 and 3 PM becomes 15.
 		if (match.Groups[3].Value.Equals("AM") && hour == 12)
 		{
@@ -231,8 +231,8 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		// -6 and an EDT issue (-4) give -2, so 3 PM EDT becomes 1 PM local.
 		int hourShift = TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).Hours - zoneOffset;
 		int month = TextUtil.GetMonthNumber(match.Groups[6].Value);
-		int day = int.Parse(match.Groups[7].Value, TextUtil.cultureInfo_0);
-		int year = int.Parse(match.Groups[8].Value, TextUtil.cultureInfo_0);
+		int day = int.Parse(match.Groups[7].Value, TextUtil.Culture);
+		int year = int.Parse(match.Groups[8].Value, TextUtil.Culture);
 		issuedLocal = new DateTime(year, month, day, hour, minute, 0);
 		// issuedLocal holds the zone's own wall-clock time. issuedUtc is that time moved to the
 		// machine's clock and then converted to UTC.
@@ -249,7 +249,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		{
 			throw new ResourceException("Could not parse forecast expiration time from data:\n\n" + text);
 		}
-		EndTime = new DateTime(int.Parse(expiresMatch.Groups[1].Value, TextUtil.cultureInfo_0), int.Parse(expiresMatch.Groups[2].Value, TextUtil.cultureInfo_0), int.Parse(expiresMatch.Groups[3].Value, TextUtil.cultureInfo_0), int.Parse(expiresMatch.Groups[4].Value, TextUtil.cultureInfo_0), int.Parse(expiresMatch.Groups[5].Value, TextUtil.cultureInfo_0), 0);
+		EndTime = new DateTime(int.Parse(expiresMatch.Groups[1].Value, TextUtil.Culture), int.Parse(expiresMatch.Groups[2].Value, TextUtil.Culture), int.Parse(expiresMatch.Groups[3].Value, TextUtil.Culture), int.Parse(expiresMatch.Groups[4].Value, TextUtil.Culture), int.Parse(expiresMatch.Groups[5].Value, TextUtil.Culture), 0);
 		// The period regexes and the day regexes are uppercase and mostly case-sensitive, so the
 		// text is uppercased before they run.
 		text = text.ToUpperInvariant();
@@ -443,7 +443,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		{
 			if (!isDay)
 			{
-				throw new ResourceException("nightTime and dayTime BOTH false. Period: " + period.ToString(TextUtil.cultureInfo_0) + "\n\n" + rawText);
+				throw new ResourceException("nightTime and dayTime BOTH false. Period: " + period.ToString(TextUtil.Culture) + "\n\n" + rawText);
 			}
 			highTemp = ExtractTemperature(periodText, false);
 			// For a day period, the low comes from the night before. When that night lies before
@@ -523,7 +523,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 				}
 				// Returns the average of the two ends, with integer division. For example, "LOWER
 				// 60S TO MID 70S" gives (61 + 75) / 2 = 68.
-				return ((from + to) / 2).ToString(TextUtil.cultureInfo_0);
+				return ((from + to) / 2).ToString(TextUtil.Culture);
 			}
 			tempMatch = ZoneForecast.SingleTempQualifiedRegex.Match(value);
 			bool hasQualifier;
@@ -562,7 +562,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 			}
 			if (hasQualifier)
 			{
-				return ApplyQualifier(tempMatch.Groups[1].Value, temperature).ToString(TextUtil.cultureInfo_0);
+				return ApplyQualifier(tempMatch.Groups[1].Value, temperature).ToString(TextUtil.Culture);
 			}
 			// Adds 5 for a bare decade or TEENS, as in a range. For example, "IN THE 40S" gives 45
 			// and "TEENS" gives 15.
@@ -570,10 +570,10 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 			{
 				temperature += 5;
 			}
-			return temperature.ToString(TextUtil.cultureInfo_0);
+			return temperature.ToString(TextUtil.Culture);
 		}
 		// Reached only when no LOW or HIGH sentence in the period gives a readable temperature.
-		throw new ResourceException("Unable to parse temperature data from the supplied string:\n" + periodText + GetZoneDescription() + "\nLow temp: " + low.ToString(TextUtil.cultureInfo_0) + "\n\n" + rawText);
+		throw new ResourceException("Unable to parse temperature data from the supplied string:\n" + periodText + GetZoneDescription() + "\nLow temp: " + low.ToString(TextUtil.Culture) + "\n\n" + rawText);
 	}
 
 	private int ApplyQualifier(string qualifier, int temperature)
@@ -722,7 +722,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 				Match percentMatch = ZoneForecast.PercentRegex.Match(periodText);
 				// With sun and thunder, a chance above 40 percent is shown as scattered storms,
 				// and otherwise as isolated storms.
-				if (percentMatch.Success && int.Parse(percentMatch.Groups[1].Value, TextUtil.cultureInfo_0) > 40)
+				if (percentMatch.Success && int.Parse(percentMatch.Groups[1].Value, TextUtil.Culture) > 40)
 				{
 					result[0] = "ScatTStorms";
 					result[1] = "Scattered T'Storms";
@@ -889,7 +889,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		period--;
 		if (period < 0)
 		{
-			throw new ResourceException("Period must be greater than zero. Period: " + period.ToString(TextUtil.cultureInfo_0) + "\n\n" + rawText);
+			throw new ResourceException("Period must be greater than zero. Period: " + period.ToString(TextUtil.Culture) + "\n\n" + rawText);
 		}
 		int firstDay = 0;
 		while (firstDay < headers.Count)
@@ -941,7 +941,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 					return headers[index] + "..." + descriptions[index];
 				}
 			}
-			throw new ResourceException("Invalid forecast period: " + period.ToString(TextUtil.cultureInfo_0) + "\nForecast days: " + DescribeHeaders() + "\n\n" + rawText);
+			throw new ResourceException("Invalid forecast period: " + period.ToString(TextUtil.Culture) + "\nForecast days: " + DescribeHeaders() + "\n\n" + rawText);
 		}
 		throw new ResourceException("Unable to find a valid header in forecast data\n\n" + rawText);
 	}
@@ -1049,7 +1049,7 @@ internal sealed class ZoneForecast : EllipsisTextValue, ICloneable
 		case 13:
 			return "Sunday";
 		default:
-			throw new ResourceException("day: Invalid integer: " + dayNumber.ToString(TextUtil.cultureInfo_0));
+			throw new ResourceException("day: Invalid integer: " + dayNumber.ToString(TextUtil.Culture));
 		}
 	}
 

@@ -25,9 +25,9 @@ public class ConfigWindowTests : IDisposable
         Directory.SetCurrentDirectory(folder);
         // What Startup loads on a first run.
         TextUtil.Configs = new List<PageConfig> { PageConfig.CreateDefault() };
-        TextUtil.CurrentConfig = TextUtil.Configs[0];
-        TextUtil.Profile = new Slideshow();
-        TextUtil.Profile.EnsureDefaults();
+        TextUtil.Settings = TextUtil.Configs[0];
+        TextUtil.Config = new Slideshow();
+        TextUtil.Config.EnsureDefaults();
         RadarLayer.SetBounds(Rectangle.Empty);
     }
 
@@ -135,7 +135,7 @@ public class ConfigWindowTests : IDisposable
         {
             window.Show();
             window.Reload();
-            TextUtil.CurrentConfig = other;
+            TextUtil.Settings = other;
             window.ReloadFromProfile();
 
             Assert.Equal("BOX", Find(window, "tbOffice").Text);

@@ -8,7 +8,7 @@ public class NameCheckTests
     public void ConfigNamesMustBeNewAndStartWithALetter()
     {
         TextUtil.Configs = new List<PageConfig> { PageConfig.CreateDefault() };
-        TextUtil.CurrentConfig = TextUtil.Configs[0];
+        TextUtil.Settings = TextUtil.Configs[0];
         using (var manager = new ConfigManagerControl())
         {
             manager.SetConfigList(TextUtil.Configs);
@@ -23,13 +23,13 @@ public class NameCheckTests
     [Fact]
     public void NameDialogEnablesOkOnlyForNamesItsCheckerAccepts()
     {
-        TextUtil.Profile = new Slideshow();
+        TextUtil.Config = new Slideshow();
         using (var playlist = new PlaylistControl())
         using (var seasons = new SeasonControl())
         using (var dialog = new InputForm("New Season", "Type the name of the new season.", seasons))
         {
             seasons.SetPlaylistControl(playlist);
-            seasons.SetSeasons(TextUtil.Profile.Seasons);
+            seasons.SetSeasons(TextUtil.Config.Seasons);
             var input = (TextBox)dialog.Controls.Find("tbInput", true)[0];
             var ok = (Button)dialog.Controls.Find("btnOK", true)[0];
 

@@ -15,7 +15,7 @@ public class PlaylistTests
     public void SongEditsInThePlaylistAreHeldByTheSavedProfile()
     {
         Slideshow profile = new Slideshow();
-        TextUtil.Profile = profile;
+        TextUtil.Config = profile;
         DateSeries spring = profile.Seasons.Find(s => s.GetName() == "Spring");
         profile.GetSeasonPhotos(spring).Add(new QueueItem("C:\\Music\\b.mp3", null, 0));
         profile.GetSeasonPhotos(spring).Add(new QueueItem("C:\\Music\\a.mp3", null, 0));
@@ -55,7 +55,7 @@ public class PlaylistTests
         string path = Path.Combine(Path.GetTempPath(), "preview.wma");
         File.WriteAllBytes(path, new byte[320000]);
         Slideshow profile = new Slideshow();
-        TextUtil.Profile = profile;
+        TextUtil.Config = profile;
         var song = new QueueItem(path, null, 5000);
         profile.GetSeasonPhotos(profile.Seasons[0]).Add(song);
         using (var form = new Form())
