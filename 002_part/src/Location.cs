@@ -381,11 +381,11 @@ internal sealed class Location : IComparable<Location>, ICloneable
 
 	public string AdjustCodeSuffix(string code)
 	{
-		// Codes ending in "1" become "0" during daytime, for example "Clear1" becomes "Clear0" by
-		// day.
+		// Codes ending in "1" become "0" at night, for example "Clear1" becomes "Clear0" by
+		// night.
 		if (code.EndsWith("1"))
 		{
-			if (!GetAstroData().IsDaytime())
+			if (!GetAstroData().IsNight())
 			{
 				return code;
 			}

@@ -268,16 +268,14 @@ sealed class SunTimes : ProgressJob, ICloneable
 			date.Year.ToString(DrawHelper.cultureInfo_0);
 	}
 
-	public bool method_9() { return IsDaytime(); }
-
-	public bool IsDaytime()
+	public bool IsNight()
 	{
 		if (!HasCurrentData())
 			throw new ApplicationException("Astronomical data is outdated.");
 
 		var utcNow = DateTime.UtcNow;
 
-		// The sun is up when the next sunset comes before the next sunrise. If either list has
+		// It is night when the next sunrise comes before the next sunset. If either list has
 		// nothing after now, Find returns DateTime.MinValue, which is why HasCurrentData is
 		// checked first.
 		return sunrises.Find(d => d > utcNow) < sunsets.Find(d => d > utcNow);

@@ -59,8 +59,8 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 			this.HumidityValue = (report.HasTemperatureAndDewPoint() ? report.GetHumidityPercent().ToString(DrawHelper.cultureInfo_0).PadLeft(4) : string.Empty);
 			this.Percent = (report.HasTemperatureAndDewPoint() ? "%" : string.Empty);
 			this.Summary = report.GetCloudCoverSubtype();
-			// When astro method_9 is false, "Clear" is shown as "Sunny".
-			if (this.Summary.Equals("Clear") && !this.CurrentStation.GetAstroData().method_9())
+			// When it is not night (astro IsNight is false), "Clear" is shown as "Sunny".
+			if (this.Summary.Equals("Clear") && !this.CurrentStation.GetAstroData().IsNight())
 			{
 				this.Summary = "Sunny";
 			}
