@@ -12,7 +12,7 @@ internal sealed class ExtendedForecastScreen : ScreenPanel
 
 	private static Vector2 unavailablePosition = new Vector2(147f, 213f);
 
-	public ExtendedForecastScreen() : base(DrawHelper.class34_0.string_1, "Extended Forecast")
+	public ExtendedForecastScreen() : base(DrawHelper.class34_0.ExtendedTitle, "Extended Forecast")
 	{
 		linesVisible = false;
 		duration = 23.0;
@@ -37,13 +37,13 @@ internal sealed class ExtendedForecastScreen : ScreenPanel
 	public override void LoadContent(ContentManager contentManager_0)
 	{
 		TextRecord[] periods = null;
-		isUnavailable = DrawHelper.class34_0.class29_0.GetZoneForecast().NeedsUpdate();
+		isUnavailable = DrawHelper.class34_0.HomeCity.GetZoneForecast().NeedsUpdate();
 		// A ResourceException while reading the periods also marks the forecast unavailable.
 		try
 		{
 			if (!isUnavailable)
 			{
-				periods = DrawHelper.class34_0.class29_0.GetZoneForecast().GetForecastPeriods();
+				periods = DrawHelper.class34_0.HomeCity.GetZoneForecast().GetForecastPeriods();
 			}
 		}
 		catch (ResourceException)

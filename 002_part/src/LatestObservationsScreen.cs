@@ -58,9 +58,9 @@ internal sealed class LatestObservationsScreen : LayeredScreen
 			}
 		}
 		headerPosition = new Vector2(origin.X, 91f);
-		for (int j = 0; j < DrawHelper.class34_0.class27_0.Count; j++)
+		for (int j = 0; j < DrawHelper.class34_0.ObservationCities.Count; j++)
 		{
-			station = DrawHelper.class34_0.class27_0[j];
+			station = DrawHelper.class34_0.ObservationCities[j];
 			report = station.GetObservation();
 			// Names are cut or padded to exactly 14 characters so the later columns line up.
 			nameLength = Math.Min(station.GetName().Length, 14);

@@ -21,7 +21,7 @@ internal sealed class LocalForecastScreen : WrappedTextScreen
 
 	public override void LoadContent(ContentManager contentManager_0)
 	{
-		ZoneForecast forecast = DrawHelper.class34_0.class29_0.GetZoneForecast();
+		ZoneForecast forecast = DrawHelper.class34_0.HomeCity.GetZoneForecast();
 		base.LoadContent(contentManager_0);
 		// The base load runs before this early return, so the screen frame still renders when
 		// there is no forecast data.

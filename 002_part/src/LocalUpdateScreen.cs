@@ -33,7 +33,7 @@ internal sealed class LocalUpdateScreen : WrappedTextScreen
 	{
 		base.LoadContent(contentManager_0);
 		headerFont = contentManager_0.Load<SpriteFont>("Star4000SmallA");
-		nowcast = DrawHelper.class34_0.class8_0;
+		nowcast = DrawHelper.class34_0.Overlay;
 		// Showing no pages requires both the static suppress flag and a nowcast that is out of its
 		// window.
 		if (LocalUpdateScreen.updateCheckSuppressed && nowcast.IsOutOfWindow())

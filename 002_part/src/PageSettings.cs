@@ -48,16 +48,6 @@ internal sealed class PageSettings : IComparable<PageSettings>
     public bool ShowLegend;
 
     // Other names of the fields above.
-    public CloneableList<Location> class27_0 { get { return this.ObservationCities; } }
-    public CloneableList<Location> class27_1 { get { return this.RegionalCities; } }
-    public Location class29_0 { get { return this.HomeCity; } }
-    public Location class29_1 { get { return this.CurrentConditionsCity; } }
-    public Location class29_2 { get { return this.CurrentConditionsBackupCity; } }
-    public string string_1 { get { return this.ExtendedTitle; } }
-    public NowcastForecast class8_0 { get { return this.Overlay; } }
-    public ThirtyDayOutlook class10_0 { get { return this.OutlookMap; } }
-    public Bitmap bitmap_0 { get { return this.RegionalMap; } }
-    public Rectangle rectangle_0 { get { return this.ViewBounds; } }
     public CloneableList<Location> ObservationLocations { get { return this.ObservationCities; } }
     public CloneableList<Location> RegionalLocations { get { return this.RegionalCities; } }
     public CloneableList<Location> TravelLocations { get { return this.TravelCities; } }

@@ -28,7 +28,7 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 		base.LoadContent(content);
 		// If the primary station has no data, the secondary station is used for everything after
 		// this point.
-		this.CurrentStation = (this.CurrentStation.GetObservation().IsDataAvailable() ? this.CurrentStation : DrawHelper.class34_0.class29_2);
+		this.CurrentStation = (this.CurrentStation.GetObservation().IsDataAvailable() ? this.CurrentStation : DrawHelper.class34_0.CurrentConditionsBackupCity);
 		// The overlays are created only once, even if LoadContent runs again.
 		if (this.Overlays == null)
 		{
