@@ -108,13 +108,13 @@ internal static class Launcher
                                 DrawHelper.class34_0 = DrawHelper.list_1.Find(p => p.IsActive);
                                 RadarLayer.SetViewport(DrawHelper.class34_0.ViewBounds);
                                 VideoPlayer.EnsureHostForm();
-                                if (DrawHelper.class45_0.bool_1)
+                                if (DrawHelper.class45_0.AllowEdits)
                                 {
                                     Application.DoEvents();
                                     // 0xfa0 is 4000 milliseconds.
                                     Thread.Sleep(0xfa0);
                                 }
-                                DrawHelper.class45_0.method_1();
+                                DrawHelper.class45_0.Normalize();
                                 // Validate fills the message through the ref argument; that text
                                 // is shown when validation fails, so it must be set on every false
                                 // return.
@@ -132,9 +132,9 @@ internal static class Launcher
                                         // screen, for example X of 2000 on a 1920-wide desktop, is
                                         // reset to the origin so the window is not placed
                                         // off-screen.
-                                        if (!DrawHelper.class45_0.bool_1 && ((SystemInformation.VirtualScreen.Width < DrawHelper.class45_0.point_0.X) || (SystemInformation.VirtualScreen.Height < DrawHelper.class45_0.point_0.Y)))
+                                        if (!DrawHelper.class45_0.AllowEdits && ((SystemInformation.VirtualScreen.Width < DrawHelper.class45_0.WindowLocation.X) || (SystemInformation.VirtualScreen.Height < DrawHelper.class45_0.WindowLocation.Y)))
                                         {
-                                            DrawHelper.class45_0.point_0 = new Point(0, 0);
+                                            DrawHelper.class45_0.WindowLocation = new Point(0, 0);
                                         }
                                         host.Run();
                                     }

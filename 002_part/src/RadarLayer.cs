@@ -415,9 +415,9 @@ internal sealed class RadarLayer : ProgressJob
 		levelColors.Add(75, Color.FromArgb(253, 253, 253));
 		List<int> list = new List<int>(levelColors.Keys);
 		// Levels below 15 are kept only when they reach the threshold in
-		// DrawHelper.class45_0.int_0, so light returns under that value stay unmapped and render
+		// DrawHelper.class45_0.Mode, so light returns under that value stay unmapped and render
 		// transparent.
-		List<int> list2 = list.FindAll(level => level < 15 && level >= DrawHelper.class45_0.int_0);
+		List<int> list2 = list.FindAll(level => level < 15 && level >= DrawHelper.class45_0.Mode);
 		list2.ForEach(level => this.AddColorRange(RadarLayer.colorMap, levelColors[level], RadarLayer.LightGreenColor));
 		this.AddColorRange(RadarLayer.colorMap, levelColors[15], RadarLayer.LightGreenColor);
 		this.AddColorRange(RadarLayer.colorMap, levelColors[20], RadarLayer.GreenColor);

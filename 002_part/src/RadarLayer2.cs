@@ -120,9 +120,9 @@ sealed class RadarLayer2 : BannerScene, IDisposable
         banner = new TiledSprite(showCurrent ? "Layers/RadarBannerCurrent" : "Layers/RadarBannerLocal", Vector2.Zero);
         smallFont = contentManager.Load<SpriteFont>("Star4000SmallA");
         layers.AddLast(banner);
-        if (DrawHelper.class45_0.string_1 != null)
+        if (DrawHelper.class45_0.Caption != null)
         {
-            System.Drawing.Image image = DrawHelper.smethod_62(DrawHelper.class45_0.string_1, 115, 85);
+            System.Drawing.Image image = DrawHelper.smethod_62(DrawHelper.class45_0.Caption, 115, 85);
             if (image != null)
             {
                 logo = new TiledSprite(Texture2D.FromStream(GraphicsDevice, DrawHelper.smethod_40(image, image.RawFormat)), showCurrent ? new Vector2(34, 20) : new Vector2(57, 25));

@@ -63,7 +63,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
         Content.RootDirectory = "Content";
         System.Windows.Forms.Form form = (System.Windows.Forms.Form)System.Windows.Forms.Control.FromHandle(Window.Handle);
         form.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
-        form.Location = DrawHelper.class45_0.point_0;
+        form.Location = DrawHelper.class45_0.WindowLocation;
         keyTracker = new KeyRepeatTracker(this);
     }
 

@@ -26,14 +26,9 @@ internal sealed class SeasonSettings
 
     // Other names of the members above. Mode is the lowest radar level shown; Caption is the
     // logo path.
-    public bool bool_1 { get { return AllowEdits; } }
-    public Point point_0 { get { return WindowLocation; } set { WindowLocation = value; } }
-    public int int_0 { get { return Mode; } }
-    public string string_1 { get { return Caption; } }
     public string LogoPath { get { return Caption; } }
     public int CrawlRotationMinutes { get { return RefreshMinutes; } }
     public List<string[]> CrawlMessages { get { return SelectedRecords; } }
-    public void method_1() { Normalize(); }
 
     /// <summary>
     /// Initializes a new <see cref = "SeasonSettings"/>.

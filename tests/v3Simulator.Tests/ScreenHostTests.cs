@@ -98,7 +98,7 @@ public class ScreenHostTests : IDisposable
         }
         DrawHelper.class34_0 = DrawHelper.list_1.Find(p => p.IsActive);
         RadarLayer.SetViewport(DrawHelper.class34_0.ViewBounds);
-        DrawHelper.class45_0.method_1();
+        DrawHelper.class45_0.Normalize();
         PackedTextures.SetResourceAssembly(typeof(ScreenHost).Assembly);
         PackedTextures.SetResourceName("v3Simulator.Resources.Data.000");
 
