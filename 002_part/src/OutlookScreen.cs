@@ -30,15 +30,15 @@ internal sealed class OutlookScreen : LayeredScreen
 	{
 		base.LoadContent(contentManager_0);
 		textFont = contentManager_0.Load<SpriteFont>("Star4000A");
-		string period = DrawHelper.class34_0.OutlookMap.method_9();
+		string period = DrawHelper.class34_0.OutlookMap.GetPeriodLabel();
 		lines.Add("        30 Day Outlook");
 		// Centers the period within 32 characters. A 12-character period gets 12 + (20 / 2) = 22
 		// total width, so 10 leading spaces. Periods longer than 32 get a negative adjustment.
 		lines.Add(period.PadLeft(period.Length + (32 - period.Length) / 2));
 		lines.Add(string.Empty);
-		lines.Add("Temperatures:  " + DrawHelper.class34_0.OutlookMap.method_10());
+		lines.Add("Temperatures:  " + DrawHelper.class34_0.OutlookMap.GetTemperatureCategory());
 		lines.Add(string.Empty);
-		lines.Add("Precipitation: " + DrawHelper.class34_0.OutlookMap.method_11());
+		lines.Add("Precipitation: " + DrawHelper.class34_0.OutlookMap.GetPrecipitationCategory());
 	}
 
 	public override void Draw(SpriteBatch spriteBatch_0)

@@ -226,12 +226,6 @@ internal sealed class ThirtyDayOutlook : ProgressJob
 		return period.Equals(string.Empty);
 	}
 
-	public string method_9() { return GetPeriodLabel(); }
-
-	public string method_10() { return GetTemperatureCategory(); }
-
-	public string method_11() { return GetPrecipitationCategory(); }
-
 	public string GetPeriodLabel()
 	{
 		return period;
