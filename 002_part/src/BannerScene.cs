@@ -79,14 +79,6 @@ internal abstract class BannerScene : Scene
 		this.layers.AddLast(this.bannerLayer);
 	}
 
-	/// <summary>
-	/// The old name of linePositions.
-	/// </summary>
-	protected Vector2[] vector2_0
-	{
-		get { return this.linePositions; }
-	}
-
 	public static bool IsSoundEnabled()
 	{
 		return BannerScene.soundEnabled;

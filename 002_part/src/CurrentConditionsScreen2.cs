@@ -86,7 +86,7 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 		duration = 12.0;
 		// Both title lines share one opacity value.
 		lineOpacity[0] = lineOpacity[1] = 1.83f;
-		vector2_4 = new Vector2(318f, 90f);
+		StationNamePosition = new Vector2(318f, 90f);
 		// OverlayScale is used as an x coordinate here: the humidity label sits 4 px right of it
 		// and the humidity value is right-aligned to it.
 		OverlayScale = 541f;
@@ -110,14 +110,14 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 		visibilityValueScale = -1.5f;
 		// The feels-like label is drawn wider when the observation is a wind-chill condition.
 		FeelsLikeLabelScale = (report.IsWindChillCondition() ? 1.18181813f : 1f);
-		vector2_9 = new Vector2(84f, 302f);
+		WindLabelPosition = new Vector2(84f, 302f);
 		// The wind value row shares its Y with the wind label row at 302.
-		vector2_20 = new Vector2(205f, vector2_9.Y);
-		vector2_12 = new Vector2(84f, 344f);
-		vector2_6 = new Vector2(340f, 132f);
+		CalmPosition = new Vector2(205f, WindLabelPosition.Y);
+		GustsLabelPosition = new Vector2(84f, 344f);
+		HumidityLabelPosition = new Vector2(340f, 132f);
 		// Humidity label sits 4 px right of the humidity value's right edge; with OverlayScale 541
 		// that is x = 545.
-		vector2_19 = new Vector2(OverlayScale + 4f, 132f);
+		PercentPosition = new Vector2(OverlayScale + 4f, 132f);
 		// Rows step 42 px down from 132: humidity 132, dewpoint 174, ceiling 216, visibility 258,
 		// pressure 300, feels-like 342.
 		dewpointLabelPosition = new Vector2(340f, 174f);
@@ -126,9 +126,9 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 		ceilingUnitPosition = new Vector2(530f, 216f);
 		visibilityLabelPosition = new Vector2(340f, 258f);
 		visibilityUnitPosition = new Vector2(526f, 258f);
-		vector2_7 = new Vector2(340f, 300f);
-		vector2_15 = new Vector2(459f, 300f);
-		vector2_18 = new Vector2(340f, 342f);
+		PressureLabelPosition = new Vector2(340f, 300f);
+		PressureValuePosition = new Vector2(459f, 300f);
+		FeelsLikeLabelPosition = new Vector2(340f, 342f);
 		dewpointLabelScale = 0.7027778f;
 		ceilingLabelScale = 0.966f;
 		visibilityLabelScale = 0.8181818f;
@@ -224,29 +224,29 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 			// The cloud-cover text is centered on x = 178. For a 100 px wide string, halfWidth is
 			// 50 and the text starts at 128.
 			float halfWidth = DrawHelper.smethod_30(CurrentStation.GetObservation().GetCloudCoverSubtype(), SummaryFont, SummaryScale) / 2f;
-			vector2_8 = new Vector2(178f - (int)halfWidth, 140f);
+			SummaryPosition = new Vector2(178f - (int)halfWidth, 140f);
 			// Right-aligns the visibility value so it ends at x = 522, just before the "mi." unit
 			// at 526.
 			visibilityValuePosition = new Vector2(522f - DrawHelper.smethod_30(visibilityValue, visibilityValueFont, visibilityValueScale), visibilityLabelPosition.Y);
 			// This changes the spacing of the shared screen font for every later draw that uses
 			// it.
 			font.Spacing = -0.25f;
-			float trendX = vector2_15.X + DrawHelper.smethod_30(PressureValue, LayeredScreen.BodyFont, PressureValueScale);
+			float trendX = PressureValuePosition.X + DrawHelper.smethod_30(PressureValue, LayeredScreen.BodyFont, PressureValueScale);
 			// Leaves a wider gap after the pressure value when the trend is "S" than for other
 			// trends.
 			trendX += (PressureTrend.Equals("S") ? 6f : 4f);
-			vector2_16 = new Vector2(trendX, 300f);
+			PressureTrendPosition = new Vector2(trendX, 300f);
 			// Each of these positions is the right edge minus the measured width, so the text ends
 			// at that x. For example a 60 px temperature starts at 227 - 60 = 167.
-			vector2_5 = new Vector2(227f - DrawHelper.smethod_30(Temperature, TemperatureFont, TemperatureScale), 96f);
-			vector2_14 = new Vector2(OverlayScale - DrawHelper.smethod_30(HumidityValue, HumidityValueFont, HumidityValueScale), vector2_6.Y);
+			TemperaturePosition = new Vector2(227f - DrawHelper.smethod_30(Temperature, TemperatureFont, TemperatureScale), 96f);
+			HumidityValuePosition = new Vector2(OverlayScale - DrawHelper.smethod_30(HumidityValue, HumidityValueFont, HumidityValueScale), HumidityLabelPosition.Y);
 			dewpointValuePosition = new Vector2(539f - DrawHelper.smethod_30(dewpointValue, dewpointValueFont, dewpointValueScale), dewpointLabelPosition.Y);
-			vector2_10 = new Vector2(230f - DrawHelper.smethod_30(WindDirection, WindDirectionFont, WindDirectionScale), vector2_9.Y);
-			vector2_11 = new Vector2(295f - DrawHelper.smethod_30(WindSpeed, WindSpeedFont, WindSpeedScale), vector2_9.Y);
-			vector2_13 = new Vector2(274f - DrawHelper.smethod_30(GustSpeed, GustSpeedFont, GustSpeedScale), vector2_12.Y);
+			WindDirectionPosition = new Vector2(230f - DrawHelper.smethod_30(WindDirection, WindDirectionFont, WindDirectionScale), WindLabelPosition.Y);
+			WindSpeedPosition = new Vector2(295f - DrawHelper.smethod_30(WindSpeed, WindSpeedFont, WindSpeedScale), WindLabelPosition.Y);
+			GustSpeedPosition = new Vector2(274f - DrawHelper.smethod_30(GustSpeed, GustSpeedFont, GustSpeedScale), GustsLabelPosition.Y);
 			// "Unlimited" starts at a fixed x = 447; numeric ceilings are right-aligned to 524.
 			ceilingValuePosition = new Vector2(unlimitedCeiling ? 447f : (524f - DrawHelper.smethod_30(ceilingValue, ceilingValueFont, ceilingValueScale)), ceilingLabelPosition.Y);
-			vector2_17 = new Vector2(549f - DrawHelper.smethod_30(FeelsLikeValue, FeelsLikeValueFont, FeelsLikeValueScale), vector2_18.Y);
+			FeelsLikeValuePosition = new Vector2(549f - DrawHelper.smethod_30(FeelsLikeValue, FeelsLikeValueFont, FeelsLikeValueScale), FeelsLikeLabelPosition.Y);
 		}
 	}
 

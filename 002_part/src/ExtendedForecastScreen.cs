@@ -18,8 +18,8 @@ internal sealed class ExtendedForecastScreen : ScreenPanel
 		duration = 23.0;
 		lineColors[0] = DrawHelper.color_0;
 		lineColors[1] = DrawHelper.color_1;
-		vector2_0[0] = new Vector2(155f, 23f);
-		vector2_0[1] = new Vector2(155f, 50f);
+		linePositions[0] = new Vector2(155f, 23f);
+		linePositions[1] = new Vector2(155f, 50f);
 		lineOpacity[0] = -0.767f;
 		lineOpacity[1] = -1.037f;
 	}

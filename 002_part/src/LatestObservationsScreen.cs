@@ -38,7 +38,7 @@ internal sealed class LatestObservationsScreen : LayeredScreen
 
 	public LatestObservationsScreen() : base("Latest Observations", string.Empty)
 	{
-		vector2_0[0] = new Vector2(vector2_0[0].X - 11f, 37f);
+		linePositions[0] = new Vector2(linePositions[0].X - 11f, 37f);
 		lineOpacity[0] = 0.7f;
 		duration = 14.0;
 		fontAsset = "Star4000ANoKern";
@@ -120,7 +120,7 @@ internal sealed class LatestObservationsScreen : LayeredScreen
 		base.Draw(spriteBatch_0);
 		// The text is drawn into a render target once, then Draw recurses to show it. The target
 		// is cleared when the screen or page changes.
-		if (renderTarget2D_0 == null)
+		if (renderTarget == null)
 		{
 			BeginTargetDraw(spriteBatch_0);
 			DrawHelper.smethod_31(spriteBatch_0, "               °f weather   wind", headerFont, headerPosition, LayeredScreen.TextScale, DrawHelper.color_0, false);

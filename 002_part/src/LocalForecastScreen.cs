@@ -14,7 +14,7 @@ internal sealed class LocalForecastScreen : WrappedTextScreen
 	{
 		WrappedTextScreen.noaaLogo.SetPosition(new Vector2(356f, 39f));
 		duration = 35.0;
-		vector2_0[0] = new Vector2(158f, 36f);
+		linePositions[0] = new Vector2(158f, 36f);
 		lineOpacity[0] = -1.11f;
 		lastPageIndex = 2;
 	}

@@ -24,7 +24,7 @@ internal sealed class LocalUpdateScreen : WrappedTextScreen
 	public LocalUpdateScreen() : base("Local Update")
 	{
 		WrappedTextScreen.noaaLogo.SetPosition(new Vector2(368f, 54f));
-		vector2_0[0] = new Vector2(169f, 50f);
+		linePositions[0] = new Vector2(169f, 50f);
 		lineOpacity[0] = 1.25f;
 		linesVisible = false;
 	}

@@ -15,7 +15,7 @@ internal sealed class NowAtConditionsScreen : CurrentConditionsScreen
 		this.lines[0] = "NOW AT " + this.CurrentStation.GetZoneName().ToUpper();
 		this.linesVisible = false;
 		this.finished = true;
-		this.vector2_0[0] = new Vector2(180f, 32f);
+		this.linePositions[0] = new Vector2(180f, 32f);
 		this.lineColors[0] = DrawHelper.color_0;
 		this.lineOpacity[0] = LayeredScreen.TextScale;
 		this.fontAsset = "Star4000A";
@@ -32,7 +32,7 @@ internal sealed class NowAtConditionsScreen : CurrentConditionsScreen
 		base.Draw(spriteBatch);
 		// The readings are drawn only once, into a render target, and only when there is data and
 		// no target yet.
-		if (this.CurrentStation.GetObservation().IsDataAvailable() && this.renderTarget2D_0 == null)
+		if (this.CurrentStation.GetObservation().IsDataAvailable() && this.renderTarget == null)
 		{
 			base.BeginTargetDraw(spriteBatch);
 			// Seven readings are stacked 40 pixels apart starting at y = 102, so the last one sits
@@ -52,7 +52,7 @@ internal sealed class NowAtConditionsScreen : CurrentConditionsScreen
 			vector.Y += 40f;
 			DrawHelper.smethod_31(spriteBatch, ConditionsTicker.GetPrecipitationText(this.CurrentStation), this.font, vector, LayeredScreen.TextScale, DrawHelper.color_0, false);
 			base.EndTargetDraw(spriteBatch);
-			// After the target is ended, the renderTarget2D_0 check gates the second pass, and the
+			// After the target is ended, the renderTarget check gates the second pass, and the
 			// base draw shows the cached target.
 			this.Draw(spriteBatch);
 		}

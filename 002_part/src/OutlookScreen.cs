@@ -20,7 +20,7 @@ internal sealed class OutlookScreen : LayeredScreen
 
 	public OutlookScreen() : base("Outlook", string.Empty)
 	{
-		vector2_0[0] = new Vector2(167f, 37f);
+		linePositions[0] = new Vector2(167f, 37f);
 		lines = new List<string>();
 		duration = 9.0;
 		lineOpacity[0] = -0.96f;
@@ -44,7 +44,7 @@ internal sealed class OutlookScreen : LayeredScreen
 	public override void Draw(SpriteBatch spriteBatch_0)
 	{
 		base.Draw(spriteBatch_0);
-		if (renderTarget2D_0 != null)
+		if (renderTarget != null)
 		{
 			return;
 		}

@@ -19,8 +19,8 @@ internal sealed class RegionalForecastScreen : WeatherIconPanel
 		this.lineOpacity[0] = -1f;
 		this.lineOpacity[1] = -1.19f;
 		this.duration = (forecast ? 14.0 : 11.0);
-		this.vector2_0[0] = new Vector2(160f, 21f);
-		this.vector2_0[1] = new Vector2(160f, 50f);
+		this.linePositions[0] = new Vector2(160f, 21f);
+		this.linePositions[1] = new Vector2(160f, 50f);
 	}
 
 	private void LoadLocationIcons(ContentManager content)
@@ -50,8 +50,8 @@ internal sealed class RegionalForecastScreen : WeatherIconPanel
 			// the name.
 			flag = !base.LoadConditions(this.locations, content);
 			this.lines[1] = this.ParseError;
-			this.vector2_0[0] = new Vector2(167f, 24f);
-			this.vector2_0[1] = new Vector2(167f, 52f);
+			this.linePositions[0] = new Vector2(167f, 24f);
+			this.linePositions[1] = new Vector2(167f, 52f);
 			this.lineOpacity[0] = -1.07f;
 			this.lineOpacity[1] = -0.19f;
 		}

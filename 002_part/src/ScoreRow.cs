@@ -40,12 +40,12 @@ public sealed class ScoreRow : ThreeLineLabel {
 
 	public override void LoadContent(ContentManager contentManager) {
 		base.LoadContent(contentManager);
-		// The value sits 161 pixels to the right of vector2_2, and the column offsets are added to
-		// it; for example, with vector2_2.X at 10 and secondColumn at 100, the second column
+		// The value sits 161 pixels to the right of position, and the column offsets are added to
+		// it; for example, with position.X at 10 and secondColumn at 100, the second column
 		// starts at x 271.
-		valueOffset = new Vector2(vector2_2.X + 161f, 0f);
-		vector2_0 = new Vector2(valueOffset.X + secondColumnOffset, 0f);
-		vector2_1 = new Vector2(valueOffset.X + thirdColumnOffset, 0f);
+		valueOffset = new Vector2(position.X + 161f, 0f);
+		secondLineOffset = new Vector2(valueOffset.X + secondColumnOffset, 0f);
+		thirdLineOffset = new Vector2(valueOffset.X + thirdColumnOffset, 0f);
 	}
 
 	private string valueText;

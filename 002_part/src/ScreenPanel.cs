@@ -131,8 +131,6 @@ internal abstract class ScreenPanel : BannerScene
 
 	protected RenderTarget2D renderTarget;
 
-	protected RenderTarget2D renderTarget2D_0 { get { return this.renderTarget; } }
-
 	private RenderTarget2D previousTarget;
 
 	protected TiledSprite Thumbnail;

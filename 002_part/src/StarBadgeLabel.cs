@@ -39,8 +39,8 @@ public sealed class StarBadgeLabel : ThreeLineLabel {
 		base.LoadContent(contentManager);
 		// Right-aligns the second and third lines so they end at x 418 and 481; for example, a
 		// 100-pixel string starts at 318. Fonts are measured only after the base has loaded them.
-		vector2_0 = new Vector2(418f - (int)font.MeasureString(secondLine).X, -1f);
-		vector2_1 = new Vector2(481f - (int)font.MeasureString(thirdLine).X, -1f);
+		secondLineOffset = new Vector2(418f - (int)font.MeasureString(secondLine).X, -1f);
+		thirdLineOffset = new Vector2(481f - (int)font.MeasureString(thirdLine).X, -1f);
 		weatherIcon.LoadContent(contentManager);
 	}
 

@@ -10,9 +10,6 @@ public abstract class ThreeLineLabel : ScreenElement
 {
     protected string secondLine, thirdLine, firstLine, fontAssetName;
     protected Vector2 secondLineOffset, thirdLineOffset, position;
-    protected Vector2 vector2_0 { get { return secondLineOffset; } set { secondLineOffset = value; } }
-    protected Vector2 vector2_1 { get { return thirdLineOffset; } set { thirdLineOffset = value; } }
-    protected Vector2 vector2_2 { get { return position; } set { position = value; } }
     protected Color textColor;
     protected SpriteFont font;
     protected float firstLineScale, secondLineScale, thirdLineScale;

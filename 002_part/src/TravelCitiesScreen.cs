@@ -18,10 +18,10 @@ internal sealed class TravelCitiesScreen : TravelPanelBase
 		this.linesVisible = true;
 		// This sets a static shared by every TravelPanelBase, so constructing this screen changes
 		// the scroll velocity for all of them.
-		TravelPanelBase.vector2_3 = new Vector2(0f, -40f);
+		TravelPanelBase.ScrollVelocity = new Vector2(0f, -40f);
 		this.bannerBar.SetVisible(false);
-		this.vector2_0[0] = new Vector2(167f, 24f);
-		this.vector2_0[1] = new Vector2(168f, 52f);
+		this.linePositions[0] = new Vector2(167f, 24f);
+		this.linePositions[1] = new Vector2(168f, 52f);
 		this.lineOpacity[0] = 1.5176923f;
 		this.lineOpacity[1] = 0.96000004f;
 		this.HeaderBand = new FadingBox(new Rectangle(0, 0, 640, 111), this.bannerBar.GetColor());
@@ -103,7 +103,7 @@ internal sealed class TravelCitiesScreen : TravelPanelBase
 		base.Update(elapsed);
 		// The offset is velocity times elapsed time, so at (0, -40) and 0.5 s every row moves up
 		// 20 pixels.
-		Vector2 vector = (float)elapsed * TravelPanelBase.vector2_3;
+		Vector2 vector = (float)elapsed * TravelPanelBase.ScrollVelocity;
 		foreach (ThreeLineLabel row in base.Rows)
 		{
 			row.SetPosition(row.GetPosition() + vector);

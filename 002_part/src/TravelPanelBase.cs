@@ -18,8 +18,6 @@ internal abstract class TravelPanelBase : WeatherIconPanel
 
 	protected static Microsoft.Xna.Framework.Vector2 ScrollVelocity;
 
-	protected static Vector2 vector2_3 { get { return ScrollVelocity; } set { ScrollVelocity = value; } }
-
 	/// <summary>
 	/// Vertical distance added to the gradient each time it wraps.
 	/// </summary>

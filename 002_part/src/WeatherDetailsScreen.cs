@@ -104,7 +104,7 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 				// animating over the cached text.
 				this.Overlays[this.overlayKey].Draw(spriteBatch);
 			}
-			if (this.renderTarget2D_0 == null)
+			if (this.renderTarget == null)
 			{
 				// The text is rendered into the target once, then the recursive Draw takes the
 				// else branch and shows the cached target.
@@ -136,7 +136,7 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 			}
 			else
 			{
-				spriteBatch.Draw(this.renderTarget2D_0, Vector2.Zero, Color.White);
+				spriteBatch.Draw(this.renderTarget, Vector2.Zero, Color.White);
 			}
 		}
 		else
@@ -181,41 +181,6 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 	protected Vector2 PercentPosition;
 
 	protected Vector2 CalmPosition;
-
-	// vector2_4 to vector2_20 are the old names of the positions above, in the same order.
-	protected Vector2 vector2_4 { get { return this.StationNamePosition; } set { this.StationNamePosition = value; } }
-
-	protected Vector2 vector2_5 { get { return this.TemperaturePosition; } set { this.TemperaturePosition = value; } }
-
-	protected Vector2 vector2_6 { get { return this.HumidityLabelPosition; } set { this.HumidityLabelPosition = value; } }
-
-	protected Vector2 vector2_7 { get { return this.PressureLabelPosition; } set { this.PressureLabelPosition = value; } }
-
-	protected Vector2 vector2_8 { get { return this.SummaryPosition; } set { this.SummaryPosition = value; } }
-
-	protected Vector2 vector2_9 { get { return this.WindLabelPosition; } set { this.WindLabelPosition = value; } }
-
-	protected Vector2 vector2_10 { get { return this.WindDirectionPosition; } set { this.WindDirectionPosition = value; } }
-
-	protected Vector2 vector2_11 { get { return this.WindSpeedPosition; } set { this.WindSpeedPosition = value; } }
-
-	protected Vector2 vector2_12 { get { return this.GustsLabelPosition; } set { this.GustsLabelPosition = value; } }
-
-	protected Vector2 vector2_13 { get { return this.GustSpeedPosition; } set { this.GustSpeedPosition = value; } }
-
-	protected Vector2 vector2_14 { get { return this.HumidityValuePosition; } set { this.HumidityValuePosition = value; } }
-
-	protected Vector2 vector2_15 { get { return this.PressureValuePosition; } set { this.PressureValuePosition = value; } }
-
-	protected Vector2 vector2_16 { get { return this.PressureTrendPosition; } set { this.PressureTrendPosition = value; } }
-
-	protected Vector2 vector2_17 { get { return this.FeelsLikeValuePosition; } set { this.FeelsLikeValuePosition = value; } }
-
-	protected Vector2 vector2_18 { get { return this.FeelsLikeLabelPosition; } set { this.FeelsLikeLabelPosition = value; } }
-
-	protected Vector2 vector2_19 { get { return this.PercentPosition; } set { this.PercentPosition = value; } }
-
-	protected Vector2 vector2_20 { get { return this.CalmPosition; } set { this.CalmPosition = value; } }
 
 	protected string HumidityLabel;
 

@@ -88,7 +88,7 @@ internal class WrappedTextScreen : LayeredScreen
 	public override void Draw(SpriteBatch spriteBatch_0)
 	{
 		base.Draw(spriteBatch_0);
-		if (!hasNoData && renderTarget2D_0 == null)
+		if (!hasNoData && renderTarget == null)
 		{
 			// linePosition is static and shared by all instances, so it is reset before each
 			// redraw.
