@@ -146,7 +146,7 @@ public class AnimatedIcon : ScreenElement, ICloneable
     {
         if (texture != null)
         {
-            spriteBatch.Draw(texture, DrawHelper.smethod_5(position + offset), frameSource, tint, 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
+            spriteBatch.Draw(texture, DrawHelper.RoundToPixels(position + offset), frameSource, tint, 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
         }
     }
 

@@ -65,13 +65,13 @@ internal abstract class BannerScene : Scene
 	protected BannerScene(string title, string subtitle)
 	{
 		this.lines = new string[] { title, subtitle };
-		this.lineColors = new Color[] { DrawHelper.color_1, DrawHelper.color_1 };
+		this.lineColors = new Color[] { DrawHelper.TextYellow, DrawHelper.TextYellow };
 		this.lineOpacity = new float[2];
 		this.linePositions = new Vector2[] { new Vector2(170f, string.IsNullOrEmpty(subtitle) ? 37f : 24f), new Vector2(170f, 52f) };
 		this.fontAsset = "Star4000A";
 		this.items = new List<ProgressJob>();
 		this.backgroundLayer = new TiledSprite("Layers/backgroundgradient", Vector2.Zero);
-		this.bannerBar = new FadingBox(new Rectangle(0, 0, 640, 90), DrawHelper.color_3);
+		this.bannerBar = new FadingBox(new Rectangle(0, 0, 640, 90), DrawHelper.BandBlue);
 		this.bannerLayer = new TiledSprite("Layers/banner", Vector2.Zero);
 		this.layers = new LinkedList<ScreenElement>();
 		this.layers.AddLast(this.backgroundLayer);
@@ -163,7 +163,7 @@ internal abstract class BannerScene : Scene
 		{
 			if (!string.IsNullOrEmpty(this.lines[i]))
 			{
-				DrawHelper.smethod_31(spriteBatch, this.lines[i], this.font, this.linePositions[i], this.lineOpacity[i], this.lineColors[i], false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.lines[i], this.font, this.linePositions[i], this.lineOpacity[i], this.lineColors[i], false);
 			}
 		}
 	}

@@ -202,7 +202,7 @@ internal sealed class BriefingScreen : Scene
         for (int i = firstLine; i < lines.Count; i++) {
             // Lines are drawn only while scrolling and above the bottom rule.
             if (!scrolling || drawPosition.Y >= bottomRule.GetY()) break;
-            DrawHelper.smethod_31(spriteBatch, lines[i], font, DrawHelper.smethod_5(drawPosition), spacing, DrawHelper.color_0, false);
+            DrawHelper.DrawWithSpacing(spriteBatch, lines[i], font, DrawHelper.RoundToPixels(drawPosition), spacing, DrawHelper.TextWhite, false);
             drawPosition += lineStep;
         }
         topRule.Draw(spriteBatch);
@@ -248,7 +248,7 @@ internal sealed class BriefingScreen : Scene
                     lines.Add(pending);
                     pending = string.Empty;
                 }
-                List<string> wrapped = DrawHelper.smethod_20(pending + line, font, spacing, wrapSize, int.MaxValue)[0];
+                List<string> wrapped = DrawHelper.WrapToPages(pending + line, font, spacing, wrapSize, int.MaxValue)[0];
                 string last = wrapped[wrapped.Count - 1];
                 // A tail longer than 60% of 32 characters (over 19.2) stands as its own line; a
                 // shorter one is carried.

@@ -125,17 +125,17 @@ sealed class ConfigurationValidator {
            }
            // The viewport must equal the applied rectangle, otherwise changes made in the radar
            // section have not been applied.
-           if (RadarLayer.GetViewport() != DrawHelper.class34_0.ViewBounds)
+           if (RadarLayer.GetViewport() != DrawHelper.ActivePage.ViewBounds)
            {
 			statusMessage = "Radar map location was changed but not applied. The \"Apply Radar Changes\" button in the radar section needs to be clicked.";
 			return false;
            }
-           if (DrawHelper.class34_0.RegionalMap == null)
+           if (DrawHelper.ActivePage.RegionalMap == null)
            {
            statusMessage = "Regional map has not been configured yet.";
            return false;
            }
-           if (DrawHelper.class34_0.OutlookMap == null)
+           if (DrawHelper.ActivePage.OutlookMap == null)
            {
            statusMessage = "Outlook map has not been configured yet.";
            return false;

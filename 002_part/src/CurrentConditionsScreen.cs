@@ -7,17 +7,17 @@ internal abstract class CurrentConditionsScreen : LayeredScreen
 {
 	public CurrentConditionsScreen() : base("Current", "Conditions")
 	{
-		this.CurrentStation = DrawHelper.class34_0.CurrentConditionsCity;
+		this.CurrentStation = DrawHelper.ActivePage.CurrentConditionsCity;
 		this.linePosition = new Vector2(0f, 327f);
 	}
 
 	public override void LoadContent(ContentManager content)
 	{
 		base.LoadContent(content);
-		string text = DrawHelper.class34_0.CurrentConditionsCity.GetObservation().GetRawReport() + " " + DrawHelper.class34_0.CurrentConditionsBackupCity.GetObservation().GetRawReport();
+		string text = DrawHelper.ActivePage.CurrentConditionsCity.GetObservation().GetRawReport() + " " + DrawHelper.ActivePage.CurrentConditionsBackupCity.GetObservation().GetRawReport();
 		// The two stations' raw reports are joined with a space and wrapped to 638x200 with
 		// 25-pixel lines; only the first element of the result is kept.
-		this.reportLines = DrawHelper.smethod_20(text, LayeredScreen.BodyFont, 0f, new Vector2(638f, 200f), 25)[0];
+		this.reportLines = DrawHelper.WrapToPages(text, LayeredScreen.BodyFont, 0f, new Vector2(638f, 200f), 25)[0];
 	}
 
 	protected void DrawConditionLines(SpriteBatch spriteBatch)

@@ -133,21 +133,21 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 		ceilingLabelScale = 0.966f;
 		visibilityLabelScale = 0.8181818f;
 		visibilityUnitScale = 1f;
-		PressureTrendColor = DrawHelper.color_1;
+		PressureTrendColor = DrawHelper.TextYellow;
 	}
 
 	protected override void DrawExtras(SpriteBatch spriteBatch_0)
 	{
-		DrawHelper.smethod_31(spriteBatch_0, dewpointLabel, dewpointLabelFont, dewpointLabelPosition, dewpointLabelScale, DrawHelper.color_0, false);
-		DrawHelper.smethod_31(spriteBatch_0, dewpointValue, dewpointValueFont, dewpointValuePosition, dewpointValueScale, DrawHelper.color_0, false);
+		DrawHelper.DrawWithSpacing(spriteBatch_0, dewpointLabel, dewpointLabelFont, dewpointLabelPosition, dewpointLabelScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch_0, dewpointValue, dewpointValueFont, dewpointValuePosition, dewpointValueScale, DrawHelper.TextWhite, false);
 		// Units are drawn without a scale argument, unlike labels and values.
-		DrawHelper.smethod_34(spriteBatch_0, dewpointUnit, dewpointUnitFont, dewpointUnitPosition, DrawHelper.color_0, false);
-		DrawHelper.smethod_31(spriteBatch_0, ceilingLabel, ceilingLabelFont, ceilingLabelPosition, ceilingLabelScale, DrawHelper.color_0, false);
-		DrawHelper.smethod_31(spriteBatch_0, ceilingValue, ceilingValueFont, ceilingValuePosition, ceilingValueScale, DrawHelper.color_0, false);
-		DrawHelper.smethod_34(spriteBatch_0, ceilingUnit, ceilingUnitFont, ceilingUnitPosition, DrawHelper.color_0, false);
-		DrawHelper.smethod_31(spriteBatch_0, visibilityLabel, visibilityLabelFont, visibilityLabelPosition, visibilityLabelScale, DrawHelper.color_0, false);
-		DrawHelper.smethod_31(spriteBatch_0, visibilityValue, visibilityValueFont, visibilityValuePosition, visibilityValueScale, DrawHelper.color_0, false);
-		DrawHelper.smethod_31(spriteBatch_0, visibilityUnit, visibilityUnitFont, visibilityUnitPosition, visibilityUnitScale, DrawHelper.color_0, false);
+		DrawHelper.DrawWithFontSpacing(spriteBatch_0, dewpointUnit, dewpointUnitFont, dewpointUnitPosition, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch_0, ceilingLabel, ceilingLabelFont, ceilingLabelPosition, ceilingLabelScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch_0, ceilingValue, ceilingValueFont, ceilingValuePosition, ceilingValueScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithFontSpacing(spriteBatch_0, ceilingUnit, ceilingUnitFont, ceilingUnitPosition, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch_0, visibilityLabel, visibilityLabelFont, visibilityLabelPosition, visibilityLabelScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch_0, visibilityValue, visibilityValueFont, visibilityValuePosition, visibilityValueScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch_0, visibilityUnit, visibilityUnitFont, visibilityUnitPosition, visibilityUnitScale, DrawHelper.TextWhite, false);
 	}
 
 	/// <summary>
@@ -223,30 +223,30 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 			visibilityUnit = (report.HasVisibility() ? "mi." : string.Empty);
 			// The cloud-cover text is centered on x = 178. For a 100 px wide string, halfWidth is
 			// 50 and the text starts at 128.
-			float halfWidth = DrawHelper.smethod_30(CurrentStation.GetObservation().GetCloudCoverSubtype(), SummaryFont, SummaryScale) / 2f;
+			float halfWidth = DrawHelper.MeasureSpacedWidth(CurrentStation.GetObservation().GetCloudCoverSubtype(), SummaryFont, SummaryScale) / 2f;
 			SummaryPosition = new Vector2(178f - (int)halfWidth, 140f);
 			// Right-aligns the visibility value so it ends at x = 522, just before the "mi." unit
 			// at 526.
-			visibilityValuePosition = new Vector2(522f - DrawHelper.smethod_30(visibilityValue, visibilityValueFont, visibilityValueScale), visibilityLabelPosition.Y);
+			visibilityValuePosition = new Vector2(522f - DrawHelper.MeasureSpacedWidth(visibilityValue, visibilityValueFont, visibilityValueScale), visibilityLabelPosition.Y);
 			// This changes the spacing of the shared screen font for every later draw that uses
 			// it.
 			font.Spacing = -0.25f;
-			float trendX = PressureValuePosition.X + DrawHelper.smethod_30(PressureValue, LayeredScreen.BodyFont, PressureValueScale);
+			float trendX = PressureValuePosition.X + DrawHelper.MeasureSpacedWidth(PressureValue, LayeredScreen.BodyFont, PressureValueScale);
 			// Leaves a wider gap after the pressure value when the trend is "S" than for other
 			// trends.
 			trendX += (PressureTrend.Equals("S") ? 6f : 4f);
 			PressureTrendPosition = new Vector2(trendX, 300f);
 			// Each of these positions is the right edge minus the measured width, so the text ends
 			// at that x. For example a 60 px temperature starts at 227 - 60 = 167.
-			TemperaturePosition = new Vector2(227f - DrawHelper.smethod_30(Temperature, TemperatureFont, TemperatureScale), 96f);
-			HumidityValuePosition = new Vector2(OverlayScale - DrawHelper.smethod_30(HumidityValue, HumidityValueFont, HumidityValueScale), HumidityLabelPosition.Y);
-			dewpointValuePosition = new Vector2(539f - DrawHelper.smethod_30(dewpointValue, dewpointValueFont, dewpointValueScale), dewpointLabelPosition.Y);
-			WindDirectionPosition = new Vector2(230f - DrawHelper.smethod_30(WindDirection, WindDirectionFont, WindDirectionScale), WindLabelPosition.Y);
-			WindSpeedPosition = new Vector2(295f - DrawHelper.smethod_30(WindSpeed, WindSpeedFont, WindSpeedScale), WindLabelPosition.Y);
-			GustSpeedPosition = new Vector2(274f - DrawHelper.smethod_30(GustSpeed, GustSpeedFont, GustSpeedScale), GustsLabelPosition.Y);
+			TemperaturePosition = new Vector2(227f - DrawHelper.MeasureSpacedWidth(Temperature, TemperatureFont, TemperatureScale), 96f);
+			HumidityValuePosition = new Vector2(OverlayScale - DrawHelper.MeasureSpacedWidth(HumidityValue, HumidityValueFont, HumidityValueScale), HumidityLabelPosition.Y);
+			dewpointValuePosition = new Vector2(539f - DrawHelper.MeasureSpacedWidth(dewpointValue, dewpointValueFont, dewpointValueScale), dewpointLabelPosition.Y);
+			WindDirectionPosition = new Vector2(230f - DrawHelper.MeasureSpacedWidth(WindDirection, WindDirectionFont, WindDirectionScale), WindLabelPosition.Y);
+			WindSpeedPosition = new Vector2(295f - DrawHelper.MeasureSpacedWidth(WindSpeed, WindSpeedFont, WindSpeedScale), WindLabelPosition.Y);
+			GustSpeedPosition = new Vector2(274f - DrawHelper.MeasureSpacedWidth(GustSpeed, GustSpeedFont, GustSpeedScale), GustsLabelPosition.Y);
 			// "Unlimited" starts at a fixed x = 447; numeric ceilings are right-aligned to 524.
-			ceilingValuePosition = new Vector2(unlimitedCeiling ? 447f : (524f - DrawHelper.smethod_30(ceilingValue, ceilingValueFont, ceilingValueScale)), ceilingLabelPosition.Y);
-			FeelsLikeValuePosition = new Vector2(549f - DrawHelper.smethod_30(FeelsLikeValue, FeelsLikeValueFont, FeelsLikeValueScale), FeelsLikeLabelPosition.Y);
+			ceilingValuePosition = new Vector2(unlimitedCeiling ? 447f : (524f - DrawHelper.MeasureSpacedWidth(ceilingValue, ceilingValueFont, ceilingValueScale)), ceilingLabelPosition.Y);
+			FeelsLikeValuePosition = new Vector2(549f - DrawHelper.MeasureSpacedWidth(FeelsLikeValue, FeelsLikeValueFont, FeelsLikeValueScale), FeelsLikeLabelPosition.Y);
 		}
 	}
 

@@ -24,27 +24,27 @@ using Rectangle = System.Drawing.Rectangle;
 /// </summary>
 internal static class DrawHelper
 {
-	public static List<PageSettings> list_1;
+	public static List<PageSettings> Pages;
 
 	/// <summary>
 	/// The active page; also the lock that keeps data jobs from running at the same time.
 	/// </summary>
-	public static PageSettings class34_0;
+	public static PageSettings ActivePage;
 
-	public static SeasonSettings class45_0;
+	public static SeasonSettings Profile;
 
 	/// <summary>
 	/// Set once a fatal error is being handled, so background threads stop.
 	/// </summary>
-	public static bool bool_0;
+	public static bool HandlingFatalError;
 
 	public static CultureInfo cultureInfo_0 = new CultureInfo("en-US");
 
-	public static Color color_0 = Color.White;
+	public static Color TextWhite = Color.White;
 
-	public static Color color_1 = new Color(255, 255, 0);
+	public static Color TextYellow = new Color(255, 255, 0);
 
-	public static Color color_3 = new Color(35, 50, 112);
+	public static Color BandBlue = new Color(35, 50, 112);
 
 	private static bool isSimulator;
 
@@ -58,21 +58,21 @@ internal static class DrawHelper
 
 	private const string ProfileFile = "profile.dat";
 
-	public static PageSettings Data { get { return class34_0; } }
+	public static PageSettings Data { get { return ActivePage; } }
 
-	public static SeasonSettings Settings { get { return class45_0; } }
+	public static SeasonSettings Settings { get { return Profile; } }
 
-	public static SeasonSettings Options { get { return class45_0; } }
+	public static SeasonSettings Options { get { return Profile; } }
 
 	public static CultureInfo Culture { get { return cultureInfo_0; } }
 
-	public static Color TextColor { get { return color_0; } }
+	public static Color TextColor { get { return TextWhite; } }
 
-	public static Color PrimaryColor { get { return color_0; } }
+	public static Color PrimaryColor { get { return TextWhite; } }
 
-	public static Color HighlightColor { get { return color_1; } }
+	public static Color HighlightColor { get { return TextYellow; } }
 
-	public static void smethod_1(bool simulator)
+	public static void SetIsSimulator(bool simulator)
 	{
 		isSimulator = simulator;
 	}
@@ -80,7 +80,7 @@ internal static class DrawHelper
 	/// <summary>
 	/// Only one copy of each program may run; a second one is told so and stops.
 	/// </summary>
-	public static bool smethod_15()
+	public static bool EnsureSingleInstance()
 	{
 		bool createdNew;
 		instanceMutex = new Mutex(true, isSimulator ? "WS4000v3.Simulator" : "WS4000v3.Config", out createdNew);
@@ -91,7 +91,7 @@ internal static class DrawHelper
 		return createdNew;
 	}
 
-	public static IDisposable smethod_16()
+	public static IDisposable GetInstanceMutex()
 	{
 		return instanceMutex;
 	}
@@ -99,7 +99,7 @@ internal static class DrawHelper
 	/// <summary>
 	/// The screens draw through the XNA Framework 4.0; without it nothing can be shown.
 	/// </summary>
-	public static bool smethod_13()
+	public static bool CheckXnaFramework()
 	{
 		try
 		{
@@ -113,12 +113,12 @@ internal static class DrawHelper
 		}
 	}
 
-	public static bool smethod_75()
+	public static bool IsNormalPriority()
 	{
 		return Process.GetCurrentProcess().PriorityClass == ProcessPriorityClass.Normal;
 	}
 
-	public static bool smethod_17(string exceptionText)
+	public static bool IsGraphicsFailure(string exceptionText)
 	{
 		string firstLine = exceptionText.Split('\n')[0];
 		return Array.Exists(GraphicsFailureNames, name => firstLine.Contains(name));
@@ -127,7 +127,7 @@ internal static class DrawHelper
 	/// <summary>
 	/// Reads main.cfglist: the serialized pages, separated by "‡" (a page may hold line breaks).
 	/// </summary>
-	public static List<PageSettings> smethod_55()
+	public static List<PageSettings> ReadConfigList()
 	{
 		List<PageSettings> pages = new List<PageSettings>();
 		foreach (string line in File.ReadAllText(ConfigListFile, Encoding.UTF8).Split(new string[] { "‡" }, StringSplitOptions.RemoveEmptyEntries))
@@ -137,12 +137,12 @@ internal static class DrawHelper
 		return pages;
 	}
 
-	public static SeasonSettings smethod_74()
+	public static SeasonSettings ReadProfile()
 	{
 		return SeasonSettings.Parse(File.ReadAllText(ProfileFile, Encoding.UTF8));
 	}
 
-	public static string smethod_25()
+	public static string GetProgramVersion()
 	{
 		AssemblyName name = Assembly.GetExecutingAssembly().GetName();
 		return name.Name + " " + name.Version.ToString();
@@ -150,10 +150,10 @@ internal static class DrawHelper
 
 	public static string GetExceptionData()
 	{
-		return smethod_25();
+		return GetProgramVersion();
 	}
 
-	public static void smethod_52(string text, string path)
+	public static void WriteTextFile(string text, string path)
 	{
 		File.WriteAllText(path, text, new UTF8Encoding(false));
 	}
@@ -184,9 +184,9 @@ internal static class DrawHelper
 	/// <summary>
 	/// Writes crash.txt and keeps copies of the config and profile named "Crash" plus the UTC time.
 	/// </summary>
-	public static void smethod_70(string exceptionText)
+	public static void WriteCrashLog(string exceptionText)
 	{
-		smethod_52(smethod_25() + "\r\n" + exceptionText, "crash.txt");
+		WriteTextFile(GetProgramVersion() + "\r\n" + exceptionText, "crash.txt");
 		string prefix = "Crash" + DateTime.UtcNow.ToString("yyyyMMdd_HHmmss", cultureInfo_0) + "_";
 		foreach (string file in new string[] { ConfigListFile, ProfileFile })
 		{
@@ -197,42 +197,42 @@ internal static class DrawHelper
 		}
 	}
 
-	public static void smethod_50()
+	public static void FlushTrace()
 	{
 		Trace.Flush();
 	}
 
-	public static string[] smethod_45(string s, string separator)
+	public static string[] SplitAll(string s, string separator)
 	{
 		return s.Split(new string[] { separator }, StringSplitOptions.None);
 	}
 
-	public static string[] smethod_46(string s, string separator, int max)
+	public static string[] SplitAtMost(string s, string separator, int max)
 	{
 		return s.Split(new string[] { separator }, max, StringSplitOptions.None);
 	}
 
-	public static string[] smethod_44(string s, string separator, bool removeEmpty)
+	public static string[] SplitWithEmptyOption(string s, string separator, bool removeEmpty)
 	{
 		return s.Split(new string[] { separator }, removeEmpty ? StringSplitOptions.RemoveEmptyEntries : StringSplitOptions.None);
 	}
 
-	public static string smethod_47(string s, int count)
+	public static string RemoveLastChars(string s, int count)
 	{
 		return s.Substring(0, s.Length - count);
 	}
 
-	public static string[] Split(string s, string separator) { return smethod_45(s, separator); }
-	public static string[] SplitBy(string s, string separator) { return smethod_45(s, separator); }
-	public static string[] SplitString(string s, string separator) { return smethod_45(s, separator); }
-	public static string[] SplitFields(string s, string separator) { return smethod_45(s, separator); }
-	public static string[] SplitLimited(string s, string separator, int max) { return smethod_46(s, separator, max); }
-	public static string[] SplitLimit(string s, string separator, int max) { return smethod_46(s, separator, max); }
-	public static string[] SplitCount(string s, string separator, int max) { return smethod_46(s, separator, max); }
-	public static string[] SplitPair(string s, string separator, int max) { return smethod_46(s, separator, max); }
-	public static string[] SplitStringLimit(string s, string separator, int max) { return smethod_46(s, separator, max); }
-	public static string[] SplitByOption(string s, string separator, bool removeEmpty) { return smethod_44(s, separator, removeEmpty); }
-	public static string RemoveLast(string s, int count) { return smethod_47(s, count); }
+	public static string[] Split(string s, string separator) { return SplitAll(s, separator); }
+	public static string[] SplitBy(string s, string separator) { return SplitAll(s, separator); }
+	public static string[] SplitString(string s, string separator) { return SplitAll(s, separator); }
+	public static string[] SplitFields(string s, string separator) { return SplitAll(s, separator); }
+	public static string[] SplitLimited(string s, string separator, int max) { return SplitAtMost(s, separator, max); }
+	public static string[] SplitLimit(string s, string separator, int max) { return SplitAtMost(s, separator, max); }
+	public static string[] SplitCount(string s, string separator, int max) { return SplitAtMost(s, separator, max); }
+	public static string[] SplitPair(string s, string separator, int max) { return SplitAtMost(s, separator, max); }
+	public static string[] SplitStringLimit(string s, string separator, int max) { return SplitAtMost(s, separator, max); }
+	public static string[] SplitByOption(string s, string separator, bool removeEmpty) { return SplitWithEmptyOption(s, separator, removeEmpty); }
+	public static string RemoveLast(string s, int count) { return RemoveLastChars(s, count); }
 
 	/// <summary>
 	/// Word-wraps text into lines of at most maxChars characters; a longer word stands alone.
@@ -280,25 +280,25 @@ internal static class DrawHelper
 	/// <summary>
 	/// Now, in UTC.
 	/// </summary>
-	public static DateTime smethod_0()
+	public static DateTime GetUtcNow()
 	{
 		return DateTime.UtcNow;
 	}
 
-	public static string smethod_42(DateTime date)
+	public static string FormatRoundTrip(DateTime date)
 	{
 		return date.ToString("o", cultureInfo_0);
 	}
 
-	public static DateTime smethod_43(string text)
+	public static DateTime ParseRoundTrip(string text)
 	{
 		return DateTime.Parse(text, cultureInfo_0, DateTimeStyles.RoundtripKind);
 	}
 
-	public static string FormatDateTime(DateTime date) { return smethod_42(date); }
-	public static DateTime ParseDateTime(string text) { return smethod_43(text); }
+	public static string FormatDateTime(DateTime date) { return FormatRoundTrip(date); }
+	public static DateTime ParseDateTime(string text) { return ParseRoundTrip(text); }
 
-	public static bool smethod_73(string s, string format, IFormatProvider provider, DateTimeStyles styles, out DateTime result, string context)
+	public static bool TryParseExactLogged(string s, string format, IFormatProvider provider, DateTimeStyles styles, out DateTime result, string context)
 	{
 		if (DateTime.TryParseExact(s, format, provider, styles, out result))
 		{
@@ -308,7 +308,7 @@ internal static class DrawHelper
 		return false;
 	}
 
-	public static int smethod_69(string month)
+	public static int GetMonthNumber(string month)
 	{
 		int index = Array.IndexOf(MonthNames, month.ToUpperInvariant());
 		if (index < 0)
@@ -318,7 +318,7 @@ internal static class DrawHelper
 		return index + 1;
 	}
 
-	public static SunTimes.TimeZone smethod_27(string zoneName)
+	public static SunTimes.TimeZone ParseTimeZone(string zoneName)
 	{
 		string[] words = zoneName.Split(' ');
 		switch ((words[0] == "US" && words.Length > 1) ? words[1] : words[0])
@@ -346,7 +346,7 @@ internal static class DrawHelper
 	/// Word-wraps text to box.X pixels, each line break in the text starting a new line, and cuts
 	/// the lines into pages of box.Y / lineHeight lines; there is always at least one page.
 	/// </summary>
-	public static List<List<string>> smethod_20(string text, SpriteFont font, float spacing, Vector2 box, int lineHeight)
+	public static List<List<string>> WrapToPages(string text, SpriteFont font, float spacing, Vector2 box, int lineHeight)
 	{
 		List<string> lines = new List<string>();
 		foreach (string paragraph in text.Replace("\r\n", "\n").Split('\n'))
@@ -355,7 +355,7 @@ internal static class DrawHelper
 			foreach (string word in paragraph.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				string longer = (line.Length == 0) ? word : (line + " " + word);
-				if (line.Length > 0 && smethod_30(longer, font, spacing) > box.X)
+				if (line.Length > 0 && MeasureSpacedWidth(longer, font, spacing) > box.X)
 				{
 					lines.Add(line);
 					longer = word;
@@ -366,14 +366,14 @@ internal static class DrawHelper
 		}
 		List<List<string>> pages = new List<List<string>>();
 		pages.Add(lines);
-		smethod_19(pages, box, lineHeight);
+		Repaginate(pages, box, lineHeight);
 		return pages;
 	}
 
 	/// <summary>
 	/// Cuts the lines of all pages again into pages of box.Y / lineHeight lines, in place.
 	/// </summary>
-	public static void smethod_19(List<List<string>> pages, Vector2 box, int lineHeight)
+	public static void Repaginate(List<List<string>> pages, Vector2 box, int lineHeight)
 	{
 		// A box as high as float.MaxValue is one page.
 		double rows = Math.Floor((double)box.Y / lineHeight);
@@ -390,7 +390,7 @@ internal static class DrawHelper
 	/// <summary>
 	/// Width of the text drawn with the given letter spacing; the font keeps its own spacing.
 	/// </summary>
-	public static float smethod_30(string text, SpriteFont font, float spacing)
+	public static float MeasureSpacedWidth(string text, SpriteFont font, float spacing)
 	{
 		float fontSpacing = font.Spacing;
 		font.Spacing = spacing;
@@ -399,14 +399,14 @@ internal static class DrawHelper
 		return width;
 	}
 
-	public static float MeasureWidth(string text, SpriteFont font, float spacing) { return smethod_30(text, font, spacing); }
-	public static float MeasureTextWidth(string text, SpriteFont font, float spacing) { return smethod_30(text, font, spacing); }
-	public static float MeasureSpacedString(string text, SpriteFont font, float spacing) { return smethod_30(text, font, spacing); }
+	public static float MeasureWidth(string text, SpriteFont font, float spacing) { return MeasureSpacedWidth(text, font, spacing); }
+	public static float MeasureTextWidth(string text, SpriteFont font, float spacing) { return MeasureSpacedWidth(text, font, spacing); }
+	public static float MeasureSpacedString(string text, SpriteFont font, float spacing) { return MeasureSpacedWidth(text, font, spacing); }
 
 	/// <summary>
 	/// Draws the text with the given letter spacing; the font keeps its own spacing.
 	/// </summary>
-	public static void smethod_31(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused)
+	public static void DrawWithSpacing(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused)
 	{
 		float fontSpacing = font.Spacing;
 		font.Spacing = spacing;
@@ -414,56 +414,56 @@ internal static class DrawHelper
 		font.Spacing = fontSpacing;
 	}
 
-	public static void DrawText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused) { smethod_31(spriteBatch, text, font, position, spacing, color, unused); }
-	public static void DrawSpacedText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused) { smethod_31(spriteBatch, text, font, position, spacing, color, unused); }
-	public static void DrawSpacedString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused) { smethod_31(spriteBatch, text, font, position, spacing, color, unused); }
-	public static void DrawString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color) { smethod_31(spriteBatch, text, font, position, spacing, color, false); }
+	public static void DrawText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused) { DrawWithSpacing(spriteBatch, text, font, position, spacing, color, unused); }
+	public static void DrawSpacedText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused) { DrawWithSpacing(spriteBatch, text, font, position, spacing, color, unused); }
+	public static void DrawSpacedString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused) { DrawWithSpacing(spriteBatch, text, font, position, spacing, color, unused); }
+	public static void DrawString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color) { DrawWithSpacing(spriteBatch, text, font, position, spacing, color, false); }
 
 	/// <summary>
 	/// Draws the text with the font's own spacing.
 	/// </summary>
-	public static void smethod_34(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused)
+	public static void DrawWithFontSpacing(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused)
 	{
 		spriteBatch.DrawString(font, text, position, color);
 	}
 
-	public static void DrawString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused) { smethod_34(spriteBatch, text, font, position, color, unused); }
-	public static void DrawSmallText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused) { smethod_34(spriteBatch, text, font, position, color, unused); }
-	public static void DrawText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused) { smethod_34(spriteBatch, text, font, position, color, unused); }
+	public static void DrawString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused) { DrawWithFontSpacing(spriteBatch, text, font, position, color, unused); }
+	public static void DrawSmallText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused) { DrawWithFontSpacing(spriteBatch, text, font, position, color, unused); }
+	public static void DrawText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused) { DrawWithFontSpacing(spriteBatch, text, font, position, color, unused); }
 
 	/// <summary>
 	/// Draws the text over a shadow of the second colour, two pixels down and right.
 	/// </summary>
-	public static void smethod_33(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color textColor, Color shadowColor, bool unused)
+	public static void DrawWithShadow(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color textColor, Color shadowColor, bool unused)
 	{
 		spriteBatch.DrawString(font, text, position + new Vector2(2f, 2f), shadowColor);
 		spriteBatch.DrawString(font, text, position, textColor);
 	}
 
-	public static void smethod_28(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, byte alpha, bool unused)
+	public static void DrawWithAlpha(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, byte alpha, bool unused)
 	{
 		color.A = alpha;
-		smethod_34(spriteBatch, text, font, position, color, unused);
+		DrawWithFontSpacing(spriteBatch, text, font, position, color, unused);
 	}
 
-	public static void smethod_29(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, byte alpha, bool unused)
+	public static void DrawWithSpacingAndAlpha(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, byte alpha, bool unused)
 	{
 		color.A = alpha;
-		smethod_31(spriteBatch, text, font, position, spacing, color, unused);
+		DrawWithSpacing(spriteBatch, text, font, position, spacing, color, unused);
 	}
 
 	/// <summary>
 	/// Rounds a position to whole pixels.
 	/// </summary>
-	public static Vector2 smethod_5(Vector2 position)
+	public static Vector2 RoundToPixels(Vector2 position)
 	{
 		return new Vector2((float)Math.Round(position.X), (float)Math.Round(position.Y));
 	}
 
-	public static Vector2 RoundPosition(Vector2 position) { return smethod_5(position); }
-	public static Vector2 Transform(Vector2 position) { return smethod_5(position); }
+	public static Vector2 RoundPosition(Vector2 position) { return RoundToPixels(position); }
+	public static Vector2 Transform(Vector2 position) { return RoundToPixels(position); }
 
-	public static Image smethod_39(byte[] bytes)
+	public static Image ImageFromBytes(byte[] bytes)
 	{
 		// An Image needs its stream for as long as it lives, so the stream is not closed.
 		return Image.FromStream(new MemoryStream(bytes));
@@ -473,7 +473,7 @@ internal static class DrawHelper
 	/// Returns the image encoded in a stream rewound to its start; an image made in memory has no
 	/// encoder of its own and is written as PNG.
 	/// </summary>
-	public static Stream smethod_40(Image image, ImageFormat format)
+	public static Stream SaveToStream(Image image, ImageFormat format)
 	{
 		MemoryStream stream = new MemoryStream();
 		image.Save(stream, format.Guid.Equals(ImageFormat.MemoryBmp.Guid) ? ImageFormat.Png : format);
@@ -481,11 +481,11 @@ internal static class DrawHelper
 		return stream;
 	}
 
-	public static Stream ImageToStream(Image image, ImageFormat format) { return smethod_40(image, format); }
+	public static Stream ImageToStream(Image image, ImageFormat format) { return SaveToStream(image, format); }
 
-	public static byte[] smethod_41(Image image, ImageFormat format)
+	public static byte[] ImageToBytes(Image image, ImageFormat format)
 	{
-		using (MemoryStream stream = (MemoryStream)smethod_40(image, format))
+		using (MemoryStream stream = (MemoryStream)SaveToStream(image, format))
 		{
 			return stream.ToArray();
 		}
@@ -495,7 +495,7 @@ internal static class DrawHelper
 	/// Loads an image file scaled to fit maxWidth by maxHeight, keeping its shape; null when the
 	/// file cannot be read.
 	/// </summary>
-	public static Image smethod_62(string path, int maxWidth, int maxHeight)
+	public static Image LoadImageToFit(string path, int maxWidth, int maxHeight)
 	{
 		try
 		{
@@ -517,7 +517,7 @@ internal static class DrawHelper
 		}
 	}
 
-	public static Image LoadScaledImage(string path, int maxWidth, int maxHeight) { return smethod_62(path, maxWidth, maxHeight); }
+	public static Image LoadScaledImage(string path, int maxWidth, int maxHeight) { return LoadImageToFit(path, maxWidth, maxHeight); }
 
 	/// <summary>
 	/// Copies the area of the image onto a new bitmap of the area's size; what lies outside the
@@ -536,7 +536,7 @@ internal static class DrawHelper
 	/// <summary>
 	/// Crops an image embedded in this program under Resources.
 	/// </summary>
-	public static Bitmap smethod_66(string resourceName, int x, int y, int width, int height)
+	public static Bitmap CropResourceImage(string resourceName, int x, int y, int width, int height)
 	{
 		Assembly assembly = Assembly.GetExecutingAssembly();
 		using (Stream stream = assembly.GetManifestResourceStream(assembly.GetName().Name + ".Resources." + resourceName))

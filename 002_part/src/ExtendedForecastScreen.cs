@@ -12,12 +12,12 @@ internal sealed class ExtendedForecastScreen : ScreenPanel
 
 	private static Vector2 unavailablePosition = new Vector2(147f, 213f);
 
-	public ExtendedForecastScreen() : base(DrawHelper.class34_0.ExtendedTitle, "Extended Forecast")
+	public ExtendedForecastScreen() : base(DrawHelper.ActivePage.ExtendedTitle, "Extended Forecast")
 	{
 		linesVisible = false;
 		duration = 23.0;
-		lineColors[0] = DrawHelper.color_0;
-		lineColors[1] = DrawHelper.color_1;
+		lineColors[0] = DrawHelper.TextWhite;
+		lineColors[1] = DrawHelper.TextYellow;
 		linePositions[0] = new Vector2(155f, 23f);
 		linePositions[1] = new Vector2(155f, 50f);
 		lineOpacity[0] = -0.767f;
@@ -30,20 +30,20 @@ internal sealed class ExtendedForecastScreen : ScreenPanel
 		if (isUnavailable)
 		{
 			font.Spacing = -0.6f;
-			DrawHelper.smethod_31(spriteBatch_0, "Temporarily Unavailable", font, unavailablePosition, -0.6f, DrawHelper.color_0, false);
+			DrawHelper.DrawWithSpacing(spriteBatch_0, "Temporarily Unavailable", font, unavailablePosition, -0.6f, DrawHelper.TextWhite, false);
 		}
 	}
 
 	public override void LoadContent(ContentManager contentManager_0)
 	{
 		TextRecord[] periods = null;
-		isUnavailable = DrawHelper.class34_0.HomeCity.GetZoneForecast().NeedsUpdate();
+		isUnavailable = DrawHelper.ActivePage.HomeCity.GetZoneForecast().NeedsUpdate();
 		// A ResourceException while reading the periods also marks the forecast unavailable.
 		try
 		{
 			if (!isUnavailable)
 			{
-				periods = DrawHelper.class34_0.HomeCity.GetZoneForecast().GetForecastPeriods();
+				periods = DrawHelper.ActivePage.HomeCity.GetZoneForecast().GetForecastPeriods();
 			}
 		}
 		catch (ResourceException)

@@ -58,9 +58,9 @@ internal sealed class LatestObservationsScreen : LayeredScreen
 			}
 		}
 		headerPosition = new Vector2(origin.X, 91f);
-		for (int j = 0; j < DrawHelper.class34_0.ObservationCities.Count; j++)
+		for (int j = 0; j < DrawHelper.ActivePage.ObservationCities.Count; j++)
 		{
-			station = DrawHelper.class34_0.ObservationCities[j];
+			station = DrawHelper.ActivePage.ObservationCities[j];
 			report = station.GetObservation();
 			// Names are cut or padded to exactly 14 characters so the later columns line up.
 			nameLength = Math.Min(station.GetName().Length, 14);
@@ -123,10 +123,10 @@ internal sealed class LatestObservationsScreen : LayeredScreen
 		if (renderTarget == null)
 		{
 			BeginTargetDraw(spriteBatch_0);
-			DrawHelper.smethod_31(spriteBatch_0, "               °f weather   wind", headerFont, headerPosition, LayeredScreen.TextScale, DrawHelper.color_0, false);
+			DrawHelper.DrawWithSpacing(spriteBatch_0, "               °f weather   wind", headerFont, headerPosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
 			for (int i = 0; i < rows.Count; i++)
 			{
-				DrawHelper.smethod_31(spriteBatch_0, rows[i], LayeredScreen.BodyFont, rowPositions[i], LayeredScreen.TextScale, DrawHelper.color_0, false);
+				DrawHelper.DrawWithSpacing(spriteBatch_0, rows[i], LayeredScreen.BodyFont, rowPositions[i], LayeredScreen.TextScale, DrawHelper.TextWhite, false);
 			}
 			EndTargetDraw(spriteBatch_0);
 			Draw(spriteBatch_0);

@@ -21,7 +21,7 @@ internal sealed class LocalForecastScreen : WrappedTextScreen
 
 	public override void LoadContent(ContentManager contentManager_0)
 	{
-		ZoneForecast forecast = DrawHelper.class34_0.HomeCity.GetZoneForecast();
+		ZoneForecast forecast = DrawHelper.ActivePage.HomeCity.GetZoneForecast();
 		base.LoadContent(contentManager_0);
 		// The base load runs before this early return, so the screen frame still renders when
 		// there is no forecast data.
@@ -40,7 +40,7 @@ internal sealed class LocalForecastScreen : WrappedTextScreen
 		for (int i = 1; i < 4; i++)
 		{
 			List<string> page = new List<string>();
-			List<List<string>> wrapped = DrawHelper.smethod_20(forecast.GetPeriodHeader(i), LayeredScreen.BodyFont, LayeredScreen.TextScale, WrappedTextScreen.textBounds, 40);
+			List<List<string>> wrapped = DrawHelper.WrapToPages(forecast.GetPeriodHeader(i), LayeredScreen.BodyFont, LayeredScreen.TextScale, WrappedTextScreen.textBounds, 40);
 			List<string> firstBlock = wrapped[0];
 			if (overflow.Count > 0)
 			{

@@ -33,7 +33,7 @@ internal sealed class LocalUpdateScreen : WrappedTextScreen
 	{
 		base.LoadContent(contentManager_0);
 		headerFont = contentManager_0.Load<SpriteFont>("Star4000SmallA");
-		nowcast = DrawHelper.class34_0.Overlay;
+		nowcast = DrawHelper.ActivePage.Overlay;
 		// Showing no pages requires both the static suppress flag and a nowcast that is out of its
 		// window.
 		if (LocalUpdateScreen.updateCheckSuppressed && nowcast.IsOutOfWindow())
@@ -41,7 +41,7 @@ internal sealed class LocalUpdateScreen : WrappedTextScreen
 			pageCount = 0;
 			return;
 		}
-		pages = DrawHelper.smethod_20(nowcast.GetForecastText(), LayeredScreen.BodyFont, LayeredScreen.TextScale, WrappedTextScreen.textBounds, 40);
+		pages = DrawHelper.WrapToPages(nowcast.GetForecastText(), LayeredScreen.BodyFont, LayeredScreen.TextScale, WrappedTextScreen.textBounds, 40);
 		if (pages.Count > 0)
 		{
 			if (nowcast.HasLines())
@@ -51,7 +51,7 @@ internal sealed class LocalUpdateScreen : WrappedTextScreen
 				pages[0].Insert(0, string.Empty);
 				WrapLines(nowcast.GetLines(), pages[0], false);
 			}
-			DrawHelper.smethod_19(pages, WrappedTextScreen.textBounds, 40);
+			DrawHelper.Repaginate(pages, WrappedTextScreen.textBounds, 40);
 			// Caps the page count at 3. At 3 pages, each page lasts the original duration and the
 			// total becomes three times that.
 			pageCount = ((pages.Count < 3) ? pages.Count : 3);
@@ -81,6 +81,6 @@ internal sealed class LocalUpdateScreen : WrappedTextScreen
 	public override void Draw(SpriteBatch spriteBatch_0)
 	{
 		base.Draw(spriteBatch_0);
-		DrawHelper.smethod_31(spriteBatch_0, ServiceName, headerFont, LocalUpdateScreen.headerPosition, -0.5f, DrawHelper.color_1, false);
+		DrawHelper.DrawWithSpacing(spriteBatch_0, ServiceName, headerFont, LocalUpdateScreen.headerPosition, -0.5f, DrawHelper.TextYellow, false);
 	}
 }

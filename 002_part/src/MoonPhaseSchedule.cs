@@ -49,10 +49,10 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 	public static MoonPhaseSchedule Deserialize(string serialized)
 	{
 		MoonPhaseSchedule result = new MoonPhaseSchedule();
-		string[] array = DrawHelper.smethod_45(serialized, "&");
+		string[] array = DrawHelper.SplitAll(serialized, "&");
 		for (int i = 0; i < array.Length; i++)
 		{
-			string[] array2 = DrawHelper.smethod_46(array[i], "=", 2);
+			string[] array2 = DrawHelper.SplitAtMost(array[i], "=", 2);
 			string key;
 			switch (key = array2[0])
 			{
@@ -76,10 +76,10 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 	private static Dictionary<MoonPhaseSchedule.Phase, List<DateTime>> ParsePhaseTable(string table)
 	{
 		Dictionary<MoonPhaseSchedule.Phase, List<DateTime>> dictionary = new Dictionary<MoonPhaseSchedule.Phase, List<DateTime>>();
-		string[] array = DrawHelper.smethod_44(table, "^", true);
+		string[] array = DrawHelper.SplitWithEmptyOption(table, "^", true);
 		for (int i = 0; i < array.Length; i++)
 		{
-			string[] array2 = DrawHelper.smethod_44(array[i], " ", true);
+			string[] array2 = DrawHelper.SplitWithEmptyOption(array[i], " ", true);
 			// Enum.Parse accepts the names written by Phase.ToString in FormatPhaseTable; an
 			// unknown name throws.
 			MoonPhaseSchedule.Phase phase = (MoonPhaseSchedule.Phase)Enum.Parse(typeof(MoonPhaseSchedule.Phase), array2[0]);
@@ -88,11 +88,11 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 			// A phase with no dates was written as the bare name, so there may be no second part.
 			if (array2.Length > 1)
 			{
-				string[] array3 = DrawHelper.smethod_45(array2[1], ",");
+				string[] array3 = DrawHelper.SplitAll(array2[1], ",");
 				for (int j = 0; j < array3.Length; j++)
 				{
 					string date = array3[j];
-					dictionary[phase].Add(DrawHelper.smethod_43(date));
+					dictionary[phase].Add(DrawHelper.ParseRoundTrip(date));
 				}
 			}
 		}
@@ -108,7 +108,7 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 			text = text + current.ToString() + " ";
 			foreach (DateTime current2 in dates[current])
 			{
-				text += DrawHelper.smethod_42(current2);
+				text += DrawHelper.FormatRoundTrip(current2);
 				text += ",";
 			}
 			// Drops the trailing comma after the last date; a phase with no dates leaves just the
@@ -163,7 +163,7 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 						throw new StateException("Encountered unknown format in moon phases table:\n\n" + text);
 					}
 					MoonPhaseSchedule.Phase key = (MoonPhaseSchedule.Phase)i;
-					int month = DrawHelper.smethod_69(match2.Groups[1].Value.Trim());
+					int month = DrawHelper.GetMonthNumber(match2.Groups[1].Value.Trim());
 					int day = int.Parse(match2.Groups[2].Value, DrawHelper.cultureInfo_0);
 					int hour = int.Parse(match2.Groups[3].Value, DrawHelper.cultureInfo_0);
 					int minute = int.Parse(match2.Groups[4].Value, DrawHelper.cultureInfo_0);

@@ -30,15 +30,15 @@ internal sealed class OutlookScreen : LayeredScreen
 	{
 		base.LoadContent(contentManager_0);
 		textFont = contentManager_0.Load<SpriteFont>("Star4000A");
-		string period = DrawHelper.class34_0.OutlookMap.GetPeriodLabel();
+		string period = DrawHelper.ActivePage.OutlookMap.GetPeriodLabel();
 		lines.Add("        30 Day Outlook");
 		// Centers the period within 32 characters. A 12-character period gets 12 + (20 / 2) = 22
 		// total width, so 10 leading spaces. Periods longer than 32 get a negative adjustment.
 		lines.Add(period.PadLeft(period.Length + (32 - period.Length) / 2));
 		lines.Add(string.Empty);
-		lines.Add("Temperatures:  " + DrawHelper.class34_0.OutlookMap.GetTemperatureCategory());
+		lines.Add("Temperatures:  " + DrawHelper.ActivePage.OutlookMap.GetTemperatureCategory());
 		lines.Add(string.Empty);
-		lines.Add("Precipitation: " + DrawHelper.class34_0.OutlookMap.GetPrecipitationCategory());
+		lines.Add("Precipitation: " + DrawHelper.ActivePage.OutlookMap.GetPrecipitationCategory());
 	}
 
 	public override void Draw(SpriteBatch spriteBatch_0)
@@ -54,7 +54,7 @@ internal sealed class OutlookScreen : LayeredScreen
 		BeginTargetDraw(spriteBatch_0);
 		foreach (string line in lines)
 		{
-			DrawHelper.smethod_31(spriteBatch_0, line, textFont, OutlookScreen.linePosition, LayeredScreen.TextScale, DrawHelper.color_0, false);
+			DrawHelper.DrawWithSpacing(spriteBatch_0, line, textFont, OutlookScreen.linePosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
 			OutlookScreen.linePosition += OutlookScreen.lineSpacing;
 		}
 		EndTargetDraw(spriteBatch_0);

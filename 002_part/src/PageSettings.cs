@@ -145,7 +145,7 @@ internal sealed class PageSettings : IComparable<PageSettings>
 
 	public static PageSettings Deserialize(string data)
 	{
-		string[] parts = DrawHelper.smethod_45(data, "⁄ⁿ₣");
+		string[] parts = DrawHelper.SplitAll(data, "⁄ⁿ₣");
 		PageSettings result;
 		if (parts.Length >= 17 && parts.Length <= 19)
 		{
@@ -153,7 +153,7 @@ internal sealed class PageSettings : IComparable<PageSettings>
 			string[] entries = parts;
 			for (int i = 0; i < entries.Length; i++)
 			{
-			    string[] pair = DrawHelper.smethod_46(entries[i], "=", 2);
+			    string[] pair = DrawHelper.SplitAtMost(entries[i], "=", 2);
 				string key;
 				if ((key = pair[0]) != null)
 				{
@@ -248,19 +248,19 @@ internal sealed class PageSettings : IComparable<PageSettings>
 							settings.Name = pair[1];
 							continue;
 						case 1:
-							foreach (string entry in DrawHelper.smethod_44(pair[1], "‰", true))
+							foreach (string entry in DrawHelper.SplitWithEmptyOption(pair[1], "‰", true))
 							{
 								settings.ObservationCities.Add(Location.Parse(entry));
 							}
 							continue;
 						case 2:
-							foreach (string entry in DrawHelper.smethod_44(pair[1], "‰", true))
+							foreach (string entry in DrawHelper.SplitWithEmptyOption(pair[1], "‰", true))
 							{
 								settings.RegionalCities.Add(Location.Parse(entry));
 							}
 							continue;
 						case 3:
-							foreach (string entry in DrawHelper.smethod_44(pair[1], "‰", true))
+							foreach (string entry in DrawHelper.SplitWithEmptyOption(pair[1], "‰", true))
 							{
 								settings.TravelCities.Add(Location.Parse(entry));
 							}
@@ -282,7 +282,7 @@ internal sealed class PageSettings : IComparable<PageSettings>
 							continue;
 						case 9:
 						{
-							string[] coordinates = DrawHelper.smethod_45(pair[1], ",");
+							string[] coordinates = DrawHelper.SplitAll(pair[1], ",");
 							settings.RegionalMapOrigin = new Point(int.Parse(coordinates[0], DrawHelper.cultureInfo_0), int.Parse(coordinates[1], DrawHelper.cultureInfo_0));
 							continue;
 						}
@@ -312,7 +312,7 @@ internal sealed class PageSettings : IComparable<PageSettings>
 							continue;
 						case 18:
 						{
-							string[] bounds = DrawHelper.smethod_45(pair[1], ",");
+							string[] bounds = DrawHelper.SplitAll(pair[1], ",");
 							settings.ViewBounds = new Rectangle(int.Parse(bounds[0], DrawHelper.cultureInfo_0), int.Parse(bounds[1], DrawHelper.cultureInfo_0), int.Parse(bounds[2], DrawHelper.cultureInfo_0), int.Parse(bounds[3], DrawHelper.cultureInfo_0));
 							continue;
 						}
@@ -323,7 +323,7 @@ internal sealed class PageSettings : IComparable<PageSettings>
 			}
 			if (!settings.RegionalMapOrigin.IsEmpty)
 			{
-				settings.RegionalMap = DrawHelper.smethod_66("Regional.Regional Map Super copy.png", settings.RegionalMapOrigin.X, settings.RegionalMapOrigin.Y, 640, 309);
+				settings.RegionalMap = DrawHelper.CropResourceImage("Regional.Regional Map Super copy.png", settings.RegionalMapOrigin.X, settings.RegionalMapOrigin.Y, 640, 309);
 			}
 			result = settings;
 		}

@@ -94,15 +94,15 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		PlaybackItem item = new PlaybackItem();
 		// Counting every "?", including nested ones, tells the layout: a count of 7 or 13 means
 		// the shorter seven-field form in which field 7 holds the next clip.
-		int num = DrawHelper.smethod_45(serialized, "?").Length;
+		int num = DrawHelper.SplitAll(serialized, "?").Length;
 		bool flag = num == 13 || num == 7;
 		// Splits into at most 7 or 9 parts so the last field keeps the nested clip's "?"
 		// separators intact.
-		string[] array = DrawHelper.smethod_46(serialized, "?", flag ? 7 : 9);
+		string[] array = DrawHelper.SplitAtMost(serialized, "?", flag ? 7 : 9);
 		for (int i = 0; i < array.Length; i++)
 		{
 			string entry = array[i];
-			string[] array2 = DrawHelper.smethod_46(entry, "=", 2);
+			string[] array2 = DrawHelper.SplitAtMost(entry, "=", 2);
 			string text = array2[0];
 			switch (text)
 			{

@@ -65,15 +65,15 @@ internal static class Launcher
     {
         try
         {
-            DrawHelper.smethod_1(true);
+            DrawHelper.SetIsSimulator(true);
             if ((args.Length != 0) && args[0].Equals("PRINTVERSION"))
             {
                 string str = "latestWSVersion.txt";
-                DrawHelper.smethod_52(DrawHelper.smethod_25(), str);
+                DrawHelper.WriteTextFile(DrawHelper.GetProgramVersion(), str);
             }
-            else if (DrawHelper.smethod_15())
+            else if (DrawHelper.EnsureSingleInstance())
             {
-                using (DrawHelper.smethod_16())
+                using (DrawHelper.GetInstanceMutex())
                 {
                     Application.EnableVisualStyles();
                     // CatchException routes UI-thread exceptions to ThreadException; exceptions on
@@ -82,11 +82,11 @@ internal static class Launcher
                     Application.ThreadException += new ThreadExceptionEventHandler(Launcher.OnThreadException);
                     AppDomain.CurrentDomain.UnhandledException += new UnhandledExceptionEventHandler(Launcher.OnUnhandledException);
                     string empty = null;
-                    if (DrawHelper.smethod_13())
+                    if (DrawHelper.CheckXnaFramework())
                     {
                         requiredFileHashes = new List<KeyValuePair<string, string>>();
                         AddRequiredFileHashes();
-                        if (DrawHelper.smethod_75())
+                        if (DrawHelper.IsNormalPriority())
                         {
                             // Only the exact culture name "English (United States)" passes; any
                             // other culture, including other English variants, stops startup with
@@ -95,8 +95,8 @@ internal static class Launcher
                             {
                                 try
                                 {
-                                    DrawHelper.list_1 = DrawHelper.smethod_55();
-                                    DrawHelper.class45_0 = DrawHelper.smethod_74();
+                                    DrawHelper.Pages = DrawHelper.ReadConfigList();
+                                    DrawHelper.Profile = DrawHelper.ReadProfile();
                                 }
                                 catch (Exception exception)
                                 {
@@ -105,20 +105,20 @@ internal static class Launcher
                                 }
                                 // Find returns null when no page is marked active, so the next
                                 // line would throw and reach the outer catch as a fatal error.
-                                DrawHelper.class34_0 = DrawHelper.list_1.Find(p => p.IsActive);
-                                RadarLayer.SetViewport(DrawHelper.class34_0.ViewBounds);
+                                DrawHelper.ActivePage = DrawHelper.Pages.Find(p => p.IsActive);
+                                RadarLayer.SetViewport(DrawHelper.ActivePage.ViewBounds);
                                 VideoPlayer.EnsureHostForm();
-                                if (DrawHelper.class45_0.AllowEdits)
+                                if (DrawHelper.Profile.AllowEdits)
                                 {
                                     Application.DoEvents();
                                     // 0xfa0 is 4000 milliseconds.
                                     Thread.Sleep(0xfa0);
                                 }
-                                DrawHelper.class45_0.Normalize();
+                                DrawHelper.Profile.Normalize();
                                 // Validate fills the message through the ref argument; that text
                                 // is shown when validation fails, so it must be set on every false
                                 // return.
-                                if (DrawHelper.class34_0.Validate(ref empty))
+                                if (DrawHelper.ActivePage.Validate(ref empty))
                                 {
                                     PackedTextures.SetResourceAssembly(Assembly.GetExecutingAssembly());
                                     PackedTextures.SetResourceName("v3Simulator.Resources.Data.000");
@@ -132,9 +132,9 @@ internal static class Launcher
                                         // screen, for example X of 2000 on a 1920-wide desktop, is
                                         // reset to the origin so the window is not placed
                                         // off-screen.
-                                        if (!DrawHelper.class45_0.AllowEdits && ((SystemInformation.VirtualScreen.Width < DrawHelper.class45_0.WindowLocation.X) || (SystemInformation.VirtualScreen.Height < DrawHelper.class45_0.WindowLocation.Y)))
+                                        if (!DrawHelper.Profile.AllowEdits && ((SystemInformation.VirtualScreen.Width < DrawHelper.Profile.WindowLocation.X) || (SystemInformation.VirtualScreen.Height < DrawHelper.Profile.WindowLocation.Y)))
                                         {
-                                            DrawHelper.class45_0.WindowLocation = new Point(0, 0);
+                                            DrawHelper.Profile.WindowLocation = new Point(0, 0);
                                         }
                                         host.Run();
                                     }
@@ -171,11 +171,11 @@ internal static class Launcher
     private static void HandleFatalException(Exception exception)
     {
         // Set first so other code can see a fatal error is in progress while the dialogs are up.
-        DrawHelper.bool_0 = true;
+        DrawHelper.HandlingFatalError = true;
         Bomb bomb = new Bomb();
         ErrorDialogContext context = new ErrorDialogContext();
         bomb.SetErrorDetails(exception.ToString());
-        DrawHelper.smethod_70(exception.ToString());
+        DrawHelper.WriteCrashLog(exception.ToString());
         StackTrace trace = new StackTrace(exception);
         context.errorDialog = bomb;
         // A NullReferenceException whose top frame is a method named Draw gets its own message and
@@ -185,7 +185,7 @@ internal static class Launcher
             MessageBox.Show("Sorry, the XNA framework encountered a fatal problem and crashed. This is NOT a bug in the simulator, but an issue in XNA itself. You will have to restart the program. Please do NOT post this on the forum as a bug report.", "Fatal XNA error", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             return;
         }
-        else if (DrawHelper.smethod_17(exception.ToString()))
+        else if (DrawHelper.IsGraphicsFailure(exception.ToString()))
         {
             MessageBox.Show("There was a fatal error encountered with your graphics card while attempting to render to the screen. Try re running the program. If the problem persists, your video card might not support running this application.", "Graphics device rendering failure", MessageBoxButtons.OK, MessageBoxIcon.Hand);
             return;
@@ -217,7 +217,7 @@ internal static class Launcher
             }
         }
         // Exit code 1 marks an abnormal end; it is reached only after the report dialog closes.
-        DrawHelper.smethod_50();
+        DrawHelper.FlushTrace();
         Environment.Exit(1);
     }
 

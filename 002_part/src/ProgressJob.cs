@@ -89,8 +89,8 @@ internal abstract class ProgressJob
         // Entries are numbered key=value pairs so Deserialize can accept them in any order; Note
         // goes last because it is free text and may itself contain "=".
         return "1=" + MaxAge.TotalSeconds.ToString(DrawHelper.cultureInfo_0)
-            + separator + "2=" + DrawHelper.smethod_42(StartTime)
-            + separator + "3=" + DrawHelper.smethod_42(ExpireTime)
+            + separator + "2=" + DrawHelper.FormatRoundTrip(StartTime)
+            + separator + "3=" + DrawHelper.FormatRoundTrip(ExpireTime)
             + separator + "4=" + TotalSteps.ToString(DrawHelper.cultureInfo_0)
             + separator + "5=" + Note;
     }
@@ -104,11 +104,11 @@ internal abstract class ProgressJob
     {
         // Unknown keys are ignored and missing keys leave the field unchanged, so a shorter string
         // only overwrites the settings it carries.
-        foreach (string entry in DrawHelper.smethod_45(data, separator))
+        foreach (string entry in DrawHelper.SplitAll(data, separator))
         {
             // The split is limited to two parts so a value containing "=" (such as Note) is kept
             // whole in pair[1].
-            string[] pair = DrawHelper.smethod_46(entry, "=", 2);
+            string[] pair = DrawHelper.SplitAtMost(entry, "=", 2);
             switch (pair[0])
             {
                 case "1":
@@ -117,10 +117,10 @@ internal abstract class ProgressJob
                     MaxAge = TimeSpan.FromSeconds(double.Parse(pair[1], DrawHelper.cultureInfo_0));
                     break;
                 case "2":
-                    StartTime = DrawHelper.smethod_43(pair[1]);
+                    StartTime = DrawHelper.ParseRoundTrip(pair[1]);
                     break;
                 case "3":
-                    ExpireTime = DrawHelper.smethod_43(pair[1]);
+                    ExpireTime = DrawHelper.ParseRoundTrip(pair[1]);
                     break;
                 case "4":
                     TotalSteps = int.Parse(pair[1], DrawHelper.cultureInfo_0);

@@ -55,9 +55,9 @@ internal sealed class RadarLayer : ProgressJob
 			return null;
 		}
 		RadarLayer layer = new RadarLayer();
-		foreach (string text in DrawHelper.smethod_45(settings, "℮"))
+		foreach (string text in DrawHelper.SplitAll(settings, "℮"))
 		{
-			string[] parts = DrawHelper.smethod_46(text, "=", 2);
+			string[] parts = DrawHelper.SplitAtMost(text, "=", 2);
 			string key = parts[0];
 			if (key != null)
 			{
@@ -142,7 +142,7 @@ internal sealed class RadarLayer : ProgressJob
 			Image image;
 			if (RadarLayer.rawImageCache.ContainsKey(dateTime))
 			{
-				image = DrawHelper.smethod_39(RadarLayer.rawImageCache[dateTime]);
+				image = DrawHelper.ImageFromBytes(RadarLayer.rawImageCache[dateTime]);
 			}
 			else
 			{
@@ -193,7 +193,7 @@ internal sealed class RadarLayer : ProgressJob
 				Image frameImage;
 				if (RadarLayer.rawImageCache.ContainsKey(entry.Timestamp))
 				{
-					frameImage = DrawHelper.smethod_39(RadarLayer.rawImageCache[entry.Timestamp]);
+					frameImage = DrawHelper.ImageFromBytes(RadarLayer.rawImageCache[entry.Timestamp]);
 				}
 				else
 				{
@@ -415,9 +415,9 @@ internal sealed class RadarLayer : ProgressJob
 		levelColors.Add(75, Color.FromArgb(253, 253, 253));
 		List<int> list = new List<int>(levelColors.Keys);
 		// Levels below 15 are kept only when they reach the threshold in
-		// DrawHelper.class45_0.Mode, so light returns under that value stay unmapped and render
+		// DrawHelper.Profile.Mode, so light returns under that value stay unmapped and render
 		// transparent.
-		List<int> list2 = list.FindAll(level => level < 15 && level >= DrawHelper.class45_0.Mode);
+		List<int> list2 = list.FindAll(level => level < 15 && level >= DrawHelper.Profile.Mode);
 		list2.ForEach(level => this.AddColorRange(RadarLayer.colorMap, levelColors[level], RadarLayer.LightGreenColor));
 		this.AddColorRange(RadarLayer.colorMap, levelColors[15], RadarLayer.LightGreenColor);
 		this.AddColorRange(RadarLayer.colorMap, levelColors[20], RadarLayer.GreenColor);
@@ -567,37 +567,37 @@ internal sealed class RadarLayer : ProgressJob
 		{
 			return;
 		}
-		Bitmap background = DrawHelper.smethod_66("Radar.Background Fill.png", x, y, 640, 372);
+		Bitmap background = DrawHelper.CropResourceImage("Radar.Background Fill.png", x, y, 640, 372);
 		if (!ProgressJob.AdvanceGlobal())
 		{
 			return;
 		}
-		Bitmap shieldFill = DrawHelper.smethod_66("Radar.Hwy Shields - Fill.png", x, y, 640, 372);
+		Bitmap shieldFill = DrawHelper.CropResourceImage("Radar.Hwy Shields - Fill.png", x, y, 640, 372);
 		if (!ProgressJob.AdvanceGlobal())
 		{
 			return;
 		}
-		Bitmap counties = DrawHelper.smethod_66("Radar.Counties.png", x, y, 640, 372);
+		Bitmap counties = DrawHelper.CropResourceImage("Radar.Counties.png", x, y, 640, 372);
 		if (!ProgressJob.AdvanceGlobal())
 		{
 			return;
 		}
-		Bitmap highways = DrawHelper.smethod_66("Radar.Highways.png", x, y, 640, 372);
+		Bitmap highways = DrawHelper.CropResourceImage("Radar.Highways.png", x, y, 640, 372);
 		if (!ProgressJob.AdvanceGlobal())
 		{
 			return;
 		}
-		Bitmap shieldBorders = DrawHelper.smethod_66("Radar.Hwy Shields - Borders.png", x, y, 640, 372);
+		Bitmap shieldBorders = DrawHelper.CropResourceImage("Radar.Hwy Shields - Borders.png", x, y, 640, 372);
 		if (!ProgressJob.AdvanceGlobal())
 		{
 			return;
 		}
-		Bitmap borders = DrawHelper.smethod_66("Radar.Borders.png", x, y, 640, 372);
+		Bitmap borders = DrawHelper.CropResourceImage("Radar.Borders.png", x, y, 640, 372);
 		if (!ProgressJob.AdvanceGlobal())
 		{
 			return;
 		}
-		Bitmap airports = DrawHelper.smethod_66("Radar.Airports.png", x, y, 640, 372);
+		Bitmap airports = DrawHelper.CropResourceImage("Radar.Airports.png", x, y, 640, 372);
 		if (!ProgressJob.AdvanceGlobal())
 		{
 			return;

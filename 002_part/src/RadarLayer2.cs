@@ -115,24 +115,24 @@ sealed class RadarLayer2 : BannerScene, IDisposable
     {
         // If the needed radar data must be refreshed, the scene falls back to the single-image
         // mode with a blank image.
-        bool unavailable = showCurrent ? DrawHelper.class34_0.RadarPrimary.NeedsRefresh2() : DrawHelper.class34_0.RadarOverlay.NeedsRefresh2();
+        bool unavailable = showCurrent ? DrawHelper.ActivePage.RadarPrimary.NeedsRefresh2() : DrawHelper.ActivePage.RadarOverlay.NeedsRefresh2();
         showCurrent |= unavailable;
         banner = new TiledSprite(showCurrent ? "Layers/RadarBannerCurrent" : "Layers/RadarBannerLocal", Vector2.Zero);
         smallFont = contentManager.Load<SpriteFont>("Star4000SmallA");
         layers.AddLast(banner);
-        if (DrawHelper.class45_0.Caption != null)
+        if (DrawHelper.Profile.Caption != null)
         {
-            System.Drawing.Image image = DrawHelper.smethod_62(DrawHelper.class45_0.Caption, 115, 85);
+            System.Drawing.Image image = DrawHelper.LoadImageToFit(DrawHelper.Profile.Caption, 115, 85);
             if (image != null)
             {
-                logo = new TiledSprite(Texture2D.FromStream(GraphicsDevice, DrawHelper.smethod_40(image, image.RawFormat)), showCurrent ? new Vector2(34, 20) : new Vector2(57, 25));
+                logo = new TiledSprite(Texture2D.FromStream(GraphicsDevice, DrawHelper.SaveToStream(image, image.RawFormat)), showCurrent ? new Vector2(34, 20) : new Vector2(57, 25));
                 layers.AddLast(logo);
             }
         }
         if (showCurrent)
         {
-            var bitmap = unavailable ? DrawHelper.class34_0.RadarPrimary.CreateBlankImage() : DrawHelper.class34_0.RadarPrimary.GetCurrentImage();
-            currentImage = new TiledSprite(Texture2D.FromStream(GraphicsDevice, DrawHelper.smethod_40(bitmap, System.Drawing.Imaging.ImageFormat.Png)), imagePosition);
+            var bitmap = unavailable ? DrawHelper.ActivePage.RadarPrimary.CreateBlankImage() : DrawHelper.ActivePage.RadarPrimary.GetCurrentImage();
+            currentImage = new TiledSprite(Texture2D.FromStream(GraphicsDevice, DrawHelper.SaveToStream(bitmap, System.Drawing.Imaging.ImageFormat.Png)), imagePosition);
             // Inserted before the banner so the banner draws over the radar image.
             layers.AddBefore(layers.Find(banner), currentImage);
         }
@@ -141,7 +141,7 @@ sealed class RadarLayer2 : BannerScene, IDisposable
             // With three or more stops the gap is the length of the second hold; otherwise the
             // first stop time is used.
             if (timeStops.Count > 0) loopGap = timeStops.Count > 2 ? timeStops[2] - timeStops[1] : timeStops[0];
-            frames = DrawHelper.class34_0.RadarOverlay.CreateTextures(GraphicsDevice);
+            frames = DrawHelper.ActivePage.RadarOverlay.CreateTextures(GraphicsDevice);
         }
         if (unavailable)
         {
@@ -167,15 +167,15 @@ sealed class RadarLayer2 : BannerScene, IDisposable
     {
         List<Texture2D> oldFrames = null;
         Texture2D previousFrame = null;
-        RadarLayer overlay = DrawHelper.class34_0.RadarOverlay;
+        RadarLayer overlay = DrawHelper.ActivePage.RadarOverlay;
         DateTime nextUpdate = (overlay.GetExpiryTime() < DateTime.UtcNow) ? DateTime.UtcNow.AddSeconds(20) : overlay.GetExpiryTime();
-        while (!stopping && !DrawHelper.bool_0)
+        while (!stopping && !DrawHelper.HandlingFatalError)
         {
-            while (DateTime.UtcNow < nextUpdate && !stopping && !DrawHelper.bool_0) System.Threading.Thread.Sleep(400);
-            if (DrawHelper.bool_0 || stopping) break;
+            while (DateTime.UtcNow < nextUpdate && !stopping && !DrawHelper.HandlingFatalError) System.Threading.Thread.Sleep(400);
+            if (DrawHelper.HandlingFatalError || stopping) break;
 
             // Locks the shared radar source so other users of it do not run it at the same time.
-            lock (DrawHelper.class34_0)
+            lock (DrawHelper.ActivePage)
             {
                 try
                 {
@@ -194,7 +194,7 @@ sealed class RadarLayer2 : BannerScene, IDisposable
             }
             lock (frameLock)
             {
-                if (DrawHelper.bool_0 || stopping) break;
+                if (DrawHelper.HandlingFatalError || stopping) break;
 
                 oldFrames = frames;
                 frames = overlay.CreateTextures(GraphicsDevice);

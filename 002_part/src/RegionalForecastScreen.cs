@@ -28,11 +28,11 @@ internal sealed class RegionalForecastScreen : WeatherIconPanel
 		List<Location> list;
 		if (!this.isForecast)
 		{
-			list = DrawHelper.class34_0.RegionalCities.AsList();
+			list = DrawHelper.ActivePage.RegionalCities.AsList();
 		}
 		else
 		{
-			CloneableList<Location> allLocations = DrawHelper.class34_0.RegionalCities;
+			CloneableList<Location> allLocations = DrawHelper.ActivePage.RegionalCities;
 			Predicate<Location> predicate;
 			// The predicate delegate is created once and cached in a static field, then reused.
 			if ((predicate = RegionalForecastScreen.astroDisabledFilter) == null)
@@ -118,7 +118,7 @@ internal sealed class RegionalForecastScreen : WeatherIconPanel
 		base.LoadContent(content);
 		// The map bitmap is turned into PNG bytes and loaded as a texture, then placed right after
 		// the banner so the icons added later draw on top of it.
-		this.mapLayer = new TiledSprite(Texture2D.FromStream(BannerScene.GraphicsDevice, DrawHelper.smethod_40(DrawHelper.class34_0.RegionalMap, ImageFormat.Png)), RegionalForecastScreen.mapOffset);
+		this.mapLayer = new TiledSprite(Texture2D.FromStream(BannerScene.GraphicsDevice, DrawHelper.SaveToStream(DrawHelper.ActivePage.RegionalMap, ImageFormat.Png)), RegionalForecastScreen.mapOffset);
 		this.layers.AddAfter(this.layers.Find(this.bannerLayer), this.mapLayer);
 		this.LoadLocationIcons(content);
 	}

@@ -58,12 +58,12 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
     public ScreenHost(string[] args)
     {
         graphics = new GraphicsDeviceManager(this);
-        graphics.PreferredBackBufferWidth = DrawHelper.class45_0.WindowSize.X;
-        graphics.PreferredBackBufferHeight = DrawHelper.class45_0.WindowSize.Y;
+        graphics.PreferredBackBufferWidth = DrawHelper.Profile.WindowSize.X;
+        graphics.PreferredBackBufferHeight = DrawHelper.Profile.WindowSize.Y;
         Content.RootDirectory = "Content";
         System.Windows.Forms.Form form = (System.Windows.Forms.Form)System.Windows.Forms.Control.FromHandle(Window.Handle);
         form.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
-        form.Location = DrawHelper.class45_0.WindowLocation;
+        form.Location = DrawHelper.Profile.WindowLocation;
         keyTracker = new KeyRepeatTracker(this);
     }
 
@@ -90,7 +90,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
         ClockOverlay.Initialize(Content);
         ClockOverlay.SetLayout(ClockOverlay.ClockLayout.Standard);
         RadarLayer.LoadLayers();
-        WeatherWarning.ConfigureFrom(DrawHelper.class34_0.HomeCity);
+        WeatherWarning.ConfigureFrom(DrawHelper.ActivePage.HomeCity);
     }
 
     protected override void Update(GameTime gameTime)
@@ -190,12 +190,12 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
     /// </summary>
     private void BeginTrack()
     {
-        track = DrawHelper.class45_0.PickWeightedEntry(HasSource) ?? DrawHelper.class45_0.PickAnyEntry();
+        track = DrawHelper.Profile.PickWeightedEntry(HasSource) ?? DrawHelper.Profile.PickAnyEntry();
         scenario = track.GetSource();
         preparing = true;
         trackJobsDone = false;
-        Location station = DrawHelper.class34_0.CurrentConditionsCity;
-        StartUpdater(new List<ProgressJob> { DrawHelper.class34_0.Overlay, station.GetObservation(), station.GetPrecipData() }, true);
+        Location station = DrawHelper.ActivePage.CurrentConditionsCity;
+        StartUpdater(new List<ProgressJob> { DrawHelper.ActivePage.Overlay, station.GetObservation(), station.GetPrecipData() }, true);
     }
 
     private static bool HasSource(PlaybackItem item)
@@ -246,7 +246,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
         sceneTime = 0d;
         if (sceneIndex == 0)
         {
-            ticker = new ConditionsTicker(DrawHelper.class34_0.CurrentConditionsCity, scenario, slot, this);
+            ticker = new ConditionsTicker(DrawHelper.ActivePage.CurrentConditionsCity, scenario, slot, this);
             ticker.LoadContent(Content);
             PlayTrack();
             ShowWarning();
@@ -321,7 +321,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
     {
         foreach (ProgressJob job in jobs)
         {
-            if (stopping || DrawHelper.bool_0)
+            if (stopping || DrawHelper.HandlingFatalError)
             {
                 return;
             }
@@ -330,7 +330,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
                 scenesRefreshed++;
                 continue;
             }
-            lock (DrawHelper.class34_0)
+            lock (DrawHelper.ActivePage)
             {
                 try
                 {
@@ -346,7 +346,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
         }
         if (trackJobs)
         {
-            lock (DrawHelper.class34_0)
+            lock (DrawHelper.ActivePage)
             {
                 try
                 {

@@ -60,7 +60,7 @@ sealed class SunTimes : ProgressJob, ICloneable
 			return null;
 
 		SunTimes ret = new SunTimes();
-		string[] values = DrawHelper.smethod_45(text, "₪");
+		string[] values = DrawHelper.SplitAll(text, "₪");
 
 		// Serialize always writes exactly eleven fields, so any other count is treated as
 		// malformed text.
@@ -69,7 +69,7 @@ sealed class SunTimes : ProgressJob, ICloneable
 
 		foreach (string value in values)
 		{
-			string[] keyValuePair = DrawHelper.smethod_46(value, "=", 2);
+			string[] keyValuePair = DrawHelper.SplitAtMost(value, "=", 2);
 
 			switch (keyValuePair[0])
 			{
@@ -114,10 +114,10 @@ sealed class SunTimes : ProgressJob, ICloneable
 
 	private static void ParseDates(string text, List<DateTime> dates)
 	{
-		string[] headersOrdered = DrawHelper.smethod_44(text, ",", true);
+		string[] headersOrdered = DrawHelper.SplitWithEmptyOption(text, ",", true);
 
 		foreach (string dateTime in headersOrdered)
-			dates.Add(DrawHelper.smethod_43(dateTime));
+			dates.Add(DrawHelper.ParseRoundTrip(dateTime));
 	}
 
 	public string Serialize()
@@ -140,7 +140,7 @@ sealed class SunTimes : ProgressJob, ICloneable
 		string ret = string.Empty;
 
 		foreach (DateTime dateTime in dates)
-			ret += DrawHelper.smethod_42(dateTime) + ",";
+			ret += DrawHelper.FormatRoundTrip(dateTime) + ",";
 
 		return ret.TrimEnd(new char[] { ',' });
 	}
@@ -205,7 +205,7 @@ sealed class SunTimes : ProgressJob, ICloneable
 			if (!match_timeZone.Success)
 				throw new ConfigurationException("Unrecognized timezone format in data:\n\n" + data);
 
-			try { timeZone = DrawHelper.smethod_27(match_timeZone.Groups[1].Value); }
+			try { timeZone = DrawHelper.ParseTimeZone(match_timeZone.Groups[1].Value); }
 			catch (NotSupportedException)
 			{ throw new ConfigurationException("The location " + place + ", " + state + " is outside the lower 48 US and is not supported."); }
 		}

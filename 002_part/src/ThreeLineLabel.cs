@@ -17,9 +17,9 @@ public abstract class ThreeLineLabel : ScreenElement
         : base() { this.position = position; this.firstLine = firstLine; this.secondLine = secondLine ?? string.Empty; this.thirdLine = thirdLine ?? string.Empty; textColor = color; this.fontAssetName = fontAssetName; }
     public override void Draw(SpriteBatch spriteBatch)
     {
-        DrawHelper.smethod_31(spriteBatch, firstLine, font, DrawHelper.smethod_5(position), firstLineScale, textColor, false);
-        DrawHelper.smethod_31(spriteBatch, secondLine, font, DrawHelper.smethod_5(position + secondLineOffset), secondLineScale, textColor, false);
-        DrawHelper.smethod_31(spriteBatch, thirdLine, font, DrawHelper.smethod_5(position + thirdLineOffset), thirdLineScale, textColor, false);
+        DrawHelper.DrawWithSpacing(spriteBatch, firstLine, font, DrawHelper.RoundToPixels(position), firstLineScale, textColor, false);
+        DrawHelper.DrawWithSpacing(spriteBatch, secondLine, font, DrawHelper.RoundToPixels(position + secondLineOffset), secondLineScale, textColor, false);
+        DrawHelper.DrawWithSpacing(spriteBatch, thirdLine, font, DrawHelper.RoundToPixels(position + thirdLineOffset), thirdLineScale, textColor, false);
     }
     public override void LoadContent(ContentManager contentManager)
     {

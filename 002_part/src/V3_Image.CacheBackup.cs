@@ -48,7 +48,7 @@ sealed class BitmapCache
 			// A new Bitmap is decoded from the stored bytes on every call, so callers own the
 			// returned images and the stored bytes are never changed.
 			dateTimes.ForEach(dateTime =>
-				sortedList_cleanDynamicCache.Add(dateTime, new Bitmap(DrawHelper.smethod_39(sortedList_serializedCache[dateTime])))
+				sortedList_cleanDynamicCache.Add(dateTime, new Bitmap(DrawHelper.ImageFromBytes(sortedList_serializedCache[dateTime])))
 			);//DeSerialize
 
 			return sortedList_cleanDynamicCache;
@@ -69,7 +69,7 @@ sealed class BitmapCache
 			List<string> templatePaths = new List<string>(dictionary_serializedCache.Keys);
 			
 			templatePaths.ForEach(templatePath =>
-				dictionary_cleanDynamicCache.Add(templatePath, new Bitmap(DrawHelper.smethod_39(dictionary_serializedCache[templatePath])))
+				dictionary_cleanDynamicCache.Add(templatePath, new Bitmap(DrawHelper.ImageFromBytes(dictionary_serializedCache[templatePath])))
 			);//DeSerialize
 
 			return dictionary_cleanDynamicCache;
@@ -102,7 +102,7 @@ sealed class BitmapCache
 		// the whole set for those bounds.
 		dateTimes.ForEach(dateTime =>
 			sortedList_serializedCache.Add(dateTime,
-				DrawHelper.smethod_41(sortedList_cleanDynamicCache[dateTime],
+				DrawHelper.ImageToBytes(sortedList_cleanDynamicCache[dateTime],
 				System.Drawing.Imaging.ImageFormat.Png))
 		);//Serialize
 
@@ -122,7 +122,7 @@ sealed class BitmapCache
 
 		templatePaths.ForEach(templatePath =>
 			dictionary_serializedCache.Add(templatePath,
-				DrawHelper.smethod_41(dictionary_cleanAstroCache[templatePath], System.Drawing.Imaging.ImageFormat.Png))
+				DrawHelper.ImageToBytes(dictionary_cleanAstroCache[templatePath], System.Drawing.Imaging.ImageFormat.Png))
 		);//Serialize
 
 		results[bounds].NamedPng = dictionary_serializedCache;

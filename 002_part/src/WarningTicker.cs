@@ -124,9 +124,9 @@ internal sealed class WarningTicker : Scene
         {
             if (alert)
             {
-                DrawHelper.smethod_33(spriteBatch, segments[i], font, DrawHelper.smethod_5(position + new Vector2(segmentOffsets[i], 0)), alertTextColor, alertShadowColor, false);
+                DrawHelper.DrawWithShadow(spriteBatch, segments[i], font, DrawHelper.RoundToPixels(position + new Vector2(segmentOffsets[i], 0)), alertTextColor, alertShadowColor, false);
             }
-            else DrawHelper.smethod_34(spriteBatch, segments[i], font, DrawHelper.smethod_5(position + new Vector2(segmentOffsets[i], 0)), DrawHelper.color_0, false);
+            else DrawHelper.DrawWithFontSpacing(spriteBatch, segments[i], font, DrawHelper.RoundToPixels(position + new Vector2(segmentOffsets[i], 0)), DrawHelper.TextWhite, false);
         }
     }
 

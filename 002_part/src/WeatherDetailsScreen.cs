@@ -28,7 +28,7 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 		base.LoadContent(content);
 		// If the primary station has no data, the secondary station is used for everything after
 		// this point.
-		this.CurrentStation = (this.CurrentStation.GetObservation().IsDataAvailable() ? this.CurrentStation : DrawHelper.class34_0.CurrentConditionsBackupCity);
+		this.CurrentStation = (this.CurrentStation.GetObservation().IsDataAvailable() ? this.CurrentStation : DrawHelper.ActivePage.CurrentConditionsBackupCity);
 		// The overlays are created only once, even if LoadContent runs again.
 		if (this.Overlays == null)
 		{
@@ -110,26 +110,26 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 				// else branch and shows the cached target.
 				this.SkipTarget = true;
 				base.BeginTargetDraw(spriteBatch);
-				DrawHelper.smethod_31(spriteBatch, this.Summary, this.SummaryFont, this.SummaryPosition, this.SummaryScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.CurrentStation.GetName(), this.StationNameFont, this.StationNamePosition, this.StationNameScale, DrawHelper.color_1, false);
-				DrawHelper.smethod_31(spriteBatch, this.Temperature, this.TemperatureFont, this.TemperaturePosition, this.TemperatureScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.HumidityLabel, this.HumidityLabelFont, this.HumidityLabelPosition, this.HumidityLabelScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.HumidityValue, this.HumidityValueFont, this.HumidityValuePosition, this.HumidityValueScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.Percent, this.PercentFont, this.PercentPosition, this.PercentScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.PressureLabel, this.PressureLabelFont, this.PressureLabelPosition, this.PressureLabelScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.PressureValue, this.PressureValueFont, this.PressureValuePosition, this.PressureValueScale, DrawHelper.color_0, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.Summary, this.SummaryFont, this.SummaryPosition, this.SummaryScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.CurrentStation.GetName(), this.StationNameFont, this.StationNamePosition, this.StationNameScale, DrawHelper.TextYellow, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.Temperature, this.TemperatureFont, this.TemperaturePosition, this.TemperatureScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.HumidityLabel, this.HumidityLabelFont, this.HumidityLabelPosition, this.HumidityLabelScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.HumidityValue, this.HumidityValueFont, this.HumidityValuePosition, this.HumidityValueScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.Percent, this.PercentFont, this.PercentPosition, this.PercentScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.PressureLabel, this.PressureLabelFont, this.PressureLabelPosition, this.PressureLabelScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.PressureValue, this.PressureValueFont, this.PressureValuePosition, this.PressureValueScale, DrawHelper.TextWhite, false);
 				// The station-name font spacing is changed after the name has been drawn; it
 				// applies to later draws that use that font.
 				this.StationNameFont.Spacing = 1f;
-				DrawHelper.smethod_31(spriteBatch, this.FeelsLikeLabel, this.FeelsLikeLabelFont, this.FeelsLikeLabelPosition, this.FeelsLikeLabelScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.FeelsLikeValue, this.FeelsLikeValueFont, this.FeelsLikeValuePosition, this.FeelsLikeValueScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.WindLabel, this.WindLabelFont, this.WindLabelPosition, this.WindLabelScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.Calm, this.CalmFont, this.CalmPosition, this.CalmScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.WindDirection, this.WindDirectionFont, this.WindDirectionPosition, this.WindDirectionScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.WindSpeed, this.WindSpeedFont, this.WindSpeedPosition, this.WindSpeedScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.GustsLabel, this.GustsLabelFont, this.GustsLabelPosition, this.GustsLabelScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_31(spriteBatch, this.GustSpeed, this.GustSpeedFont, this.GustSpeedPosition, this.GustSpeedScale, DrawHelper.color_0, false);
-				DrawHelper.smethod_34(spriteBatch, this.PressureTrend, this.PressureTrendFont, this.PressureTrendPosition, this.PressureTrendColor, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.FeelsLikeLabel, this.FeelsLikeLabelFont, this.FeelsLikeLabelPosition, this.FeelsLikeLabelScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.FeelsLikeValue, this.FeelsLikeValueFont, this.FeelsLikeValuePosition, this.FeelsLikeValueScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.WindLabel, this.WindLabelFont, this.WindLabelPosition, this.WindLabelScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.Calm, this.CalmFont, this.CalmPosition, this.CalmScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.WindDirection, this.WindDirectionFont, this.WindDirectionPosition, this.WindDirectionScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.WindSpeed, this.WindSpeedFont, this.WindSpeedPosition, this.WindSpeedScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.GustsLabel, this.GustsLabelFont, this.GustsLabelPosition, this.GustsLabelScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, this.GustSpeed, this.GustSpeedFont, this.GustSpeedPosition, this.GustSpeedScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithFontSpacing(spriteBatch, this.PressureTrend, this.PressureTrendFont, this.PressureTrendPosition, this.PressureTrendColor, false);
 				this.DrawExtras(spriteBatch);
 				base.EndTargetDraw(spriteBatch);
 				this.Draw(spriteBatch);
@@ -141,7 +141,7 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 		}
 		else
 		{
-			DrawHelper.smethod_31(spriteBatch, "No Report Available", LayeredScreen.BodyFont, this.noReportPosition, LayeredScreen.TextScale, DrawHelper.color_0, false);
+			DrawHelper.DrawWithSpacing(spriteBatch, "No Report Available", LayeredScreen.BodyFont, this.noReportPosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
 		}
 		base.DrawConditionLines(spriteBatch);
 	}

@@ -77,8 +77,8 @@ public sealed class WeatherIcon : AnimatedIcon, ICloneable
     public override void Draw(SpriteBatch spriteBatch)
     {
         base.Draw(spriteBatch);
-        DrawHelper.smethod_28(spriteBatch, valueText, valueFont, valuePosition, DrawHelper.color_1, (byte)opacity, false);
-        DrawHelper.smethod_29(spriteBatch, labelText, labelFont, labelPosition, labelSpacing, DrawHelper.color_0, (byte)opacity, false);
+        DrawHelper.DrawWithAlpha(spriteBatch, valueText, valueFont, valuePosition, DrawHelper.TextYellow, (byte)opacity, false);
+        DrawHelper.DrawWithSpacingAndAlpha(spriteBatch, labelText, labelFont, labelPosition, labelSpacing, DrawHelper.TextWhite, (byte)opacity, false);
     }
 
     /// <summary>
@@ -142,7 +142,7 @@ public sealed class WeatherIcon : AnimatedIcon, ICloneable
         if ((labelFont != null) && (valueFont != null) && (iconOffsets != null))
         {
             Vector2 labelSize = labelFont.MeasureString(labelText);
-            labelSize.X = DrawHelper.smethod_30(labelText, labelFont, labelSpacing);
+            labelSize.X = DrawHelper.MeasureSpacedWidth(labelText, labelFont, labelSpacing);
             Vector2 valueSize = valueFont.MeasureString(valueText);
             labelPosition.X = location.X - (int)(labelSize.X / 2f);
             labelPosition.Y = location.Y - (int)(labelSize.Y / 2f);

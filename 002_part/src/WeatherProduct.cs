@@ -243,9 +243,9 @@ internal sealed class WeatherProduct : ICloneable
 			return null;
 		}
 		WeatherProduct product = new WeatherProduct();
-		foreach (string text in DrawHelper.smethod_45(serialized, "√"))
+		foreach (string text in DrawHelper.SplitAll(serialized, "√"))
 		{
-			string[] array = DrawHelper.smethod_46(text, "=", 3);
+			string[] array = DrawHelper.SplitAtMost(text, "=", 3);
 			string text2 = array[0];
 			switch (text2)
 			{

@@ -101,7 +101,7 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
 
     public string Serialize()
     {
-        string result = "1=" + ProductKey + "\u2122" + "2=" + Text + "\u2122" + "3=" + UsesZones.ToString() + "\u2122" + "4=" + IsValid.ToString() + "\u2122" + "5=" + IsActive.ToString() + "\u2122" + "6=" + Priority.ToString(DrawHelper.cultureInfo_0) + "\u2122" + "7=" + DrawHelper.smethod_42(IssueTime) + "\u2122" + "8=" + DrawHelper.smethod_42(ExpireTime) + "\u2122" + "9=";
+        string result = "1=" + ProductKey + "\u2122" + "2=" + Text + "\u2122" + "3=" + UsesZones.ToString() + "\u2122" + "4=" + IsValid.ToString() + "\u2122" + "5=" + IsActive.ToString() + "\u2122" + "6=" + Priority.ToString(DrawHelper.cultureInfo_0) + "\u2122" + "7=" + DrawHelper.FormatRoundTrip(IssueTime) + "\u2122" + "8=" + DrawHelper.FormatRoundTrip(ExpireTime) + "\u2122" + "9=";
         Areas.ForEach(delegate(int area)
         {
             result = result + area.ToString(DrawHelper.cultureInfo_0) + ",";
@@ -121,10 +121,10 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
             return null;
         }
         WeatherWarning warning = new WeatherWarning();
-        string[] entries = DrawHelper.smethod_45(data, "\u2122");
+        string[] entries = DrawHelper.SplitAll(data, "\u2122");
         for (int i = 0; i < entries.Length; i++)
         {
-            string[] pair = DrawHelper.smethod_46(entries[i], "=", 2);
+            string[] pair = DrawHelper.SplitAtMost(entries[i], "=", 2);
             string key = pair[0];
             if (key != null)
             {
@@ -146,7 +146,7 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
                                             {
                                                 if (key == "9")
                                                 {
-                                                    string[] areas = DrawHelper.smethod_45(pair[1], ",");
+                                                    string[] areas = DrawHelper.SplitAll(pair[1], ",");
                                                     // Areas stays null when no "9=" entry is present,
                                                     // and IsRelevant then cannot be called.
                                                     warning.Areas = new List<int>();
@@ -164,12 +164,12 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
                                             }
                                             else
                                             {
-                                                warning.ExpireTime = DrawHelper.smethod_43(pair[1]);
+                                                warning.ExpireTime = DrawHelper.ParseRoundTrip(pair[1]);
                                             }
                                         }
                                         else
                                         {
-                                            warning.IssueTime = DrawHelper.smethod_43(pair[1]);
+                                            warning.IssueTime = DrawHelper.ParseRoundTrip(pair[1]);
                                         }
                                     }
                                     else
@@ -219,7 +219,7 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
     {
         int area = (UsesZones ? WeatherWarning.ZoneNumber : WeatherWarning.CountyNumber);
         // In test mode the expiry check is skipped so old test files still produce warnings.
-        return IsValid && (Areas.Contains(area)) && (WeatherWarning.TestMode || ExpireTime > DrawHelper.smethod_0());
+        return IsValid && (Areas.Contains(area)) && (WeatherWarning.TestMode || ExpireTime > DrawHelper.GetUtcNow());
     }
 
     /// <summary>
@@ -385,7 +385,7 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
             return;
         }
 
-        DateTime now = DrawHelper.smethod_0();
+        DateTime now = DrawHelper.GetUtcNow();
         string issued = header.Groups[1].Value;
         string productType = header.Groups[2].Value;
         // Products of types outside ClassifyProduct's list remain invalid and are ignored.
@@ -410,7 +410,7 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
         catch (FormatException)
         {
             now = now.AddMonths(-1);
-            if (!DrawHelper.smethod_73(string.Concat(new string[]
+            if (!DrawHelper.TryParseExactLogged(string.Concat(new string[]
             {
                 now.Year.ToString(DrawHelper.cultureInfo_0),
                 now.Month.ToString(DrawHelper.cultureInfo_0).PadLeft(2, '0'),
@@ -430,7 +430,7 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
         }
         // Any issue time that lands in the future is moved back one month at a time until it is in
         // the past.
-        while (IssueTime > DrawHelper.smethod_0())
+        while (IssueTime > DrawHelper.GetUtcNow())
         {
             IssueTime = IssueTime.AddMonths(-1);
         }
@@ -462,7 +462,7 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
             // The expiry fallback moves forward a month because it comes after the issue; "now" is
             // still the current month, since a failed issue parse has already returned.
             now = now.AddMonths(1);
-            if (!DrawHelper.smethod_73(string.Concat(new string[]
+            if (!DrawHelper.TryParseExactLogged(string.Concat(new string[]
             {
                 now.Year.ToString(DrawHelper.cultureInfo_0),
                 now.Month.ToString(DrawHelper.cultureInfo_0).PadLeft(2, '0'),
@@ -614,11 +614,11 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
             {
                 DateTime result;
                 // File names encode yyMMdd_HH; minutes are set to "00" so they parse to the hour.
-                if (DrawHelper.smethod_73(file.Groups[1].Value + file.Groups[2].Value + file.Groups[3].Value + file.Groups[4].Value + "00", "yyMMddHHmm", DrawHelper.cultureInfo_0, WeatherWarning.ParseStyles, out result, "URL: " + url + ". URL list element: " + file.Value))
+                if (DrawHelper.TryParseExactLogged(file.Groups[1].Value + file.Groups[2].Value + file.Groups[3].Value + file.Groups[4].Value + "00", "yyMMddHHmm", DrawHelper.cultureInfo_0, WeatherWarning.ParseStyles, out result, "URL: " + url + ". URL list element: " + file.Value))
                 {
                     KeyedTimestamp entry = new KeyedTimestamp(result, file.Value);
                     // Only files less than eight hours old are downloaded.
-                    if (DrawHelper.smethod_0().Subtract(entry.Timestamp).TotalHours < 8.0)
+                    if (DrawHelper.GetUtcNow().Subtract(entry.Timestamp).TotalHours < 8.0)
                     {
                         recent.Add(entry);
                     }

@@ -258,7 +258,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 		headers.ForEach(serializer.AppendHeader);
 		serializer.Text = serializer.Text.TrimEnd('‼');
 		string text = serializer.Text;
-		serializer.Text = text + "₫4=" + stateCode + "₫5=" + zoneNumber + "₫6=" + rawText + "₫7=" + isEmpty.ToString() + "₫8=" + DrawHelper.smethod_42(issueTimeLocal) + "₫9=" + DrawHelper.smethod_42(issueTimeUtc);
+		serializer.Text = text + "₫4=" + stateCode + "₫5=" + zoneNumber + "₫6=" + rawText + "₫7=" + isEmpty.ToString() + "₫8=" + DrawHelper.FormatRoundTrip(issueTimeLocal) + "₫9=" + DrawHelper.FormatRoundTrip(issueTimeUtc);
 		return serializer.Text;
 	}
 
@@ -274,7 +274,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 			return null;
 		}
 		ZoneForecast forecast = new ZoneForecast();
-		string[] parts = DrawHelper.smethod_45(data, "₫");
+		string[] parts = DrawHelper.SplitAll(data, "₫");
 		// Accepts 7 fields, without the two issue times, or all 9. Any other count is rejected.
 		if (parts.Length != 7 && parts.Length != 9)
 		{
@@ -283,7 +283,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 		string key;
 		foreach (string part in parts)
 		{
-			string[] pair = DrawHelper.smethod_46(part, "=", 2);
+			string[] pair = DrawHelper.SplitAtMost(part, "=", 2);
 			if ((key = pair[0]) != null)
 			{
 				// The key-to-index table is built lazily once and shared through KeywordTables.
@@ -311,7 +311,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 						break;
 					case 1:
 					{
-						string[] forecastTexts = DrawHelper.smethod_44(pair[1], "‼", true);
+						string[] forecastTexts = DrawHelper.SplitWithEmptyOption(pair[1], "‼", true);
 						foreach (string forecastText in forecastTexts)
 						{
 							forecast.forecasts.Add(forecastText);
@@ -320,7 +320,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 					}
 					case 2:
 					{
-						string[] headerTexts = DrawHelper.smethod_44(pair[1], "‼", true);
+						string[] headerTexts = DrawHelper.SplitWithEmptyOption(pair[1], "‼", true);
 						foreach (string headerText in headerTexts)
 						{
 							forecast.headers.Add(headerText);
@@ -340,10 +340,10 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 						forecast.isEmpty = bool.Parse(pair[1]);
 						break;
 					case 7:
-						forecast.issueTimeLocal = DrawHelper.smethod_43(pair[1]);
+						forecast.issueTimeLocal = DrawHelper.ParseRoundTrip(pair[1]);
 						break;
 					case 8:
-						forecast.issueTimeUtc = DrawHelper.smethod_43(pair[1]);
+						forecast.issueTimeUtc = DrawHelper.ParseRoundTrip(pair[1]);
 						break;
 					}
 				}
@@ -486,7 +486,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 			// Hours between this machine's UTC offset and the product's zone. Only whole hours are
 			// used, so minute parts of an offset are dropped.
 			int hourShift = TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).Hours - zoneOffset;
-			int month = DrawHelper.smethod_69(match.Groups[6].Value);
+			int month = DrawHelper.GetMonthNumber(match.Groups[6].Value);
 			int day = int.Parse(match.Groups[7].Value, DrawHelper.cultureInfo_0);
 			int year = int.Parse(match.Groups[8].Value, DrawHelper.cultureInfo_0);
 			issueTimeLocal = new DateTime(year, month, day, hour, minute, 0);
@@ -495,7 +495,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 			issueTimeUtc = issueTimeLocal.AddHours(hourShift).ToUniversalTime();
 			// A product more than 30 minutes into the future returns here and leaves everything
 			// empty.
-			if (issueTimeUtc.Subtract(DrawHelper.smethod_0()).TotalMinutes > 30)
+			if (issueTimeUtc.Subtract(DrawHelper.GetUtcNow()).TotalMinutes > 30)
 			{
 				return;
 			}

@@ -110,9 +110,9 @@ public class ConfigWindowTests : IDisposable
             window.Close();
         }
 
-        List<sim::PageSettings> pages = sim::DrawHelper.smethod_55();
+        List<sim::PageSettings> pages = sim::DrawHelper.ReadConfigList();
         sim::PageSettings page = pages.Find(p => p.IsActive);
-        sim::SeasonSettings profile = sim::DrawHelper.smethod_74();
+        sim::SeasonSettings profile = sim::DrawHelper.ReadProfile();
         Assert.Equal(2, pages.Count);
         Assert.Equal("Capital Region", page.ExtendedTitle);
         Assert.Equal("Albany", page.HomeCity.GetCity());

@@ -300,7 +300,7 @@ public class DataJobsTests : IDisposable
     public void RadarLayerRendersTheCurrentMosaicAndTheLoop()
     {
         // The level threshold comes from the profile, which the simulator loads at start.
-        DrawHelper.class45_0 = new SeasonSettings();
+        DrawHelper.Profile = new SeasonSettings();
         RadarLayer current = new RadarLayer(new Point(3000, 1500), true);
         RadarLayer.LoadLayers();
         RadarLayer loop = new RadarLayer(false);
@@ -350,7 +350,7 @@ public class DataJobsTests : IDisposable
     [Fact]
     public void WeatherWarningRefreshFindsTheCurrentWarning()
     {
-        DateTime now = DrawHelper.smethod_0();
+        DateTime now = DrawHelper.GetUtcNow();
         string file = now.ToString("yyMMdd_HH", Us) + ".txt";
         Serve("v3/bulletins/ALY/index.html", "<html><body><pre>\n<a href=\"" + now.AddHours(-9).ToString("yyMMdd_HH", Us) + ".txt\">old</a>\n<a href=\"" + file + "\">" + file + "</a>\n</pre></body></html>\n");
         Serve("v3/bulletins/ALY/" + file, "\u0001\n123 \nWUUS51 KALY " + now.AddMinutes(-30).ToString("ddHHmm", Us) + "\nSVRALY\n"

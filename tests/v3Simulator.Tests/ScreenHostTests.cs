@@ -89,16 +89,16 @@ public class ScreenHostTests : IDisposable
         Environment.CurrentDirectory = folder;
         try
         {
-            DrawHelper.list_1 = DrawHelper.smethod_55();
-            DrawHelper.class45_0 = DrawHelper.smethod_74();
+            DrawHelper.Pages = DrawHelper.ReadConfigList();
+            DrawHelper.Profile = DrawHelper.ReadProfile();
         }
         finally
         {
             Environment.CurrentDirectory = previous;
         }
-        DrawHelper.class34_0 = DrawHelper.list_1.Find(p => p.IsActive);
-        RadarLayer.SetViewport(DrawHelper.class34_0.ViewBounds);
-        DrawHelper.class45_0.Normalize();
+        DrawHelper.ActivePage = DrawHelper.Pages.Find(p => p.IsActive);
+        RadarLayer.SetViewport(DrawHelper.ActivePage.ViewBounds);
+        DrawHelper.Profile.Normalize();
         PackedTextures.SetResourceAssembly(typeof(ScreenHost).Assembly);
         PackedTextures.SetResourceName("v3Simulator.Resources.Data.000");
 

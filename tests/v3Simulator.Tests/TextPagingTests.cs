@@ -22,25 +22,25 @@ public class TextPagingTests
     [Fact]
     public void LongTextIsWrappedIntoPagesOfSevenLines()
     {
-        List<List<string>> pages = DrawHelper.smethod_20(LongText(), Font, Spacing, TextBox, 40);
+        List<List<string>> pages = DrawHelper.WrapToPages(LongText(), Font, Spacing, TextBox, 40);
 
         Assert.True(pages.Count > 1);
         Assert.All(pages.Take(pages.Count - 1), page => Assert.Equal(7, page.Count));
         Assert.InRange(pages.Last().Count, 1, 7);
         List<string> lines = pages.SelectMany(page => page).ToList();
-        Assert.All(lines, line => Assert.True(DrawHelper.smethod_30(line, Font, Spacing) <= TextBox.X, line));
+        Assert.All(lines, line => Assert.True(DrawHelper.MeasureSpacedWidth(line, Font, Spacing) <= TextBox.X, line));
         // Every word once, in order, and each line as full as the next word allows.
         Assert.Equal(LongText(), string.Join(" ", lines));
         for (int i = 0; i < lines.Count - 1; i++)
         {
-            Assert.True(DrawHelper.smethod_30(lines[i] + " " + lines[i + 1].Split(' ')[0], Font, Spacing) > TextBox.X);
+            Assert.True(DrawHelper.MeasureSpacedWidth(lines[i] + " " + lines[i + 1].Split(' ')[0], Font, Spacing) > TextBox.X);
         }
     }
 
     [Fact]
     public void LineBreaksStartLinesAndUnboundedHeightIsOnePage()
     {
-        List<List<string>> pages = DrawHelper.smethod_20("FIRST LINE\r\n\nTHIRD LINE " + LongText(), Font, Spacing, new Vector2(508f, float.MaxValue), int.MaxValue);
+        List<List<string>> pages = DrawHelper.WrapToPages("FIRST LINE\r\n\nTHIRD LINE " + LongText(), Font, Spacing, new Vector2(508f, float.MaxValue), int.MaxValue);
 
         List<string> page = Assert.Single(pages);
         Assert.Equal("FIRST LINE", page[0]);
@@ -51,11 +51,11 @@ public class TextPagingTests
     [Fact]
     public void PagesAreCutAgainAfterLinesGoIntoTheFirst()
     {
-        List<List<string>> pages = DrawHelper.smethod_20(LongText(), Font, Spacing, TextBox, 40);
+        List<List<string>> pages = DrawHelper.WrapToPages(LongText(), Font, Spacing, TextBox, 40);
         List<string> lines = pages.SelectMany(page => page).ToList();
         pages[0].InsertRange(0, new[] { "NOWCAST", string.Empty });
 
-        DrawHelper.smethod_19(pages, TextBox, 40);
+        DrawHelper.Repaginate(pages, TextBox, 40);
 
         Assert.All(pages.Take(pages.Count - 1), page => Assert.Equal(7, page.Count));
         Assert.Equal(new[] { "NOWCAST", string.Empty }.Concat(lines), pages.SelectMany(page => page));
