@@ -136,37 +136,37 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 		PressureTrendColor = DrawHelper.TextYellow;
 	}
 
-	protected override void DrawExtras(SpriteBatch spriteBatch_0)
+	protected override void DrawExtras(SpriteBatch spriteBatch)
 	{
-		DrawHelper.DrawWithSpacing(spriteBatch_0, dewpointLabel, dewpointLabelFont, dewpointLabelPosition, dewpointLabelScale, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch_0, dewpointValue, dewpointValueFont, dewpointValuePosition, dewpointValueScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch, dewpointLabel, dewpointLabelFont, dewpointLabelPosition, dewpointLabelScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch, dewpointValue, dewpointValueFont, dewpointValuePosition, dewpointValueScale, DrawHelper.TextWhite, false);
 		// Units are drawn without a scale argument, unlike labels and values.
-		DrawHelper.DrawWithFontSpacing(spriteBatch_0, dewpointUnit, dewpointUnitFont, dewpointUnitPosition, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch_0, ceilingLabel, ceilingLabelFont, ceilingLabelPosition, ceilingLabelScale, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch_0, ceilingValue, ceilingValueFont, ceilingValuePosition, ceilingValueScale, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithFontSpacing(spriteBatch_0, ceilingUnit, ceilingUnitFont, ceilingUnitPosition, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch_0, visibilityLabel, visibilityLabelFont, visibilityLabelPosition, visibilityLabelScale, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch_0, visibilityValue, visibilityValueFont, visibilityValuePosition, visibilityValueScale, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch_0, visibilityUnit, visibilityUnitFont, visibilityUnitPosition, visibilityUnitScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithFontSpacing(spriteBatch, dewpointUnit, dewpointUnitFont, dewpointUnitPosition, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch, ceilingLabel, ceilingLabelFont, ceilingLabelPosition, ceilingLabelScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch, ceilingValue, ceilingValueFont, ceilingValuePosition, ceilingValueScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithFontSpacing(spriteBatch, ceilingUnit, ceilingUnitFont, ceilingUnitPosition, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch, visibilityLabel, visibilityLabelFont, visibilityLabelPosition, visibilityLabelScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch, visibilityValue, visibilityValueFont, visibilityValuePosition, visibilityValueScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawWithSpacing(spriteBatch, visibilityUnit, visibilityUnitFont, visibilityUnitPosition, visibilityUnitScale, DrawHelper.TextWhite, false);
 	}
 
 	/// <summary>
 	/// Every string, font and right-aligned position for the page is computed here once. When the
 	/// observation has no data nothing is assigned, so the fields stay null.
 	/// </summary>
-	public override void LoadContent(ContentManager contentManager_0)
+	public override void LoadContent(ContentManager contentManager)
 	{
 		// The base load runs first because the positions below measure strings the base sets
 		// (Temperature, PressureValue, WindSpeed and others).
-		base.LoadContent(contentManager_0);
+		base.LoadContent(contentManager);
 		MetarReport report = CurrentStation.GetObservation();
 		if (report.IsDataAvailable())
 		{
 			// A ceiling of -1 means unlimited; it is shown as the word "Unlimited" in the plain
 			// font instead of digits.
 			unlimitedCeiling = (report.GetCeiling() == -1);
-			PressureValueFont = contentManager_0.Load<SpriteFont>("Star4000A");
-			SpriteFont plainFont = contentManager_0.Load<SpriteFont>("Star4000PNoKern");
+			PressureValueFont = contentManager.Load<SpriteFont>("Star4000A");
+			SpriteFont plainFont = contentManager.Load<SpriteFont>("Star4000PNoKern");
 			dewpointLabelFont = plainFont;
 			dewpointUnitFont = plainFont;
 			ceilingLabelFont = plainFont;
@@ -181,11 +181,11 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 			// plainFont is one instance shared by all fields above, so this spacing applies to
 			// every one of them.
 			StationNameFont.Spacing = 1f;
-			SpriteFont labelFont = contentManager_0.Load<SpriteFont>("Star4000ANoKern");
+			SpriteFont labelFont = contentManager.Load<SpriteFont>("Star4000ANoKern");
 			FeelsLikeValueFont = labelFont;
 			FeelsLikeLabelFont = labelFont;
-			TemperatureFont = contentManager_0.Load<SpriteFont>("Star4000LargeA");
-			SpriteFont extendedFont = contentManager_0.Load<SpriteFont>("Star4000ExtendedA");
+			TemperatureFont = contentManager.Load<SpriteFont>("Star4000LargeA");
+			SpriteFont extendedFont = contentManager.Load<SpriteFont>("Star4000ExtendedA");
 			SummaryFont = extendedFont;
 			GustSpeedFont = extendedFont;
 			GustsLabelFont = extendedFont;
@@ -193,16 +193,16 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 			WindSpeedFont = extendedFont;
 			CalmFont = extendedFont;
 			WindLabelFont = extendedFont;
-			HumidityValueFont = contentManager_0.Load<SpriteFont>("Star4000NumbersANoKern");
+			HumidityValueFont = contentManager.Load<SpriteFont>("Star4000NumbersANoKern");
 			visibilityValueFont = HumidityValueFont;
 			dewpointValueFont = HumidityValueFont;
 			if (unlimitedCeiling)
 			{
-				ceilingValueFont = contentManager_0.Load<SpriteFont>("Star4000PNoKern");
+				ceilingValueFont = contentManager.Load<SpriteFont>("Star4000PNoKern");
 			}
 			else
 			{
-				ceilingValueFont = contentManager_0.Load<SpriteFont>("Star4000NumbersANoKern");
+				ceilingValueFont = contentManager.Load<SpriteFont>("Star4000NumbersANoKern");
 			}
 			dewpointLabel = (report.HasDewPoint() ? "Dewpoint:" : string.Empty);
 			// PadLeft(4) keeps short values in a fixed-width slot; the value is then right-aligned

@@ -22,9 +22,9 @@ internal sealed class CurrentConditionsView : WeatherDetailsScreen
 		base.OverlayScale = 530f;
 	}
 
-	public override void LoadContent(ContentManager contentManager_0)
+	public override void LoadContent(ContentManager contentManager)
 	{
-		base.LoadContent(contentManager_0);
+		base.LoadContent(contentManager);
 		// Without an available report the method returns right after the base load, leaving fonts,
 		// summary placement and right-aligned positions unset, so the screen is expected to show
 		// no readings.
@@ -32,15 +32,15 @@ internal sealed class CurrentConditionsView : WeatherDetailsScreen
 		{
 			return;
 		}
-		base.StationNameFont = (base.FeelsLikeLabelFont = (base.HumidityLabelFont = (base.PressureLabelFont = (base.PercentFont = contentManager_0.Load<SpriteFont>("Star4000PNoKern")))));
-		base.PressureTrendFont = contentManager_0.Load<SpriteFont>("Star4000Arrow91");
+		base.StationNameFont = (base.FeelsLikeLabelFont = (base.HumidityLabelFont = (base.PressureLabelFont = (base.PercentFont = contentManager.Load<SpriteFont>("Star4000PNoKern")))));
+		base.PressureTrendFont = contentManager.Load<SpriteFont>("Star4000Arrow91");
 		// These five fonts are one instance, so this spacing also applies to the wind, calm, gusts
 		// and direction labels that reuse it.
 		base.StationNameFont.Spacing = 1f;
-		base.TemperatureFont = contentManager_0.Load<SpriteFont>("Star4000LargeA");
-		base.SummaryFont = contentManager_0.Load<SpriteFont>("Star4000ExtendedA");
+		base.TemperatureFont = contentManager.Load<SpriteFont>("Star4000LargeA");
+		base.SummaryFont = contentManager.Load<SpriteFont>("Star4000ExtendedA");
 		base.WindLabelFont = (base.CalmFont = (base.GustsLabelFont = (base.WindDirectionFont = base.StationNameFont)));
-		base.WindSpeedFont = (atLabelFont = (base.FeelsLikeValueFont = (base.HumidityValueFont = (base.GustSpeedFont = (base.PressureValueFont = contentManager_0.Load<SpriteFont>("Star4000A"))))));
+		base.WindSpeedFont = (atLabelFont = (base.FeelsLikeValueFont = (base.HumidityValueFont = (base.GustSpeedFont = (base.PressureValueFont = contentManager.Load<SpriteFont>("Star4000A"))))));
 		// Half the summary width, so the text is centred on X 178; the cast truncates, e.g. a
 		// width of 101 gives 50.5, then 50, and X 128.
 		float num = DrawHelper.MeasureWidth(base.CurrentStation.GetLatestReport().GetCloudCoverSubtype(), base.SummaryFont, base.SummaryScale) / 2f;
@@ -78,12 +78,12 @@ internal sealed class CurrentConditionsView : WeatherDetailsScreen
 		base.FeelsLikeValuePosition = new Vector2(546f - DrawHelper.MeasureWidth(base.FeelsLikeValue, base.FeelsLikeValueFont, base.FeelsLikeValueScale), base.FeelsLikeLabelPosition.Y);
 	}
 
-	protected override void DrawExtras(SpriteBatch spriteBatch_0)
+	protected override void DrawExtras(SpriteBatch spriteBatch)
 	{
-		base.DrawExtras(spriteBatch_0);
+		base.DrawExtras(spriteBatch);
 		// The "AT:" label is not part of the base screen, so it is drawn here after the base
 		// extras.
-		DrawHelper.DrawString(spriteBatch_0, "AT:", atLabelFont, atLabelPosition, atLabelScale, DrawHelper.TextColor);
+		DrawHelper.DrawString(spriteBatch, "AT:", atLabelFont, atLabelPosition, atLabelScale, DrawHelper.TextColor);
 	}
 
 	protected override void SetupLayout()

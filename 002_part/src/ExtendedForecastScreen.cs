@@ -24,17 +24,17 @@ internal sealed class ExtendedForecastScreen : ScreenPanel
 		lineOpacity[1] = -1.037f;
 	}
 
-	public override void Draw(SpriteBatch spriteBatch_0)
+	public override void Draw(SpriteBatch spriteBatch)
 	{
-		base.Draw(spriteBatch_0);
+		base.Draw(spriteBatch);
 		if (isUnavailable)
 		{
 			font.Spacing = -0.6f;
-			DrawHelper.DrawWithSpacing(spriteBatch_0, "Temporarily Unavailable", font, unavailablePosition, -0.6f, DrawHelper.TextWhite, false);
+			DrawHelper.DrawWithSpacing(spriteBatch, "Temporarily Unavailable", font, unavailablePosition, -0.6f, DrawHelper.TextWhite, false);
 		}
 	}
 
-	public override void LoadContent(ContentManager contentManager_0)
+	public override void LoadContent(ContentManager contentManager)
 	{
 		TextRecord[] periods = null;
 		isUnavailable = DrawHelper.ActivePage.HomeCity.GetZoneForecast().NeedsUpdate();
@@ -62,6 +62,6 @@ internal sealed class ExtendedForecastScreen : ScreenPanel
 				layers.AddBefore((Thumbnail == null) ? layers.Find(bannerLayer) : layers.Find(Thumbnail), new ForecastPanel(new Vector2(38f + (float)i * 194f, 100f), isUnavailable ? null : periods[i]));
 			}
 		}
-		base.LoadContent(contentManager_0);
+		base.LoadContent(contentManager);
 	}
 }

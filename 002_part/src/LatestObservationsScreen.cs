@@ -108,28 +108,28 @@ internal sealed class LatestObservationsScreen : LayeredScreen
 		}
 	}
 
-	public override void LoadContent(ContentManager contentManager_0)
+	public override void LoadContent(ContentManager contentManager)
 	{
-		headerFont = contentManager_0.Load<SpriteFont>("Star4000SmallA");
+		headerFont = contentManager.Load<SpriteFont>("Star4000SmallA");
 		BuildRows();
-		base.LoadContent(contentManager_0);
+		base.LoadContent(contentManager);
 	}
 
-	public override void Draw(SpriteBatch spriteBatch_0)
+	public override void Draw(SpriteBatch spriteBatch)
 	{
-		base.Draw(spriteBatch_0);
+		base.Draw(spriteBatch);
 		// The text is drawn into a render target once, then Draw recurses to show it. The target
 		// is cleared when the screen or page changes.
 		if (renderTarget == null)
 		{
-			BeginTargetDraw(spriteBatch_0);
-			DrawHelper.DrawWithSpacing(spriteBatch_0, "               °f weather   wind", headerFont, headerPosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			BeginTargetDraw(spriteBatch);
+			DrawHelper.DrawWithSpacing(spriteBatch, "               °f weather   wind", headerFont, headerPosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
 			for (int i = 0; i < rows.Count; i++)
 			{
-				DrawHelper.DrawWithSpacing(spriteBatch_0, rows[i], LayeredScreen.BodyFont, rowPositions[i], LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, rows[i], LayeredScreen.BodyFont, rowPositions[i], LayeredScreen.TextScale, DrawHelper.TextWhite, false);
 			}
-			EndTargetDraw(spriteBatch_0);
-			Draw(spriteBatch_0);
+			EndTargetDraw(spriteBatch);
+			Draw(spriteBatch);
 		}
 	}
 }

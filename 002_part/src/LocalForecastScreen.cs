@@ -19,10 +19,10 @@ internal sealed class LocalForecastScreen : WrappedTextScreen
 		lastPageIndex = 2;
 	}
 
-	public override void LoadContent(ContentManager contentManager_0)
+	public override void LoadContent(ContentManager contentManager)
 	{
 		ZoneForecast forecast = DrawHelper.ActivePage.HomeCity.GetZoneForecast();
-		base.LoadContent(contentManager_0);
+		base.LoadContent(contentManager);
 		// The base load runs before this early return, so the screen frame still renders when
 		// there is no forecast data.
 		hasNoData = forecast.NeedsUpdate();

@@ -29,10 +29,10 @@ internal sealed class LocalUpdateScreen : WrappedTextScreen
 		linesVisible = false;
 	}
 
-	public override void LoadContent(ContentManager contentManager_0)
+	public override void LoadContent(ContentManager contentManager)
 	{
-		base.LoadContent(contentManager_0);
-		headerFont = contentManager_0.Load<SpriteFont>("Star4000SmallA");
+		base.LoadContent(contentManager);
+		headerFont = contentManager.Load<SpriteFont>("Star4000SmallA");
 		nowcast = DrawHelper.ActivePage.Overlay;
 		// Showing no pages requires both the static suppress flag and a nowcast that is out of its
 		// window.
@@ -78,9 +78,9 @@ internal sealed class LocalUpdateScreen : WrappedTextScreen
 		return pageCount;
 	}
 
-	public override void Draw(SpriteBatch spriteBatch_0)
+	public override void Draw(SpriteBatch spriteBatch)
 	{
-		base.Draw(spriteBatch_0);
-		DrawHelper.DrawWithSpacing(spriteBatch_0, ServiceName, headerFont, LocalUpdateScreen.headerPosition, -0.5f, DrawHelper.TextYellow, false);
+		base.Draw(spriteBatch);
+		DrawHelper.DrawWithSpacing(spriteBatch, ServiceName, headerFont, LocalUpdateScreen.headerPosition, -0.5f, DrawHelper.TextYellow, false);
 	}
 }

@@ -26,10 +26,10 @@ internal sealed class OutlookScreen : LayeredScreen
 		lineOpacity[0] = -0.96f;
 	}
 
-	public override void LoadContent(ContentManager contentManager_0)
+	public override void LoadContent(ContentManager contentManager)
 	{
-		base.LoadContent(contentManager_0);
-		textFont = contentManager_0.Load<SpriteFont>("Star4000A");
+		base.LoadContent(contentManager);
+		textFont = contentManager.Load<SpriteFont>("Star4000A");
 		string period = DrawHelper.ActivePage.OutlookMap.GetPeriodLabel();
 		lines.Add("        30 Day Outlook");
 		// Centers the period within 32 characters. A 12-character period gets 12 + (20 / 2) = 22
@@ -41,9 +41,9 @@ internal sealed class OutlookScreen : LayeredScreen
 		lines.Add("Precipitation: " + DrawHelper.ActivePage.OutlookMap.GetPrecipitationCategory());
 	}
 
-	public override void Draw(SpriteBatch spriteBatch_0)
+	public override void Draw(SpriteBatch spriteBatch)
 	{
-		base.Draw(spriteBatch_0);
+		base.Draw(spriteBatch);
 		if (renderTarget != null)
 		{
 			return;
@@ -51,13 +51,13 @@ internal sealed class OutlookScreen : LayeredScreen
 		// linePosition is static, so it restarts from startPosition on each redraw into the
 		// target.
 		OutlookScreen.linePosition = OutlookScreen.startPosition;
-		BeginTargetDraw(spriteBatch_0);
+		BeginTargetDraw(spriteBatch);
 		foreach (string line in lines)
 		{
-			DrawHelper.DrawWithSpacing(spriteBatch_0, line, textFont, OutlookScreen.linePosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			DrawHelper.DrawWithSpacing(spriteBatch, line, textFont, OutlookScreen.linePosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
 			OutlookScreen.linePosition += OutlookScreen.lineSpacing;
 		}
-		EndTargetDraw(spriteBatch_0);
-		Draw(spriteBatch_0);
+		EndTargetDraw(spriteBatch);
+		Draw(spriteBatch);
 	}
 }

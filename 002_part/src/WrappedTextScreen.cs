@@ -72,10 +72,10 @@ internal class WrappedTextScreen : LayeredScreen
 		}
 	}
 
-	public override void Update(double double_4)
+	public override void Update(double elapsed)
 	{
-		base.Update(double_4);
-		elapsedTime += double_4;
+		base.Update(elapsed);
+		elapsedTime += elapsed;
 		// The last page stays up and is never advanced past; pageIndex stops at lastPageIndex.
 		if (elapsedTime > pageDuration && pageIndex < lastPageIndex)
 		{
@@ -85,22 +85,22 @@ internal class WrappedTextScreen : LayeredScreen
 		}
 	}
 
-	public override void Draw(SpriteBatch spriteBatch_0)
+	public override void Draw(SpriteBatch spriteBatch)
 	{
-		base.Draw(spriteBatch_0);
+		base.Draw(spriteBatch);
 		if (!hasNoData && renderTarget == null)
 		{
 			// linePosition is static and shared by all instances, so it is reset before each
 			// redraw.
 			linePosition.Y = 108f;
-			BeginTargetDraw(spriteBatch_0);
+			BeginTargetDraw(spriteBatch);
 			foreach (string line in pages[pageIndex])
 			{
-				DrawHelper.DrawWithSpacing(spriteBatch_0, line, LayeredScreen.BodyFont, linePosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawWithSpacing(spriteBatch, line, LayeredScreen.BodyFont, linePosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
 				linePosition.Y += 40f;
 			}
-			EndTargetDraw(spriteBatch_0);
-			Draw(spriteBatch_0);
+			EndTargetDraw(spriteBatch);
+			Draw(spriteBatch);
 		}
 	}
 }
