@@ -132,7 +132,7 @@ public class AnimatedIcon : ScreenElement, ICloneable
         {
             if (frameCount + frameCount == 0)
             {
-                throw new InvalidOperationException("numFrames + numFrames == 0: numFrames=" + frameCount.ToString(DrawHelper.cultureInfo_0));
+                throw new InvalidOperationException("numFrames + numFrames == 0: numFrames=" + frameCount.ToString(DrawHelper.Culture));
             }
 
             frameProgress = (frameProgress % frameCount + frameCount);
@@ -146,7 +146,7 @@ public class AnimatedIcon : ScreenElement, ICloneable
     {
         if (texture != null)
         {
-            spriteBatch.Draw(texture, DrawHelper.RoundToPixels(position + offset), frameSource, tint, 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
+            spriteBatch.Draw(texture, DrawHelper.RoundPosition(position + offset), frameSource, tint, 0f, Vector2.Zero, scale, SpriteEffects.None, 0f);
         }
     }
 

@@ -65,7 +65,7 @@ internal abstract class BannerScene : Scene
 	protected BannerScene(string title, string subtitle)
 	{
 		this.lines = new string[] { title, subtitle };
-		this.lineColors = new Color[] { DrawHelper.TextYellow, DrawHelper.TextYellow };
+		this.lineColors = new Color[] { DrawHelper.HighlightColor, DrawHelper.HighlightColor };
 		this.lineOpacity = new float[2];
 		this.linePositions = new Vector2[] { new Vector2(170f, string.IsNullOrEmpty(subtitle) ? 37f : 24f), new Vector2(170f, 52f) };
 		this.fontAsset = "Star4000A";
@@ -163,7 +163,7 @@ internal abstract class BannerScene : Scene
 		{
 			if (!string.IsNullOrEmpty(this.lines[i]))
 			{
-				DrawHelper.DrawWithSpacing(spriteBatch, this.lines[i], this.font, this.linePositions[i], this.lineOpacity[i], this.lineColors[i], false);
+				DrawHelper.DrawText(spriteBatch, this.lines[i], this.font, this.linePositions[i], this.lineOpacity[i], this.lineColors[i], false);
 			}
 		}
 	}

@@ -202,7 +202,7 @@ internal sealed class BriefingScreen : Scene
         for (int i = firstLine; i < lines.Count; i++) {
             // Lines are drawn only while scrolling and above the bottom rule.
             if (!scrolling || drawPosition.Y >= bottomRule.GetY()) break;
-            DrawHelper.DrawWithSpacing(spriteBatch, lines[i], font, DrawHelper.RoundToPixels(drawPosition), spacing, DrawHelper.TextWhite, false);
+            DrawHelper.DrawText(spriteBatch, lines[i], font, DrawHelper.RoundPosition(drawPosition), spacing, DrawHelper.TextColor, false);
             drawPosition += lineStep;
         }
         topRule.Draw(spriteBatch);

@@ -43,35 +43,35 @@ sealed class ConfigurationValidator {
 		totalSteps = 0;
 		// totalsTrace records the running total after each group. It is only used in the progress
 		// error message to explain why completed steps exceeded the total.
-		totalsTrace = totalSteps.ToString(DrawHelper.cultureInfo_0) + ",";
+		totalsTrace = totalSteps.ToString(DrawHelper.Culture) + ",";
 		totalSteps += primaryCity.GetAstroData().GetTotalSteps();
-		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.cultureInfo_0) + ",";
+		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.Culture) + ",";
 		totalSteps += primaryCity.GetObservation().GetTotalSteps();
-		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.cultureInfo_0) + ",";
+		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.Culture) + ",";
 		totalSteps += backupCity.GetAstroData().GetTotalSteps();
-		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.cultureInfo_0) + ",";
+		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.Culture) + ",";
 		totalSteps += backupCity.GetObservation().GetTotalSteps();
-		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.cultureInfo_0) + ",";
+		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.Culture) + ",";
 		totalSteps += homeCity.GetAstroData().GetTotalSteps();
-		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.cultureInfo_0) + ",";
+		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.Culture) + ",";
 		totalSteps += homeCity.GetZoneForecast().GetTotalSteps();
-		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.cultureInfo_0) + ",";
+		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.Culture) + ",";
 		// Per-job step counts are taken from the first city in each list and multiplied by the
 		// count, which assumes every city in a list reports the same number. The validation checks
 		// guarantee these lists are non-empty before this runs.
 		totalSteps += observationCities.Count*observationCities[0].GetObservation().GetTotalSteps();
-		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.cultureInfo_0) + ",";
+		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.Culture) + ",";
 		totalSteps += regionalCities.Count*(regionalCities[0].GetAstroData().GetTotalSteps() + regionalCities[0].GetObservation().GetTotalSteps());
-		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.cultureInfo_0) + ",";
+		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.Culture) + ",";
 		// Regional cities with astro disabled also run a zone forecast job, which matches the
 		// extra job in ValidateAll.
 		List<Location> group2List = regionalCities.FindAll(item => !item.GetAstroEnabled());
 		if (group2List.Count > 0) {
 			totalSteps += group2List.Count*group2List[0].GetZoneForecast().GetTotalSteps();
-			totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.cultureInfo_0) + ",";
+			totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.Culture) + ",";
 		}
 		totalSteps += travelCities.Count*travelCities[0].GetZoneForecast().GetTotalSteps();
-		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.cultureInfo_0);
+		totalsTrace = totalsTrace + totalSteps.ToString(DrawHelper.Culture);
 	}
 
 	/// <summary>
@@ -99,7 +99,7 @@ sealed class ConfigurationValidator {
 		// total.
 		currentJobSteps = job.GetTotalSteps();
            string a = jobsTrace;
-		jobsTrace = a + job.GetNote() + " " + city.GetName() + ":" + currentJobSteps.ToString(DrawHelper.cultureInfo_0) + "--";
+		jobsTrace = a + job.GetNote() + " " + city.GetName() + ":" + currentJobSteps.ToString(DrawHelper.Culture) + "--";
            if (this.handler.TryProcess(city))
            {
                job.SetWorker(this.worker);
@@ -125,17 +125,17 @@ sealed class ConfigurationValidator {
            }
            // The viewport must equal the applied rectangle, otherwise changes made in the radar
            // section have not been applied.
-           if (RadarLayer.GetViewport() != DrawHelper.ActivePage.ViewBounds)
+           if (RadarLayer.GetViewport() != DrawHelper.Data.ViewBounds)
            {
 			statusMessage = "Radar map location was changed but not applied. The \"Apply Radar Changes\" button in the radar section needs to be clicked.";
 			return false;
            }
-           if (DrawHelper.ActivePage.RegionalMap == null)
+           if (DrawHelper.Data.RegionalMap == null)
            {
            statusMessage = "Regional map has not been configured yet.";
            return false;
            }
-           if (DrawHelper.ActivePage.OutlookMap == null)
+           if (DrawHelper.Data.OutlookMap == null)
            {
            statusMessage = "Outlook map has not been configured yet.";
            return false;

@@ -7,14 +7,14 @@ internal abstract class CurrentConditionsScreen : LayeredScreen
 {
 	public CurrentConditionsScreen() : base("Current", "Conditions")
 	{
-		this.CurrentStation = DrawHelper.ActivePage.CurrentConditionsCity;
+		this.CurrentStation = DrawHelper.Data.CurrentConditionsCity;
 		this.linePosition = new Vector2(0f, 327f);
 	}
 
 	public override void LoadContent(ContentManager content)
 	{
 		base.LoadContent(content);
-		string text = DrawHelper.ActivePage.CurrentConditionsCity.GetObservation().GetRawReport() + " " + DrawHelper.ActivePage.CurrentConditionsBackupCity.GetObservation().GetRawReport();
+		string text = DrawHelper.Data.CurrentConditionsCity.GetObservation().GetRawReport() + " " + DrawHelper.Data.CurrentConditionsBackupCity.GetObservation().GetRawReport();
 		// The two stations' raw reports are joined with a space and wrapped to 638x200 with
 		// 25-pixel lines; only the first element of the result is kept.
 		this.reportLines = DrawHelper.WrapToPages(text, LayeredScreen.BodyFont, 0f, new Vector2(638f, 200f), 25)[0];

@@ -133,21 +133,21 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 		ceilingLabelScale = 0.966f;
 		visibilityLabelScale = 0.8181818f;
 		visibilityUnitScale = 1f;
-		PressureTrendColor = DrawHelper.TextYellow;
+		PressureTrendColor = DrawHelper.HighlightColor;
 	}
 
 	protected override void DrawExtras(SpriteBatch spriteBatch)
 	{
-		DrawHelper.DrawWithSpacing(spriteBatch, dewpointLabel, dewpointLabelFont, dewpointLabelPosition, dewpointLabelScale, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch, dewpointValue, dewpointValueFont, dewpointValuePosition, dewpointValueScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawText(spriteBatch, dewpointLabel, dewpointLabelFont, dewpointLabelPosition, dewpointLabelScale, DrawHelper.TextColor, false);
+		DrawHelper.DrawText(spriteBatch, dewpointValue, dewpointValueFont, dewpointValuePosition, dewpointValueScale, DrawHelper.TextColor, false);
 		// Units are drawn without a scale argument, unlike labels and values.
-		DrawHelper.DrawWithFontSpacing(spriteBatch, dewpointUnit, dewpointUnitFont, dewpointUnitPosition, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch, ceilingLabel, ceilingLabelFont, ceilingLabelPosition, ceilingLabelScale, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch, ceilingValue, ceilingValueFont, ceilingValuePosition, ceilingValueScale, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithFontSpacing(spriteBatch, ceilingUnit, ceilingUnitFont, ceilingUnitPosition, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch, visibilityLabel, visibilityLabelFont, visibilityLabelPosition, visibilityLabelScale, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch, visibilityValue, visibilityValueFont, visibilityValuePosition, visibilityValueScale, DrawHelper.TextWhite, false);
-		DrawHelper.DrawWithSpacing(spriteBatch, visibilityUnit, visibilityUnitFont, visibilityUnitPosition, visibilityUnitScale, DrawHelper.TextWhite, false);
+		DrawHelper.DrawText(spriteBatch, dewpointUnit, dewpointUnitFont, dewpointUnitPosition, DrawHelper.TextColor, false);
+		DrawHelper.DrawText(spriteBatch, ceilingLabel, ceilingLabelFont, ceilingLabelPosition, ceilingLabelScale, DrawHelper.TextColor, false);
+		DrawHelper.DrawText(spriteBatch, ceilingValue, ceilingValueFont, ceilingValuePosition, ceilingValueScale, DrawHelper.TextColor, false);
+		DrawHelper.DrawText(spriteBatch, ceilingUnit, ceilingUnitFont, ceilingUnitPosition, DrawHelper.TextColor, false);
+		DrawHelper.DrawText(spriteBatch, visibilityLabel, visibilityLabelFont, visibilityLabelPosition, visibilityLabelScale, DrawHelper.TextColor, false);
+		DrawHelper.DrawText(spriteBatch, visibilityValue, visibilityValueFont, visibilityValuePosition, visibilityValueScale, DrawHelper.TextColor, false);
+		DrawHelper.DrawText(spriteBatch, visibilityUnit, visibilityUnitFont, visibilityUnitPosition, visibilityUnitScale, DrawHelper.TextColor, false);
 	}
 
 	/// <summary>
@@ -207,7 +207,7 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 			dewpointLabel = (report.HasDewPoint() ? "Dewpoint:" : string.Empty);
 			// PadLeft(4) keeps short values in a fixed-width slot; the value is then right-aligned
 			// again at x = 539.
-			dewpointValue = (report.HasDewPoint() ? report.GetDewPointRounded().ToString(DrawHelper.cultureInfo_0).PadLeft(4) : string.Empty);
+			dewpointValue = (report.HasDewPoint() ? report.GetDewPointRounded().ToString(DrawHelper.Culture).PadLeft(4) : string.Empty);
 			dewpointUnit = (report.HasDewPoint() ? "°" : string.Empty);
 			ceilingLabel = (report.HasCeilingData() ? "Ceiling:" : string.Empty);
 			// The word "Unlimited" and the digits use different fonts, so each needs its own
@@ -215,7 +215,7 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 			ceilingValueScale = (unlimitedCeiling ? 0.8888889f : -2f);
 			// "D3" zero-pads to three digits, so a ceiling of 50 shows as "050", padded to five
 			// characters.
-			ceilingValue = (unlimitedCeiling ? "Unlimited" : (report.HasCeilingData() ? report.GetCeiling().ToString("D3", DrawHelper.cultureInfo_0).PadLeft(5) : string.Empty));
+			ceilingValue = (unlimitedCeiling ? "Unlimited" : (report.HasCeilingData() ? report.GetCeiling().ToString("D3", DrawHelper.Culture).PadLeft(5) : string.Empty));
 			// The "ft." unit is dropped for an unlimited ceiling, since the word needs no unit.
 			ceilingUnit = ((report.HasCeilingData() && report.GetCeiling() != -1) ? "ft." : string.Empty);
 			visibilityLabel = (report.HasVisibility() ? "Visibility:" : string.Empty);
@@ -223,30 +223,30 @@ internal sealed class CurrentConditionsScreen2 : WeatherDetailsScreen
 			visibilityUnit = (report.HasVisibility() ? "mi." : string.Empty);
 			// The cloud-cover text is centered on x = 178. For a 100 px wide string, halfWidth is
 			// 50 and the text starts at 128.
-			float halfWidth = DrawHelper.MeasureSpacedWidth(CurrentStation.GetObservation().GetCloudCoverSubtype(), SummaryFont, SummaryScale) / 2f;
+			float halfWidth = DrawHelper.MeasureWidth(CurrentStation.GetObservation().GetCloudCoverSubtype(), SummaryFont, SummaryScale) / 2f;
 			SummaryPosition = new Vector2(178f - (int)halfWidth, 140f);
 			// Right-aligns the visibility value so it ends at x = 522, just before the "mi." unit
 			// at 526.
-			visibilityValuePosition = new Vector2(522f - DrawHelper.MeasureSpacedWidth(visibilityValue, visibilityValueFont, visibilityValueScale), visibilityLabelPosition.Y);
+			visibilityValuePosition = new Vector2(522f - DrawHelper.MeasureWidth(visibilityValue, visibilityValueFont, visibilityValueScale), visibilityLabelPosition.Y);
 			// This changes the spacing of the shared screen font for every later draw that uses
 			// it.
 			font.Spacing = -0.25f;
-			float trendX = PressureValuePosition.X + DrawHelper.MeasureSpacedWidth(PressureValue, LayeredScreen.BodyFont, PressureValueScale);
+			float trendX = PressureValuePosition.X + DrawHelper.MeasureWidth(PressureValue, LayeredScreen.BodyFont, PressureValueScale);
 			// Leaves a wider gap after the pressure value when the trend is "S" than for other
 			// trends.
 			trendX += (PressureTrend.Equals("S") ? 6f : 4f);
 			PressureTrendPosition = new Vector2(trendX, 300f);
 			// Each of these positions is the right edge minus the measured width, so the text ends
 			// at that x. For example a 60 px temperature starts at 227 - 60 = 167.
-			TemperaturePosition = new Vector2(227f - DrawHelper.MeasureSpacedWidth(Temperature, TemperatureFont, TemperatureScale), 96f);
-			HumidityValuePosition = new Vector2(OverlayScale - DrawHelper.MeasureSpacedWidth(HumidityValue, HumidityValueFont, HumidityValueScale), HumidityLabelPosition.Y);
-			dewpointValuePosition = new Vector2(539f - DrawHelper.MeasureSpacedWidth(dewpointValue, dewpointValueFont, dewpointValueScale), dewpointLabelPosition.Y);
-			WindDirectionPosition = new Vector2(230f - DrawHelper.MeasureSpacedWidth(WindDirection, WindDirectionFont, WindDirectionScale), WindLabelPosition.Y);
-			WindSpeedPosition = new Vector2(295f - DrawHelper.MeasureSpacedWidth(WindSpeed, WindSpeedFont, WindSpeedScale), WindLabelPosition.Y);
-			GustSpeedPosition = new Vector2(274f - DrawHelper.MeasureSpacedWidth(GustSpeed, GustSpeedFont, GustSpeedScale), GustsLabelPosition.Y);
+			TemperaturePosition = new Vector2(227f - DrawHelper.MeasureWidth(Temperature, TemperatureFont, TemperatureScale), 96f);
+			HumidityValuePosition = new Vector2(OverlayScale - DrawHelper.MeasureWidth(HumidityValue, HumidityValueFont, HumidityValueScale), HumidityLabelPosition.Y);
+			dewpointValuePosition = new Vector2(539f - DrawHelper.MeasureWidth(dewpointValue, dewpointValueFont, dewpointValueScale), dewpointLabelPosition.Y);
+			WindDirectionPosition = new Vector2(230f - DrawHelper.MeasureWidth(WindDirection, WindDirectionFont, WindDirectionScale), WindLabelPosition.Y);
+			WindSpeedPosition = new Vector2(295f - DrawHelper.MeasureWidth(WindSpeed, WindSpeedFont, WindSpeedScale), WindLabelPosition.Y);
+			GustSpeedPosition = new Vector2(274f - DrawHelper.MeasureWidth(GustSpeed, GustSpeedFont, GustSpeedScale), GustsLabelPosition.Y);
 			// "Unlimited" starts at a fixed x = 447; numeric ceilings are right-aligned to 524.
-			ceilingValuePosition = new Vector2(unlimitedCeiling ? 447f : (524f - DrawHelper.MeasureSpacedWidth(ceilingValue, ceilingValueFont, ceilingValueScale)), ceilingLabelPosition.Y);
-			FeelsLikeValuePosition = new Vector2(549f - DrawHelper.MeasureSpacedWidth(FeelsLikeValue, FeelsLikeValueFont, FeelsLikeValueScale), FeelsLikeLabelPosition.Y);
+			ceilingValuePosition = new Vector2(unlimitedCeiling ? 447f : (524f - DrawHelper.MeasureWidth(ceilingValue, ceilingValueFont, ceilingValueScale)), ceilingLabelPosition.Y);
+			FeelsLikeValuePosition = new Vector2(549f - DrawHelper.MeasureWidth(FeelsLikeValue, FeelsLikeValueFont, FeelsLikeValueScale), FeelsLikeLabelPosition.Y);
 		}
 	}
 

@@ -15,7 +15,7 @@ internal sealed class DatedLabel : IComparable<DatedLabel>
 
 	public string FormatShortDate()
 	{
-		return this.date.ToString("MMM d", DrawHelper.cultureInfo_0);
+		return this.date.ToString("MMM d", DrawHelper.Culture);
 	}
 
 	public int CompareTo(DatedLabel other)

@@ -29,20 +29,20 @@ internal static class DrawHelper
 	/// <summary>
 	/// The active page; also the lock that keeps data jobs from running at the same time.
 	/// </summary>
-	public static PageSettings ActivePage;
+	public static PageSettings Data;
 
-	public static SeasonSettings Profile;
+	public static SeasonSettings Settings;
 
 	/// <summary>
 	/// Set once a fatal error is being handled, so background threads stop.
 	/// </summary>
 	public static bool HandlingFatalError;
 
-	public static CultureInfo cultureInfo_0 = new CultureInfo("en-US");
+	public static CultureInfo Culture = new CultureInfo("en-US");
 
-	public static Color TextWhite = Color.White;
+	public static Color TextColor = Color.White;
 
-	public static Color TextYellow = new Color(255, 255, 0);
+	public static Color HighlightColor = new Color(255, 255, 0);
 
 	public static Color BandBlue = new Color(35, 50, 112);
 
@@ -58,19 +58,9 @@ internal static class DrawHelper
 
 	private const string ProfileFile = "profile.dat";
 
-	public static PageSettings Data { get { return ActivePage; } }
+	public static SeasonSettings Options { get { return Settings; } }
 
-	public static SeasonSettings Settings { get { return Profile; } }
-
-	public static SeasonSettings Options { get { return Profile; } }
-
-	public static CultureInfo Culture { get { return cultureInfo_0; } }
-
-	public static Color TextColor { get { return TextWhite; } }
-
-	public static Color PrimaryColor { get { return TextWhite; } }
-
-	public static Color HighlightColor { get { return TextYellow; } }
+	public static Color PrimaryColor { get { return TextColor; } }
 
 	public static void SetIsSimulator(bool simulator)
 	{
@@ -163,7 +153,7 @@ internal static class DrawHelper
 		StringBuilder builder = new StringBuilder(bytes.Length * 2);
 		foreach (byte b in bytes)
 		{
-			builder.Append(b.ToString("X2", cultureInfo_0));
+			builder.Append(b.ToString("X2", Culture));
 		}
 		return builder.ToString();
 	}
@@ -187,7 +177,7 @@ internal static class DrawHelper
 	public static void WriteCrashLog(string exceptionText)
 	{
 		WriteTextFile(GetProgramVersion() + "\r\n" + exceptionText, "crash.txt");
-		string prefix = "Crash" + DateTime.UtcNow.ToString("yyyyMMdd_HHmmss", cultureInfo_0) + "_";
+		string prefix = "Crash" + DateTime.UtcNow.ToString("yyyyMMdd_HHmmss", Culture) + "_";
 		foreach (string file in new string[] { ConfigListFile, ProfileFile })
 		{
 			if (File.Exists(file))
@@ -202,37 +192,33 @@ internal static class DrawHelper
 		Trace.Flush();
 	}
 
-	public static string[] SplitAll(string s, string separator)
+	public static string[] Split(string s, string separator)
 	{
 		return s.Split(new string[] { separator }, StringSplitOptions.None);
 	}
 
-	public static string[] SplitAtMost(string s, string separator, int max)
+	public static string[] SplitLimited(string s, string separator, int max)
 	{
 		return s.Split(new string[] { separator }, max, StringSplitOptions.None);
 	}
 
-	public static string[] SplitWithEmptyOption(string s, string separator, bool removeEmpty)
+	public static string[] SplitByOption(string s, string separator, bool removeEmpty)
 	{
 		return s.Split(new string[] { separator }, removeEmpty ? StringSplitOptions.RemoveEmptyEntries : StringSplitOptions.None);
 	}
 
-	public static string RemoveLastChars(string s, int count)
+	public static string RemoveLast(string s, int count)
 	{
 		return s.Substring(0, s.Length - count);
 	}
 
-	public static string[] Split(string s, string separator) { return SplitAll(s, separator); }
-	public static string[] SplitBy(string s, string separator) { return SplitAll(s, separator); }
-	public static string[] SplitString(string s, string separator) { return SplitAll(s, separator); }
-	public static string[] SplitFields(string s, string separator) { return SplitAll(s, separator); }
-	public static string[] SplitLimited(string s, string separator, int max) { return SplitAtMost(s, separator, max); }
-	public static string[] SplitLimit(string s, string separator, int max) { return SplitAtMost(s, separator, max); }
-	public static string[] SplitCount(string s, string separator, int max) { return SplitAtMost(s, separator, max); }
-	public static string[] SplitPair(string s, string separator, int max) { return SplitAtMost(s, separator, max); }
-	public static string[] SplitStringLimit(string s, string separator, int max) { return SplitAtMost(s, separator, max); }
-	public static string[] SplitByOption(string s, string separator, bool removeEmpty) { return SplitWithEmptyOption(s, separator, removeEmpty); }
-	public static string RemoveLast(string s, int count) { return RemoveLastChars(s, count); }
+	public static string[] SplitBy(string s, string separator) { return Split(s, separator); }
+	public static string[] SplitString(string s, string separator) { return Split(s, separator); }
+	public static string[] SplitFields(string s, string separator) { return Split(s, separator); }
+	public static string[] SplitLimit(string s, string separator, int max) { return SplitLimited(s, separator, max); }
+	public static string[] SplitCount(string s, string separator, int max) { return SplitLimited(s, separator, max); }
+	public static string[] SplitPair(string s, string separator, int max) { return SplitLimited(s, separator, max); }
+	public static string[] SplitStringLimit(string s, string separator, int max) { return SplitLimited(s, separator, max); }
 
 	/// <summary>
 	/// Word-wraps text into lines of at most maxChars characters; a longer word stands alone.
@@ -285,18 +271,15 @@ internal static class DrawHelper
 		return DateTime.UtcNow;
 	}
 
-	public static string FormatRoundTrip(DateTime date)
+	public static string FormatDateTime(DateTime date)
 	{
-		return date.ToString("o", cultureInfo_0);
+		return date.ToString("o", Culture);
 	}
 
-	public static DateTime ParseRoundTrip(string text)
+	public static DateTime ParseDateTime(string text)
 	{
-		return DateTime.Parse(text, cultureInfo_0, DateTimeStyles.RoundtripKind);
+		return DateTime.Parse(text, Culture, DateTimeStyles.RoundtripKind);
 	}
-
-	public static string FormatDateTime(DateTime date) { return FormatRoundTrip(date); }
-	public static DateTime ParseDateTime(string text) { return ParseRoundTrip(text); }
 
 	public static bool TryParseExactLogged(string s, string format, IFormatProvider provider, DateTimeStyles styles, out DateTime result, string context)
 	{
@@ -355,7 +338,7 @@ internal static class DrawHelper
 			foreach (string word in paragraph.Split(new char[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
 			{
 				string longer = (line.Length == 0) ? word : (line + " " + word);
-				if (line.Length > 0 && MeasureSpacedWidth(longer, font, spacing) > box.X)
+				if (line.Length > 0 && MeasureWidth(longer, font, spacing) > box.X)
 				{
 					lines.Add(line);
 					longer = word;
@@ -390,7 +373,7 @@ internal static class DrawHelper
 	/// <summary>
 	/// Width of the text drawn with the given letter spacing; the font keeps its own spacing.
 	/// </summary>
-	public static float MeasureSpacedWidth(string text, SpriteFont font, float spacing)
+	public static float MeasureWidth(string text, SpriteFont font, float spacing)
 	{
 		float fontSpacing = font.Spacing;
 		font.Spacing = spacing;
@@ -399,14 +382,13 @@ internal static class DrawHelper
 		return width;
 	}
 
-	public static float MeasureWidth(string text, SpriteFont font, float spacing) { return MeasureSpacedWidth(text, font, spacing); }
-	public static float MeasureTextWidth(string text, SpriteFont font, float spacing) { return MeasureSpacedWidth(text, font, spacing); }
-	public static float MeasureSpacedString(string text, SpriteFont font, float spacing) { return MeasureSpacedWidth(text, font, spacing); }
+	public static float MeasureTextWidth(string text, SpriteFont font, float spacing) { return MeasureWidth(text, font, spacing); }
+	public static float MeasureSpacedString(string text, SpriteFont font, float spacing) { return MeasureWidth(text, font, spacing); }
 
 	/// <summary>
 	/// Draws the text with the given letter spacing; the font keeps its own spacing.
 	/// </summary>
-	public static void DrawWithSpacing(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused)
+	public static void DrawText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused)
 	{
 		float fontSpacing = font.Spacing;
 		font.Spacing = spacing;
@@ -414,22 +396,20 @@ internal static class DrawHelper
 		font.Spacing = fontSpacing;
 	}
 
-	public static void DrawText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused) { DrawWithSpacing(spriteBatch, text, font, position, spacing, color, unused); }
-	public static void DrawSpacedText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused) { DrawWithSpacing(spriteBatch, text, font, position, spacing, color, unused); }
-	public static void DrawSpacedString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused) { DrawWithSpacing(spriteBatch, text, font, position, spacing, color, unused); }
-	public static void DrawString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color) { DrawWithSpacing(spriteBatch, text, font, position, spacing, color, false); }
+	public static void DrawSpacedText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused) { DrawText(spriteBatch, text, font, position, spacing, color, unused); }
+	public static void DrawSpacedString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, bool unused) { DrawText(spriteBatch, text, font, position, spacing, color, unused); }
+	public static void DrawString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color) { DrawText(spriteBatch, text, font, position, spacing, color, false); }
 
 	/// <summary>
 	/// Draws the text with the font's own spacing.
 	/// </summary>
-	public static void DrawWithFontSpacing(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused)
+	public static void DrawText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused)
 	{
 		spriteBatch.DrawString(font, text, position, color);
 	}
 
-	public static void DrawString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused) { DrawWithFontSpacing(spriteBatch, text, font, position, color, unused); }
-	public static void DrawSmallText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused) { DrawWithFontSpacing(spriteBatch, text, font, position, color, unused); }
-	public static void DrawText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused) { DrawWithFontSpacing(spriteBatch, text, font, position, color, unused); }
+	public static void DrawString(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused) { DrawText(spriteBatch, text, font, position, color, unused); }
+	public static void DrawSmallText(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, bool unused) { DrawText(spriteBatch, text, font, position, color, unused); }
 
 	/// <summary>
 	/// Draws the text over a shadow of the second colour, two pixels down and right.
@@ -443,25 +423,24 @@ internal static class DrawHelper
 	public static void DrawWithAlpha(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, Color color, byte alpha, bool unused)
 	{
 		color.A = alpha;
-		DrawWithFontSpacing(spriteBatch, text, font, position, color, unused);
+		DrawText(spriteBatch, text, font, position, color, unused);
 	}
 
 	public static void DrawWithSpacingAndAlpha(SpriteBatch spriteBatch, string text, SpriteFont font, Vector2 position, float spacing, Color color, byte alpha, bool unused)
 	{
 		color.A = alpha;
-		DrawWithSpacing(spriteBatch, text, font, position, spacing, color, unused);
+		DrawText(spriteBatch, text, font, position, spacing, color, unused);
 	}
 
 	/// <summary>
 	/// Rounds a position to whole pixels.
 	/// </summary>
-	public static Vector2 RoundToPixels(Vector2 position)
+	public static Vector2 RoundPosition(Vector2 position)
 	{
 		return new Vector2((float)Math.Round(position.X), (float)Math.Round(position.Y));
 	}
 
-	public static Vector2 RoundPosition(Vector2 position) { return RoundToPixels(position); }
-	public static Vector2 Transform(Vector2 position) { return RoundToPixels(position); }
+	public static Vector2 Transform(Vector2 position) { return RoundPosition(position); }
 
 	public static Image ImageFromBytes(byte[] bytes)
 	{
@@ -473,7 +452,7 @@ internal static class DrawHelper
 	/// Returns the image encoded in a stream rewound to its start; an image made in memory has no
 	/// encoder of its own and is written as PNG.
 	/// </summary>
-	public static Stream SaveToStream(Image image, ImageFormat format)
+	public static Stream ImageToStream(Image image, ImageFormat format)
 	{
 		MemoryStream stream = new MemoryStream();
 		image.Save(stream, format.Guid.Equals(ImageFormat.MemoryBmp.Guid) ? ImageFormat.Png : format);
@@ -481,11 +460,9 @@ internal static class DrawHelper
 		return stream;
 	}
 
-	public static Stream ImageToStream(Image image, ImageFormat format) { return SaveToStream(image, format); }
-
 	public static byte[] ImageToBytes(Image image, ImageFormat format)
 	{
-		using (MemoryStream stream = (MemoryStream)SaveToStream(image, format))
+		using (MemoryStream stream = (MemoryStream)ImageToStream(image, format))
 		{
 			return stream.ToArray();
 		}
@@ -495,7 +472,7 @@ internal static class DrawHelper
 	/// Loads an image file scaled to fit maxWidth by maxHeight, keeping its shape; null when the
 	/// file cannot be read.
 	/// </summary>
-	public static Image LoadImageToFit(string path, int maxWidth, int maxHeight)
+	public static Image LoadScaledImage(string path, int maxWidth, int maxHeight)
 	{
 		try
 		{
@@ -516,8 +493,6 @@ internal static class DrawHelper
 			return null;
 		}
 	}
-
-	public static Image LoadScaledImage(string path, int maxWidth, int maxHeight) { return LoadImageToFit(path, maxWidth, maxHeight); }
 
 	/// <summary>
 	/// Copies the area of the image onto a new bitmap of the area's size; what lies outside the

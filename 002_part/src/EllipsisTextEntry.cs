@@ -63,14 +63,14 @@ abstract class EllipsisTextEntry : ProgressJob {
 	/// <param name="text"></param>
 	/// <param name="data"></param>
 	protected override void Deserialize(string text, string data) {
-		string[] tokens = DrawHelper.SplitAll(text, "|");
-		string[] array2 = DrawHelper.SplitAtMost(tokens[0], "=", 2);
+		string[] tokens = DrawHelper.Split(text, "|");
+		string[] array2 = DrawHelper.SplitLimited(tokens[0], "=", 2);
 		
 		Lines = new List<String>();
 		// "1=" with nothing after it means no lines, so Lines stays empty instead of holding one
 		// blank entry.
 		if (!array2[1].Equals(String.Empty)) {
-		    foreach (string str in DrawHelper.SplitWithEmptyOption(array2[1], "‼", true)) {
+		    foreach (string str in DrawHelper.SplitByOption(array2[1], "‼", true)) {
 		        Lines.Add(str);
 		    }
 		}

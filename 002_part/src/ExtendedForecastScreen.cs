@@ -12,12 +12,12 @@ internal sealed class ExtendedForecastScreen : ScreenPanel
 
 	private static Vector2 unavailablePosition = new Vector2(147f, 213f);
 
-	public ExtendedForecastScreen() : base(DrawHelper.ActivePage.ExtendedTitle, "Extended Forecast")
+	public ExtendedForecastScreen() : base(DrawHelper.Data.ExtendedTitle, "Extended Forecast")
 	{
 		linesVisible = false;
 		duration = 23.0;
-		lineColors[0] = DrawHelper.TextWhite;
-		lineColors[1] = DrawHelper.TextYellow;
+		lineColors[0] = DrawHelper.TextColor;
+		lineColors[1] = DrawHelper.HighlightColor;
 		linePositions[0] = new Vector2(155f, 23f);
 		linePositions[1] = new Vector2(155f, 50f);
 		lineOpacity[0] = -0.767f;
@@ -30,20 +30,20 @@ internal sealed class ExtendedForecastScreen : ScreenPanel
 		if (isUnavailable)
 		{
 			font.Spacing = -0.6f;
-			DrawHelper.DrawWithSpacing(spriteBatch, "Temporarily Unavailable", font, unavailablePosition, -0.6f, DrawHelper.TextWhite, false);
+			DrawHelper.DrawText(spriteBatch, "Temporarily Unavailable", font, unavailablePosition, -0.6f, DrawHelper.TextColor, false);
 		}
 	}
 
 	public override void LoadContent(ContentManager contentManager)
 	{
 		TextRecord[] periods = null;
-		isUnavailable = DrawHelper.ActivePage.HomeCity.GetZoneForecast().NeedsUpdate();
+		isUnavailable = DrawHelper.Data.HomeCity.GetZoneForecast().NeedsUpdate();
 		// A ResourceException while reading the periods also marks the forecast unavailable.
 		try
 		{
 			if (!isUnavailable)
 			{
-				periods = DrawHelper.ActivePage.HomeCity.GetZoneForecast().GetForecastPeriods();
+				periods = DrawHelper.Data.HomeCity.GetZoneForecast().GetForecastPeriods();
 			}
 		}
 		catch (ResourceException)

@@ -58,9 +58,9 @@ internal sealed class LatestObservationsScreen : LayeredScreen
 			}
 		}
 		headerPosition = new Vector2(origin.X, 91f);
-		for (int j = 0; j < DrawHelper.ActivePage.ObservationCities.Count; j++)
+		for (int j = 0; j < DrawHelper.Data.ObservationCities.Count; j++)
 		{
-			station = DrawHelper.ActivePage.ObservationCities[j];
+			station = DrawHelper.Data.ObservationCities[j];
 			report = station.GetObservation();
 			// Names are cut or padded to exactly 14 characters so the later columns line up.
 			nameLength = Math.Min(station.GetName().Length, 14);
@@ -69,7 +69,7 @@ internal sealed class LatestObservationsScreen : LayeredScreen
 			{
 				// Temperature takes 4 characters (3 digits plus a space); a missing value leaves 4
 				// blanks so the sky column stays aligned.
-				row += (report.HasTemperature() ? (report.GetTemperatureRounded().ToString(DrawHelper.cultureInfo_0).PadLeft(3) + " ") : "    ");
+				row += (report.HasTemperature() ? (report.GetTemperatureRounded().ToString(DrawHelper.Culture).PadLeft(3) + " ") : "    ");
 				row += (report.HasCloudLayer() ? report.GetCloudCoverExtent().PadRight(10) : "          ");
 				if (report.HasWindSpeed())
 				{
@@ -87,7 +87,7 @@ internal sealed class LatestObservationsScreen : LayeredScreen
 						{
 							windDirection = report.GetWindDirectionCardinal();
 						}
-						windSpeed = report.GetWindSpeedRounded().ToString(DrawHelper.cultureInfo_0);
+						windSpeed = report.GetWindSpeedRounded().ToString(DrawHelper.Culture);
 						// Pads between direction and speed so the pair fills 4 characters; for "N"
 						// and "5", two spaces are added to give "N  5". Longer pairs are left
 						// unpadded.
@@ -123,10 +123,10 @@ internal sealed class LatestObservationsScreen : LayeredScreen
 		if (renderTarget == null)
 		{
 			BeginTargetDraw(spriteBatch);
-			DrawHelper.DrawWithSpacing(spriteBatch, "               °f weather   wind", headerFont, headerPosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			DrawHelper.DrawText(spriteBatch, "               °f weather   wind", headerFont, headerPosition, LayeredScreen.TextScale, DrawHelper.TextColor, false);
 			for (int i = 0; i < rows.Count; i++)
 			{
-				DrawHelper.DrawWithSpacing(spriteBatch, rows[i], LayeredScreen.BodyFont, rowPositions[i], LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawText(spriteBatch, rows[i], LayeredScreen.BodyFont, rowPositions[i], LayeredScreen.TextScale, DrawHelper.TextColor, false);
 			}
 			EndTargetDraw(spriteBatch);
 			Draw(spriteBatch);

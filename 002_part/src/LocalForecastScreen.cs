@@ -21,7 +21,7 @@ internal sealed class LocalForecastScreen : WrappedTextScreen
 
 	public override void LoadContent(ContentManager contentManager)
 	{
-		ZoneForecast forecast = DrawHelper.ActivePage.HomeCity.GetZoneForecast();
+		ZoneForecast forecast = DrawHelper.Data.HomeCity.GetZoneForecast();
 		base.LoadContent(contentManager);
 		// The base load runs before this early return, so the screen frame still renders when
 		// there is no forecast data.

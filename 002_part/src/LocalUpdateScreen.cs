@@ -33,7 +33,7 @@ internal sealed class LocalUpdateScreen : WrappedTextScreen
 	{
 		base.LoadContent(contentManager);
 		headerFont = contentManager.Load<SpriteFont>("Star4000SmallA");
-		nowcast = DrawHelper.ActivePage.Overlay;
+		nowcast = DrawHelper.Data.Overlay;
 		// Showing no pages requires both the static suppress flag and a nowcast that is out of its
 		// window.
 		if (LocalUpdateScreen.updateCheckSuppressed && nowcast.IsOutOfWindow())
@@ -81,6 +81,6 @@ internal sealed class LocalUpdateScreen : WrappedTextScreen
 	public override void Draw(SpriteBatch spriteBatch)
 	{
 		base.Draw(spriteBatch);
-		DrawHelper.DrawWithSpacing(spriteBatch, ServiceName, headerFont, LocalUpdateScreen.headerPosition, -0.5f, DrawHelper.TextYellow, false);
+		DrawHelper.DrawText(spriteBatch, ServiceName, headerFont, LocalUpdateScreen.headerPosition, -0.5f, DrawHelper.HighlightColor, false);
 	}
 }

@@ -49,10 +49,10 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 	public static MoonPhaseSchedule Deserialize(string serialized)
 	{
 		MoonPhaseSchedule result = new MoonPhaseSchedule();
-		string[] array = DrawHelper.SplitAll(serialized, "&");
+		string[] array = DrawHelper.Split(serialized, "&");
 		for (int i = 0; i < array.Length; i++)
 		{
-			string[] array2 = DrawHelper.SplitAtMost(array[i], "=", 2);
+			string[] array2 = DrawHelper.SplitLimited(array[i], "=", 2);
 			string key;
 			switch (key = array2[0])
 			{
@@ -76,10 +76,10 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 	private static Dictionary<MoonPhaseSchedule.Phase, List<DateTime>> ParsePhaseTable(string table)
 	{
 		Dictionary<MoonPhaseSchedule.Phase, List<DateTime>> dictionary = new Dictionary<MoonPhaseSchedule.Phase, List<DateTime>>();
-		string[] array = DrawHelper.SplitWithEmptyOption(table, "^", true);
+		string[] array = DrawHelper.SplitByOption(table, "^", true);
 		for (int i = 0; i < array.Length; i++)
 		{
-			string[] array2 = DrawHelper.SplitWithEmptyOption(array[i], " ", true);
+			string[] array2 = DrawHelper.SplitByOption(array[i], " ", true);
 			// Enum.Parse accepts the names written by Phase.ToString in FormatPhaseTable; an
 			// unknown name throws.
 			MoonPhaseSchedule.Phase phase = (MoonPhaseSchedule.Phase)Enum.Parse(typeof(MoonPhaseSchedule.Phase), array2[0]);
@@ -88,11 +88,11 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 			// A phase with no dates was written as the bare name, so there may be no second part.
 			if (array2.Length > 1)
 			{
-				string[] array3 = DrawHelper.SplitAll(array2[1], ",");
+				string[] array3 = DrawHelper.Split(array2[1], ",");
 				for (int j = 0; j < array3.Length; j++)
 				{
 					string date = array3[j];
-					dictionary[phase].Add(DrawHelper.ParseRoundTrip(date));
+					dictionary[phase].Add(DrawHelper.ParseDateTime(date));
 				}
 			}
 		}
@@ -108,7 +108,7 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 			text = text + current.ToString() + " ";
 			foreach (DateTime current2 in dates[current])
 			{
-				text += DrawHelper.FormatRoundTrip(current2);
+				text += DrawHelper.FormatDateTime(current2);
 				text += ",";
 			}
 			// Drops the trailing comma after the last date; a phase with no dates leaves just the
@@ -133,7 +133,7 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 	private void FetchYear(int year)
 	{
 		base.CompletedSteps = 0;
-		WebFetcher fetcher = new WebFetcher("https://moonphases.example/v3/astro/aa_moonphases.pl?year=" + year.ToString(DrawHelper.cultureInfo_0) + "&ZZZZ=END");
+		WebFetcher fetcher = new WebFetcher("https://moonphases.example/v3/astro/aa_moonphases.pl?year=" + year.ToString(DrawHelper.Culture) + "&ZZZZ=END");
 		fetcher.Execute(false);
 		// If Advance returns false the method exits before the response is read and phaseDates is
 		// left unchanged.
@@ -164,9 +164,9 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 					}
 					MoonPhaseSchedule.Phase key = (MoonPhaseSchedule.Phase)i;
 					int month = DrawHelper.GetMonthNumber(match2.Groups[1].Value.Trim());
-					int day = int.Parse(match2.Groups[2].Value, DrawHelper.cultureInfo_0);
-					int hour = int.Parse(match2.Groups[3].Value, DrawHelper.cultureInfo_0);
-					int minute = int.Parse(match2.Groups[4].Value, DrawHelper.cultureInfo_0);
+					int day = int.Parse(match2.Groups[2].Value, DrawHelper.Culture);
+					int hour = int.Parse(match2.Groups[3].Value, DrawHelper.Culture);
+					int minute = int.Parse(match2.Groups[4].Value, DrawHelper.Culture);
 					// The cell carries no year, so the year requested is used; the value has
 					// Unspecified kind and GetNextPhase compares it with UtcNow.
 					this.phaseDates[key].Add(new DateTime(year, month, day, hour, minute, 0));

@@ -16,7 +16,7 @@ internal sealed class NowAtConditionsScreen : CurrentConditionsScreen
 		this.linesVisible = false;
 		this.finished = true;
 		this.linePositions[0] = new Vector2(180f, 32f);
-		this.lineColors[0] = DrawHelper.TextWhite;
+		this.lineColors[0] = DrawHelper.TextColor;
 		this.lineOpacity[0] = LayeredScreen.TextScale;
 		this.fontAsset = "Star4000A";
 		// The following node is captured before removal because Find no longer finds the old layer
@@ -38,19 +38,19 @@ internal sealed class NowAtConditionsScreen : CurrentConditionsScreen
 			// Seven readings are stacked 40 pixels apart starting at y = 102, so the last one sits
 			// at y = 342.
 			Vector2 vector = new Vector2(70f, 102f);
-			DrawHelper.DrawWithSpacing(spriteBatch, ConditionsTicker.GetConditionText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			DrawHelper.DrawText(spriteBatch, ConditionsTicker.GetConditionText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextColor, false);
 			vector.Y += 40f;
-			DrawHelper.DrawWithSpacing(spriteBatch, ConditionsTicker.GetTemperatureText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			DrawHelper.DrawText(spriteBatch, ConditionsTicker.GetTemperatureText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextColor, false);
 			vector.Y += 40f;
-			DrawHelper.DrawWithSpacing(spriteBatch, ConditionsTicker.GetHumidityText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			DrawHelper.DrawText(spriteBatch, ConditionsTicker.GetHumidityText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextColor, false);
 			vector.Y += 40f;
-			DrawHelper.DrawWithSpacing(spriteBatch, ConditionsTicker.GetPressureText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			DrawHelper.DrawText(spriteBatch, ConditionsTicker.GetPressureText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextColor, false);
 			vector.Y += 40f;
-			DrawHelper.DrawWithSpacing(spriteBatch, ConditionsTicker.GetWindText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			DrawHelper.DrawText(spriteBatch, ConditionsTicker.GetWindText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextColor, false);
 			vector.Y += 40f;
-			DrawHelper.DrawWithSpacing(spriteBatch, ConditionsTicker.GetVisibilityText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			DrawHelper.DrawText(spriteBatch, ConditionsTicker.GetVisibilityText(this.CurrentStation.GetObservation()), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextColor, false);
 			vector.Y += 40f;
-			DrawHelper.DrawWithSpacing(spriteBatch, ConditionsTicker.GetPrecipitationText(this.CurrentStation), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			DrawHelper.DrawText(spriteBatch, ConditionsTicker.GetPrecipitationText(this.CurrentStation), this.font, vector, LayeredScreen.TextScale, DrawHelper.TextColor, false);
 			base.EndTargetDraw(spriteBatch);
 			// After the target is ended, the renderTarget check gates the second pass, and the
 			// base draw shows the cached target.

@@ -30,15 +30,15 @@ internal sealed class OutlookScreen : LayeredScreen
 	{
 		base.LoadContent(contentManager);
 		textFont = contentManager.Load<SpriteFont>("Star4000A");
-		string period = DrawHelper.ActivePage.OutlookMap.GetPeriodLabel();
+		string period = DrawHelper.Data.OutlookMap.GetPeriodLabel();
 		lines.Add("        30 Day Outlook");
 		// Centers the period within 32 characters. A 12-character period gets 12 + (20 / 2) = 22
 		// total width, so 10 leading spaces. Periods longer than 32 get a negative adjustment.
 		lines.Add(period.PadLeft(period.Length + (32 - period.Length) / 2));
 		lines.Add(string.Empty);
-		lines.Add("Temperatures:  " + DrawHelper.ActivePage.OutlookMap.GetTemperatureCategory());
+		lines.Add("Temperatures:  " + DrawHelper.Data.OutlookMap.GetTemperatureCategory());
 		lines.Add(string.Empty);
-		lines.Add("Precipitation: " + DrawHelper.ActivePage.OutlookMap.GetPrecipitationCategory());
+		lines.Add("Precipitation: " + DrawHelper.Data.OutlookMap.GetPrecipitationCategory());
 	}
 
 	public override void Draw(SpriteBatch spriteBatch)
@@ -54,7 +54,7 @@ internal sealed class OutlookScreen : LayeredScreen
 		BeginTargetDraw(spriteBatch);
 		foreach (string line in lines)
 		{
-			DrawHelper.DrawWithSpacing(spriteBatch, line, textFont, OutlookScreen.linePosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			DrawHelper.DrawText(spriteBatch, line, textFont, OutlookScreen.linePosition, LayeredScreen.TextScale, DrawHelper.TextColor, false);
 			OutlookScreen.linePosition += OutlookScreen.lineSpacing;
 		}
 		EndTargetDraw(spriteBatch);

@@ -259,9 +259,9 @@ internal sealed class PackedTextures
                 "imgInfo.Add(@\"",
                 PackedTextures.GetImageKey(fileInfo.FullName),
                 "\", new ImageInfo(",
-                num.ToString(DrawHelper.cultureInfo_0),
+                num.ToString(DrawHelper.Culture),
                 ", ",
-                fileInfo.Length.ToString(DrawHelper.cultureInfo_0),
+                fileInfo.Length.ToString(DrawHelper.Culture),
                 "));"
             }));
             num += fileStream2.Read(array2, 0, (int)fileInfo.Length);

@@ -115,7 +115,7 @@ internal sealed class PageSettings : IComparable<PageSettings>
 		text = text + this.CurrentConditionsBackupCity.Serialize() + "⁄ⁿ₣8=";
 		text = text + this.ExtendedTitle + "⁄ⁿ₣9=";
 		text = text + ((this.OutlookMap == null) ? string.Empty : this.OutlookMap.Serialize()) + "⁄ⁿ₣10=";
-		text = text + this.RegionalMapOrigin.X.ToString(DrawHelper.cultureInfo_0) + "," + this.RegionalMapOrigin.Y.ToString(DrawHelper.cultureInfo_0) + "⁄ⁿ₣11=";
+		text = text + this.RegionalMapOrigin.X.ToString(DrawHelper.Culture) + "," + this.RegionalMapOrigin.Y.ToString(DrawHelper.Culture) + "⁄ⁿ₣11=";
 		text = text + ((this.RadarPrimary == null) ? string.Empty : this.RadarPrimary.ToSettingsString()) + "⁄ⁿ₣12=";
 		text += ((this.RadarOverlay == null) ? string.Empty : this.RadarOverlay.ToSettingsString());
 		text = text + "⁄ⁿ₣13=" + this.Annotations.Serialize();
@@ -132,20 +132,20 @@ internal sealed class PageSettings : IComparable<PageSettings>
 			"⁄ⁿ₣18=",
 			this.ShowLegend.ToString(),
 			"⁄ⁿ₣19=",
-			this.ViewBounds.X.ToString(DrawHelper.cultureInfo_0),
+			this.ViewBounds.X.ToString(DrawHelper.Culture),
 			",",
-			this.ViewBounds.Y.ToString(DrawHelper.cultureInfo_0),
+			this.ViewBounds.Y.ToString(DrawHelper.Culture),
 			",",
-			this.ViewBounds.Width.ToString(DrawHelper.cultureInfo_0),
+			this.ViewBounds.Width.ToString(DrawHelper.Culture),
 			",",
-			this.ViewBounds.Height.ToString(DrawHelper.cultureInfo_0)
+			this.ViewBounds.Height.ToString(DrawHelper.Culture)
 		});
 		return text;
 	}
 
 	public static PageSettings Deserialize(string data)
 	{
-		string[] parts = DrawHelper.SplitAll(data, "⁄ⁿ₣");
+		string[] parts = DrawHelper.Split(data, "⁄ⁿ₣");
 		PageSettings result;
 		if (parts.Length >= 17 && parts.Length <= 19)
 		{
@@ -153,7 +153,7 @@ internal sealed class PageSettings : IComparable<PageSettings>
 			string[] entries = parts;
 			for (int i = 0; i < entries.Length; i++)
 			{
-			    string[] pair = DrawHelper.SplitAtMost(entries[i], "=", 2);
+			    string[] pair = DrawHelper.SplitLimited(entries[i], "=", 2);
 				string key;
 				if ((key = pair[0]) != null)
 				{
@@ -248,19 +248,19 @@ internal sealed class PageSettings : IComparable<PageSettings>
 							settings.Name = pair[1];
 							continue;
 						case 1:
-							foreach (string entry in DrawHelper.SplitWithEmptyOption(pair[1], "‰", true))
+							foreach (string entry in DrawHelper.SplitByOption(pair[1], "‰", true))
 							{
 								settings.ObservationCities.Add(Location.Parse(entry));
 							}
 							continue;
 						case 2:
-							foreach (string entry in DrawHelper.SplitWithEmptyOption(pair[1], "‰", true))
+							foreach (string entry in DrawHelper.SplitByOption(pair[1], "‰", true))
 							{
 								settings.RegionalCities.Add(Location.Parse(entry));
 							}
 							continue;
 						case 3:
-							foreach (string entry in DrawHelper.SplitWithEmptyOption(pair[1], "‰", true))
+							foreach (string entry in DrawHelper.SplitByOption(pair[1], "‰", true))
 							{
 								settings.TravelCities.Add(Location.Parse(entry));
 							}
@@ -282,8 +282,8 @@ internal sealed class PageSettings : IComparable<PageSettings>
 							continue;
 						case 9:
 						{
-							string[] coordinates = DrawHelper.SplitAll(pair[1], ",");
-							settings.RegionalMapOrigin = new Point(int.Parse(coordinates[0], DrawHelper.cultureInfo_0), int.Parse(coordinates[1], DrawHelper.cultureInfo_0));
+							string[] coordinates = DrawHelper.Split(pair[1], ",");
+							settings.RegionalMapOrigin = new Point(int.Parse(coordinates[0], DrawHelper.Culture), int.Parse(coordinates[1], DrawHelper.Culture));
 							continue;
 						}
 						case 10:
@@ -312,8 +312,8 @@ internal sealed class PageSettings : IComparable<PageSettings>
 							continue;
 						case 18:
 						{
-							string[] bounds = DrawHelper.SplitAll(pair[1], ",");
-							settings.ViewBounds = new Rectangle(int.Parse(bounds[0], DrawHelper.cultureInfo_0), int.Parse(bounds[1], DrawHelper.cultureInfo_0), int.Parse(bounds[2], DrawHelper.cultureInfo_0), int.Parse(bounds[3], DrawHelper.cultureInfo_0));
+							string[] bounds = DrawHelper.Split(pair[1], ",");
+							settings.ViewBounds = new Rectangle(int.Parse(bounds[0], DrawHelper.Culture), int.Parse(bounds[1], DrawHelper.Culture), int.Parse(bounds[2], DrawHelper.Culture), int.Parse(bounds[3], DrawHelper.Culture));
 							continue;
 						}
 						}

@@ -63,22 +63,22 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 			(this.source == null) ? string.Empty : this.source.GetLabel(),
 			"?",
 			"3=",
-			this.startFrame.ToString(DrawHelper.cultureInfo_0),
+			this.startFrame.ToString(DrawHelper.Culture),
 			"?",
 			"4=",
-			this.volume.ToString(DrawHelper.cultureInfo_0),
+			this.volume.ToString(DrawHelper.Culture),
 			"?",
 			"5=",
-			this.tickCount.ToString(DrawHelper.cultureInfo_0),
+			this.tickCount.ToString(DrawHelper.Culture),
 			"?",
 			"6=",
-			this.progress.ToString(DrawHelper.cultureInfo_0),
+			this.progress.ToString(DrawHelper.Culture),
 			"?",
 			"7=",
 			this.loop.ToString(),
 			"?",
 			"8=",
-			this.rate.ToString(DrawHelper.cultureInfo_0),
+			this.rate.ToString(DrawHelper.Culture),
 			"?",
 			"9=",
 			(this.next == null) ? string.Empty : this.next.Serialize()
@@ -94,15 +94,15 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		PlaybackItem item = new PlaybackItem();
 		// Counting every "?", including nested ones, tells the layout: a count of 7 or 13 means
 		// the shorter seven-field form in which field 7 holds the next clip.
-		int num = DrawHelper.SplitAll(serialized, "?").Length;
+		int num = DrawHelper.Split(serialized, "?").Length;
 		bool flag = num == 13 || num == 7;
 		// Splits into at most 7 or 9 parts so the last field keeps the nested clip's "?"
 		// separators intact.
-		string[] array = DrawHelper.SplitAtMost(serialized, "?", flag ? 7 : 9);
+		string[] array = DrawHelper.SplitLimited(serialized, "?", flag ? 7 : 9);
 		for (int i = 0; i < array.Length; i++)
 		{
 			string entry = array[i];
-			string[] array2 = DrawHelper.SplitAtMost(entry, "=", 2);
+			string[] array2 = DrawHelper.SplitLimited(entry, "=", 2);
 			string text = array2[0];
 			switch (text)
 			{
@@ -117,16 +117,16 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 				});
 				break;
 			case "3":
-				item.startFrame = int.Parse(array2[1], DrawHelper.cultureInfo_0);
+				item.startFrame = int.Parse(array2[1], DrawHelper.Culture);
 				break;
 			case "4":
-				item.volume = int.Parse(array2[1], DrawHelper.cultureInfo_0);
+				item.volume = int.Parse(array2[1], DrawHelper.Culture);
 				break;
 			case "5":
-				item.tickCount = uint.Parse(array2[1], DrawHelper.cultureInfo_0);
+				item.tickCount = uint.Parse(array2[1], DrawHelper.Culture);
 				break;
 			case "6":
-				item.progress = double.Parse(array2[1], DrawHelper.cultureInfo_0);
+				item.progress = double.Parse(array2[1], DrawHelper.Culture);
 				break;
 			case "7":
 				if (flag)
@@ -139,7 +139,7 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 				}
 				break;
 			case "8":
-				item.rate = float.Parse(array2[1], DrawHelper.cultureInfo_0);
+				item.rate = float.Parse(array2[1], DrawHelper.Culture);
 				break;
 			case "9":
 				item.next = PlaybackItem.Deserialize(array2[1], scenarios);

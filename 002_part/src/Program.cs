@@ -96,7 +96,7 @@ internal static class Launcher
                                 try
                                 {
                                     DrawHelper.Pages = DrawHelper.ReadConfigList();
-                                    DrawHelper.Profile = DrawHelper.ReadProfile();
+                                    DrawHelper.Settings = DrawHelper.ReadProfile();
                                 }
                                 catch (Exception exception)
                                 {
@@ -105,20 +105,20 @@ internal static class Launcher
                                 }
                                 // Find returns null when no page is marked active, so the next
                                 // line would throw and reach the outer catch as a fatal error.
-                                DrawHelper.ActivePage = DrawHelper.Pages.Find(p => p.IsActive);
-                                RadarLayer.SetViewport(DrawHelper.ActivePage.ViewBounds);
+                                DrawHelper.Data = DrawHelper.Pages.Find(p => p.IsActive);
+                                RadarLayer.SetViewport(DrawHelper.Data.ViewBounds);
                                 VideoPlayer.EnsureHostForm();
-                                if (DrawHelper.Profile.AllowEdits)
+                                if (DrawHelper.Settings.AllowEdits)
                                 {
                                     Application.DoEvents();
                                     // 0xfa0 is 4000 milliseconds.
                                     Thread.Sleep(0xfa0);
                                 }
-                                DrawHelper.Profile.Normalize();
+                                DrawHelper.Settings.Normalize();
                                 // Validate fills the message through the ref argument; that text
                                 // is shown when validation fails, so it must be set on every false
                                 // return.
-                                if (DrawHelper.ActivePage.Validate(ref empty))
+                                if (DrawHelper.Data.Validate(ref empty))
                                 {
                                     PackedTextures.SetResourceAssembly(Assembly.GetExecutingAssembly());
                                     PackedTextures.SetResourceName("v3Simulator.Resources.Data.000");
@@ -132,9 +132,9 @@ internal static class Launcher
                                         // screen, for example X of 2000 on a 1920-wide desktop, is
                                         // reset to the origin so the window is not placed
                                         // off-screen.
-                                        if (!DrawHelper.Profile.AllowEdits && ((SystemInformation.VirtualScreen.Width < DrawHelper.Profile.WindowLocation.X) || (SystemInformation.VirtualScreen.Height < DrawHelper.Profile.WindowLocation.Y)))
+                                        if (!DrawHelper.Settings.AllowEdits && ((SystemInformation.VirtualScreen.Width < DrawHelper.Settings.WindowLocation.X) || (SystemInformation.VirtualScreen.Height < DrawHelper.Settings.WindowLocation.Y)))
                                         {
-                                            DrawHelper.Profile.WindowLocation = new Point(0, 0);
+                                            DrawHelper.Settings.WindowLocation = new Point(0, 0);
                                         }
                                         host.Run();
                                     }

@@ -88,10 +88,10 @@ internal abstract class ProgressJob
     {
         // Entries are numbered key=value pairs so Deserialize can accept them in any order; Note
         // goes last because it is free text and may itself contain "=".
-        return "1=" + MaxAge.TotalSeconds.ToString(DrawHelper.cultureInfo_0)
-            + separator + "2=" + DrawHelper.FormatRoundTrip(StartTime)
-            + separator + "3=" + DrawHelper.FormatRoundTrip(ExpireTime)
-            + separator + "4=" + TotalSteps.ToString(DrawHelper.cultureInfo_0)
+        return "1=" + MaxAge.TotalSeconds.ToString(DrawHelper.Culture)
+            + separator + "2=" + DrawHelper.FormatDateTime(StartTime)
+            + separator + "3=" + DrawHelper.FormatDateTime(ExpireTime)
+            + separator + "4=" + TotalSteps.ToString(DrawHelper.Culture)
             + separator + "5=" + Note;
     }
 
@@ -104,26 +104,26 @@ internal abstract class ProgressJob
     {
         // Unknown keys are ignored and missing keys leave the field unchanged, so a shorter string
         // only overwrites the settings it carries.
-        foreach (string entry in DrawHelper.SplitAll(data, separator))
+        foreach (string entry in DrawHelper.Split(data, separator))
         {
             // The split is limited to two parts so a value containing "=" (such as Note) is kept
             // whole in pair[1].
-            string[] pair = DrawHelper.SplitAtMost(entry, "=", 2);
+            string[] pair = DrawHelper.SplitLimited(entry, "=", 2);
             switch (pair[0])
             {
                 case "1":
                     // MaxAge was written as total seconds, so a five-minute age round-trips as
                     // "300".
-                    MaxAge = TimeSpan.FromSeconds(double.Parse(pair[1], DrawHelper.cultureInfo_0));
+                    MaxAge = TimeSpan.FromSeconds(double.Parse(pair[1], DrawHelper.Culture));
                     break;
                 case "2":
-                    StartTime = DrawHelper.ParseRoundTrip(pair[1]);
+                    StartTime = DrawHelper.ParseDateTime(pair[1]);
                     break;
                 case "3":
-                    ExpireTime = DrawHelper.ParseRoundTrip(pair[1]);
+                    ExpireTime = DrawHelper.ParseDateTime(pair[1]);
                     break;
                 case "4":
-                    TotalSteps = int.Parse(pair[1], DrawHelper.cultureInfo_0);
+                    TotalSteps = int.Parse(pair[1], DrawHelper.Culture);
                     break;
                 case "5":
                     Note = pair[1];

@@ -55,9 +55,9 @@ internal sealed class RadarLayer : ProgressJob
 			return null;
 		}
 		RadarLayer layer = new RadarLayer();
-		foreach (string text in DrawHelper.SplitAll(settings, "℮"))
+		foreach (string text in DrawHelper.Split(settings, "℮"))
 		{
-			string[] parts = DrawHelper.SplitAtMost(text, "=", 2);
+			string[] parts = DrawHelper.SplitLimited(text, "=", 2);
 			string key = parts[0];
 			if (key != null)
 			{
@@ -112,11 +112,11 @@ internal sealed class RadarLayer : ProgressJob
 		foreach (object obj in matchCollection)
 		{
 			Match match = (Match)obj;
-			int year = int.Parse(match.Groups[1].Value, DrawHelper.cultureInfo_0);
-			int month = int.Parse(match.Groups[2].Value, DrawHelper.cultureInfo_0);
-			int day = int.Parse(match.Groups[3].Value, DrawHelper.cultureInfo_0);
-			int hour = int.Parse(match.Groups[4].Value, DrawHelper.cultureInfo_0);
-			int minute = int.Parse(match.Groups[5].Value, DrawHelper.cultureInfo_0);
+			int year = int.Parse(match.Groups[1].Value, DrawHelper.Culture);
+			int month = int.Parse(match.Groups[2].Value, DrawHelper.Culture);
+			int day = int.Parse(match.Groups[3].Value, DrawHelper.Culture);
+			int hour = int.Parse(match.Groups[4].Value, DrawHelper.Culture);
+			int minute = int.Parse(match.Groups[5].Value, DrawHelper.Culture);
 			// Timestamps are parsed as written (no time zone conversion), yet the age checks
 			// compare them with DateTime.UtcNow, so the server text is taken to be UTC.
 			KeyedTimestamp item = new KeyedTimestamp(new DateTime(year, month, day, hour, minute, 0), "Conus_" + match.Value + "_N0Ronly.gif");
@@ -415,9 +415,9 @@ internal sealed class RadarLayer : ProgressJob
 		levelColors.Add(75, Color.FromArgb(253, 253, 253));
 		List<int> list = new List<int>(levelColors.Keys);
 		// Levels below 15 are kept only when they reach the threshold in
-		// DrawHelper.Profile.Mode, so light returns under that value stay unmapped and render
+		// DrawHelper.Settings.Mode, so light returns under that value stay unmapped and render
 		// transparent.
-		List<int> list2 = list.FindAll(level => level < 15 && level >= DrawHelper.Profile.Mode);
+		List<int> list2 = list.FindAll(level => level < 15 && level >= DrawHelper.Settings.Mode);
 		list2.ForEach(level => this.AddColorRange(RadarLayer.colorMap, levelColors[level], RadarLayer.LightGreenColor));
 		this.AddColorRange(RadarLayer.colorMap, levelColors[15], RadarLayer.LightGreenColor);
 		this.AddColorRange(RadarLayer.colorMap, levelColors[20], RadarLayer.GreenColor);

@@ -115,24 +115,24 @@ sealed class RadarLayer2 : BannerScene, IDisposable
     {
         // If the needed radar data must be refreshed, the scene falls back to the single-image
         // mode with a blank image.
-        bool unavailable = showCurrent ? DrawHelper.ActivePage.RadarPrimary.NeedsRefresh2() : DrawHelper.ActivePage.RadarOverlay.NeedsRefresh2();
+        bool unavailable = showCurrent ? DrawHelper.Data.RadarPrimary.NeedsRefresh2() : DrawHelper.Data.RadarOverlay.NeedsRefresh2();
         showCurrent |= unavailable;
         banner = new TiledSprite(showCurrent ? "Layers/RadarBannerCurrent" : "Layers/RadarBannerLocal", Vector2.Zero);
         smallFont = contentManager.Load<SpriteFont>("Star4000SmallA");
         layers.AddLast(banner);
-        if (DrawHelper.Profile.Caption != null)
+        if (DrawHelper.Settings.Caption != null)
         {
-            System.Drawing.Image image = DrawHelper.LoadImageToFit(DrawHelper.Profile.Caption, 115, 85);
+            System.Drawing.Image image = DrawHelper.LoadScaledImage(DrawHelper.Settings.Caption, 115, 85);
             if (image != null)
             {
-                logo = new TiledSprite(Texture2D.FromStream(GraphicsDevice, DrawHelper.SaveToStream(image, image.RawFormat)), showCurrent ? new Vector2(34, 20) : new Vector2(57, 25));
+                logo = new TiledSprite(Texture2D.FromStream(GraphicsDevice, DrawHelper.ImageToStream(image, image.RawFormat)), showCurrent ? new Vector2(34, 20) : new Vector2(57, 25));
                 layers.AddLast(logo);
             }
         }
         if (showCurrent)
         {
-            var bitmap = unavailable ? DrawHelper.ActivePage.RadarPrimary.CreateBlankImage() : DrawHelper.ActivePage.RadarPrimary.GetCurrentImage();
-            currentImage = new TiledSprite(Texture2D.FromStream(GraphicsDevice, DrawHelper.SaveToStream(bitmap, System.Drawing.Imaging.ImageFormat.Png)), imagePosition);
+            var bitmap = unavailable ? DrawHelper.Data.RadarPrimary.CreateBlankImage() : DrawHelper.Data.RadarPrimary.GetCurrentImage();
+            currentImage = new TiledSprite(Texture2D.FromStream(GraphicsDevice, DrawHelper.ImageToStream(bitmap, System.Drawing.Imaging.ImageFormat.Png)), imagePosition);
             // Inserted before the banner so the banner draws over the radar image.
             layers.AddBefore(layers.Find(banner), currentImage);
         }
@@ -141,7 +141,7 @@ sealed class RadarLayer2 : BannerScene, IDisposable
             // With three or more stops the gap is the length of the second hold; otherwise the
             // first stop time is used.
             if (timeStops.Count > 0) loopGap = timeStops.Count > 2 ? timeStops[2] - timeStops[1] : timeStops[0];
-            frames = DrawHelper.ActivePage.RadarOverlay.CreateTextures(GraphicsDevice);
+            frames = DrawHelper.Data.RadarOverlay.CreateTextures(GraphicsDevice);
         }
         if (unavailable)
         {
@@ -167,7 +167,7 @@ sealed class RadarLayer2 : BannerScene, IDisposable
     {
         List<Texture2D> oldFrames = null;
         Texture2D previousFrame = null;
-        RadarLayer overlay = DrawHelper.ActivePage.RadarOverlay;
+        RadarLayer overlay = DrawHelper.Data.RadarOverlay;
         DateTime nextUpdate = (overlay.GetExpiryTime() < DateTime.UtcNow) ? DateTime.UtcNow.AddSeconds(20) : overlay.GetExpiryTime();
         while (!stopping && !DrawHelper.HandlingFatalError)
         {
@@ -175,7 +175,7 @@ sealed class RadarLayer2 : BannerScene, IDisposable
             if (DrawHelper.HandlingFatalError || stopping) break;
 
             // Locks the shared radar source so other users of it do not run it at the same time.
-            lock (DrawHelper.ActivePage)
+            lock (DrawHelper.Data)
             {
                 try
                 {

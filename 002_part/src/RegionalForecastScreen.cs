@@ -28,11 +28,11 @@ internal sealed class RegionalForecastScreen : WeatherIconPanel
 		List<Location> list;
 		if (!this.isForecast)
 		{
-			list = DrawHelper.ActivePage.RegionalCities.AsList();
+			list = DrawHelper.Data.RegionalCities.AsList();
 		}
 		else
 		{
-			CloneableList<Location> allLocations = DrawHelper.ActivePage.RegionalCities;
+			CloneableList<Location> allLocations = DrawHelper.Data.RegionalCities;
 			Predicate<Location> predicate;
 			// The predicate delegate is created once and cached in a static field, then reused.
 			if ((predicate = RegionalForecastScreen.astroDisabledFilter) == null)
@@ -100,7 +100,7 @@ internal sealed class RegionalForecastScreen : WeatherIconPanel
 				icon.LoadContent(content);
 				icon.SetLabel(this.currentLocation.GetName());
 				// The temperature is left blank when the report has none.
-				icon.SetValue(this.currentLocation.GetObservation().HasTemperature() ? this.currentLocation.GetObservation().GetTemperatureRounded().ToString(DrawHelper.cultureInfo_0) : string.Empty);
+				icon.SetValue(this.currentLocation.GetObservation().HasTemperature() ? this.currentLocation.GetObservation().GetTemperatureRounded().ToString(DrawHelper.Culture) : string.Empty);
 				icon.SetPosition(this.currentLocation.GetCoordinates() + RegionalForecastScreen.mapOffset);
 			}
 			else
@@ -118,7 +118,7 @@ internal sealed class RegionalForecastScreen : WeatherIconPanel
 		base.LoadContent(content);
 		// The map bitmap is turned into PNG bytes and loaded as a texture, then placed right after
 		// the banner so the icons added later draw on top of it.
-		this.mapLayer = new TiledSprite(Texture2D.FromStream(BannerScene.GraphicsDevice, DrawHelper.SaveToStream(DrawHelper.ActivePage.RegionalMap, ImageFormat.Png)), RegionalForecastScreen.mapOffset);
+		this.mapLayer = new TiledSprite(Texture2D.FromStream(BannerScene.GraphicsDevice, DrawHelper.ImageToStream(DrawHelper.Data.RegionalMap, ImageFormat.Png)), RegionalForecastScreen.mapOffset);
 		this.layers.AddAfter(this.layers.Find(this.bannerLayer), this.mapLayer);
 		this.LoadLocationIcons(content);
 	}

@@ -27,7 +27,7 @@ internal sealed class ReminderDates
 	public string Serialize()
     {
         string str = "1=";
-		times.ForEach(dateTime => str += DrawHelper.FormatRoundTrip(dateTime) + ",");
+		times.ForEach(dateTime => str += DrawHelper.FormatDateTime(dateTime) + ",");
 		// Field 1 holds the comma-separated dates and field 2 the name, separated by a backquote;
 		// Parse reads the two fields in either order.
 		str = str.TrimEnd(new char[] { ',' }) + "`2=" + name;
@@ -40,11 +40,11 @@ internal sealed class ReminderDates
 			return null;
 
 		ReminderDates ptRet = new ReminderDates();
-		string[] values = DrawHelper.SplitAll(text, "`");
+		string[] values = DrawHelper.Split(text, "`");
 
 		foreach (var value in values)
 		{
-			string[] keyValuePair = DrawHelper.SplitAtMost(value, "=", 2);
+			string[] keyValuePair = DrawHelper.SplitLimited(value, "=", 2);
 
 			switch (keyValuePair[0])
 			{
@@ -52,10 +52,10 @@ internal sealed class ReminderDates
 					ptRet.name = (keyValuePair[1]);
 					break;
 				case "1":// Declare dates
-					string[] stringTimes = DrawHelper.SplitWithEmptyOption(keyValuePair[1], ",", true);
+					string[] stringTimes = DrawHelper.SplitByOption(keyValuePair[1], ",", true);
 					ptRet.times = new List<DateTime>();
 					foreach(string stringTime in stringTimes)
-						ptRet.times.Add(DrawHelper.ParseRoundTrip(stringTime));
+						ptRet.times.Add(DrawHelper.ParseDateTime(stringTime));
 					break;
 			}
 
@@ -163,7 +163,7 @@ internal sealed class ReminderDates
 
 		public override string ToString()
 		{
-            return pt.GetLabel() + " - " + dt.ToString("MMM dd", DrawHelper.cultureInfo_0);
+            return pt.GetLabel() + " - " + dt.ToString("MMM dd", DrawHelper.Culture);
 		}
 
 		public int CompareTo(DateEntry other)

@@ -7,7 +7,7 @@ using Microsoft.Xna.Framework.Graphics;
 /// </summary>
 public sealed class ScoreRow : ThreeLineLabel {
 	public ScoreRow(Vector2 position, string firstText, string value, string secondText, string thirdText, string fontName, float firstScale, float valueTextScale, float secondScale, float thirdScale, int secondColumn, int thirdColumn)
-		: base(position, firstText, secondText, thirdText, DrawHelper.TextWhite, fontName) {
+		: base(position, firstText, secondText, thirdText, DrawHelper.TextColor, fontName) {
 		firstLineScale = firstScale;
 		valueScale = valueTextScale;
 		secondLineScale = secondScale;
@@ -29,7 +29,7 @@ public sealed class ScoreRow : ThreeLineLabel {
 		base.Draw(spriteBatch);
 		// The value is drawn at valueOffset, which is only set in LoadContent, so Draw must not
 		// run before it.
-		DrawHelper.DrawWithSpacing(spriteBatch, valueText, font, DrawHelper.RoundToPixels(GetPosition() + valueOffset), valueScale, textColor, false);
+		DrawHelper.DrawText(spriteBatch, valueText, font, DrawHelper.RoundPosition(GetPosition() + valueOffset), valueScale, textColor, false);
 	}
 
 	/// <summary>

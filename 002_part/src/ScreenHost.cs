@@ -58,12 +58,12 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
     public ScreenHost(string[] args)
     {
         graphics = new GraphicsDeviceManager(this);
-        graphics.PreferredBackBufferWidth = DrawHelper.Profile.WindowSize.X;
-        graphics.PreferredBackBufferHeight = DrawHelper.Profile.WindowSize.Y;
+        graphics.PreferredBackBufferWidth = DrawHelper.Settings.WindowSize.X;
+        graphics.PreferredBackBufferHeight = DrawHelper.Settings.WindowSize.Y;
         Content.RootDirectory = "Content";
         System.Windows.Forms.Form form = (System.Windows.Forms.Form)System.Windows.Forms.Control.FromHandle(Window.Handle);
         form.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
-        form.Location = DrawHelper.Profile.WindowLocation;
+        form.Location = DrawHelper.Settings.WindowLocation;
         keyTracker = new KeyRepeatTracker(this);
     }
 
@@ -90,7 +90,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
         ClockOverlay.Initialize(Content);
         ClockOverlay.SetLayout(ClockOverlay.ClockLayout.Standard);
         RadarLayer.LoadLayers();
-        WeatherWarning.ConfigureFrom(DrawHelper.ActivePage.HomeCity);
+        WeatherWarning.ConfigureFrom(DrawHelper.Data.HomeCity);
     }
 
     protected override void Update(GameTime gameTime)
@@ -190,12 +190,12 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
     /// </summary>
     private void BeginTrack()
     {
-        track = DrawHelper.Profile.PickWeightedEntry(HasSource) ?? DrawHelper.Profile.PickAnyEntry();
+        track = DrawHelper.Settings.PickWeightedEntry(HasSource) ?? DrawHelper.Settings.PickAnyEntry();
         scenario = track.GetSource();
         preparing = true;
         trackJobsDone = false;
-        Location station = DrawHelper.ActivePage.CurrentConditionsCity;
-        StartUpdater(new List<ProgressJob> { DrawHelper.ActivePage.Overlay, station.GetObservation(), station.GetPrecipData() }, true);
+        Location station = DrawHelper.Data.CurrentConditionsCity;
+        StartUpdater(new List<ProgressJob> { DrawHelper.Data.Overlay, station.GetObservation(), station.GetPrecipData() }, true);
     }
 
     private static bool HasSource(PlaybackItem item)
@@ -246,7 +246,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
         sceneTime = 0d;
         if (sceneIndex == 0)
         {
-            ticker = new ConditionsTicker(DrawHelper.ActivePage.CurrentConditionsCity, scenario, slot, this);
+            ticker = new ConditionsTicker(DrawHelper.Data.CurrentConditionsCity, scenario, slot, this);
             ticker.LoadContent(Content);
             PlayTrack();
             ShowWarning();
@@ -330,7 +330,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
                 scenesRefreshed++;
                 continue;
             }
-            lock (DrawHelper.ActivePage)
+            lock (DrawHelper.Data)
             {
                 try
                 {
@@ -346,7 +346,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
         }
         if (trackJobs)
         {
-            lock (DrawHelper.ActivePage)
+            lock (DrawHelper.Data)
             {
                 try
                 {

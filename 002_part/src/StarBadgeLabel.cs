@@ -8,7 +8,7 @@ using Microsoft.Xna.Framework.Graphics;
 /// </summary>
 public sealed class StarBadgeLabel : ThreeLineLabel {
 	public StarBadgeLabel(Vector2 position, string firstText, WeatherIcon icon, string secondText, string thirdText)
-		: base(position, firstText, secondText, thirdText, DrawHelper.TextYellow, "Star4000LargeA") {
+		: base(position, firstText, secondText, thirdText, DrawHelper.HighlightColor, "Star4000LargeA") {
 		weatherIcon = icon;
 		iconOffset = new Vector2(267f, -7f);
 		// The icon is placed here as well as in SetPosition, because the base constructor does not

@@ -60,7 +60,7 @@ sealed class SunTimes : ProgressJob, ICloneable
 			return null;
 
 		SunTimes ret = new SunTimes();
-		string[] values = DrawHelper.SplitAll(text, "₪");
+		string[] values = DrawHelper.Split(text, "₪");
 
 		// Serialize always writes exactly eleven fields, so any other count is treated as
 		// malformed text.
@@ -69,7 +69,7 @@ sealed class SunTimes : ProgressJob, ICloneable
 
 		foreach (string value in values)
 		{
-			string[] keyValuePair = DrawHelper.SplitAtMost(value, "=", 2);
+			string[] keyValuePair = DrawHelper.SplitLimited(value, "=", 2);
 
 			switch (keyValuePair[0])
 			{
@@ -114,10 +114,10 @@ sealed class SunTimes : ProgressJob, ICloneable
 
 	private static void ParseDates(string text, List<DateTime> dates)
 	{
-		string[] headersOrdered = DrawHelper.SplitWithEmptyOption(text, ",", true);
+		string[] headersOrdered = DrawHelper.SplitByOption(text, ",", true);
 
 		foreach (string dateTime in headersOrdered)
-			dates.Add(DrawHelper.ParseRoundTrip(dateTime));
+			dates.Add(DrawHelper.ParseDateTime(dateTime));
 	}
 
 	public string Serialize()
@@ -140,7 +140,7 @@ sealed class SunTimes : ProgressJob, ICloneable
 		string ret = string.Empty;
 
 		foreach (DateTime dateTime in dates)
-			ret += DrawHelper.FormatRoundTrip(dateTime) + ",";
+			ret += DrawHelper.FormatDateTime(dateTime) + ",";
 
 		return ret.TrimEnd(new char[] { ',' });
 	}
@@ -216,7 +216,7 @@ sealed class SunTimes : ProgressJob, ICloneable
 
 		foreach (Match match in matches_list)
 		{
-			int dayOfMonth = int.Parse(match.Groups[1].Value, DrawHelper.cultureInfo_0);
+			int dayOfMonth = int.Parse(match.Groups[1].Value, DrawHelper.Culture);
 			Group dayOfMonth_Rises = match.Groups[2];
 			Group dayOfMonth_Sets = match.Groups[3];
 
@@ -232,8 +232,8 @@ sealed class SunTimes : ProgressJob, ICloneable
 					// shorter than the number of calendar days.
 					if (fourDigitsRegex.Match(time_rise.Value).Success) // rises during the day
 					{
-						int hour = int.Parse(time_rise.Value.Substring(0, 2), DrawHelper.cultureInfo_0);
-						int minute = int.Parse(time_rise.Value.Substring(2, 2), DrawHelper.cultureInfo_0);
+						int hour = int.Parse(time_rise.Value.Substring(0, 2), DrawHelper.Culture);
+						int minute = int.Parse(time_rise.Value.Substring(2, 2), DrawHelper.Culture);
 
 						// Table times are local standard time; subtracting the negative offset
 						// converts to UTC, for example 0712 Eastern (-5) becomes 12:12 UTC. With
@@ -242,8 +242,8 @@ sealed class SunTimes : ProgressJob, ICloneable
 					}
 					if (fourDigitsRegex.Match(time_set.Value).Success) // sets during the day
 					{
-						int hour = int.Parse(time_set.Value.Substring(0, 2), DrawHelper.cultureInfo_0);
-						int minute = int.Parse(time_set.Value.Substring(2, 2), DrawHelper.cultureInfo_0);
+						int hour = int.Parse(time_set.Value.Substring(0, 2), DrawHelper.Culture);
+						int minute = int.Parse(time_set.Value.Substring(2, 2), DrawHelper.Culture);
 
 						sunsets.Add(new DateTime(year, month, dayOfMonth, hour, minute, 0).AddHours((-1) * (int)timeZone));
 					}
@@ -263,9 +263,9 @@ sealed class SunTimes : ProgressJob, ICloneable
 
 	private string FormatDateKey(DateTime date)
 	{
-		return date.Month.ToString("00", DrawHelper.cultureInfo_0) +
-			date.Day.ToString("00", DrawHelper.cultureInfo_0) +
-			date.Year.ToString(DrawHelper.cultureInfo_0);
+		return date.Month.ToString("00", DrawHelper.Culture) +
+			date.Day.ToString("00", DrawHelper.Culture) +
+			date.Year.ToString(DrawHelper.Culture);
 	}
 
 	public bool IsNight()

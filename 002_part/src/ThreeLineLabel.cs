@@ -17,9 +17,9 @@ public abstract class ThreeLineLabel : ScreenElement
         : base() { this.position = position; this.firstLine = firstLine; this.secondLine = secondLine ?? string.Empty; this.thirdLine = thirdLine ?? string.Empty; textColor = color; this.fontAssetName = fontAssetName; }
     public override void Draw(SpriteBatch spriteBatch)
     {
-        DrawHelper.DrawWithSpacing(spriteBatch, firstLine, font, DrawHelper.RoundToPixels(position), firstLineScale, textColor, false);
-        DrawHelper.DrawWithSpacing(spriteBatch, secondLine, font, DrawHelper.RoundToPixels(position + secondLineOffset), secondLineScale, textColor, false);
-        DrawHelper.DrawWithSpacing(spriteBatch, thirdLine, font, DrawHelper.RoundToPixels(position + thirdLineOffset), thirdLineScale, textColor, false);
+        DrawHelper.DrawText(spriteBatch, firstLine, font, DrawHelper.RoundPosition(position), firstLineScale, textColor, false);
+        DrawHelper.DrawText(spriteBatch, secondLine, font, DrawHelper.RoundPosition(position + secondLineOffset), secondLineScale, textColor, false);
+        DrawHelper.DrawText(spriteBatch, thirdLine, font, DrawHelper.RoundPosition(position + thirdLineOffset), thirdLineScale, textColor, false);
     }
     public override void LoadContent(ContentManager contentManager)
     {

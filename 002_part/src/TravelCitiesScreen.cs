@@ -76,8 +76,8 @@ internal sealed class TravelCitiesScreen : TravelPanelBase
 		SpriteFont spriteFont = label.GetFont();
 		// The right edge of each column title is taken as the anchor for right-aligning the values
 		// below it.
-		int num3 = num + (int)DrawHelper.MeasureSpacedWidth(text2, spriteFont, scale);
-		int num4 = num2 + (int)DrawHelper.MeasureSpacedWidth(text, spriteFont, scale2);
+		int num3 = num + (int)DrawHelper.MeasureWidth(text2, spriteFont, scale);
+		int num4 = num2 + (int)DrawHelper.MeasureWidth(text, spriteFont, scale2);
 		for (int i = 0; i < ForecastSlots.Count; i++)
 		{
 			if (this.Conditions[i] != null)
@@ -86,8 +86,8 @@ internal sealed class TravelCitiesScreen : TravelPanelBase
 				text = (base.IsDaytime ? this.Conditions[i].GetTitle() : this.Conditions[i].GetKey());
 				// Values are right-aligned: start x = title right edge minus value width, so with
 				// num3 = 200 and a value width of 30 the value starts at 170.
-				num = num3 - (int)DrawHelper.MeasureSpacedWidth(text2, spriteFont, scale);
-				num2 = num4 - (int)DrawHelper.MeasureSpacedWidth(text, spriteFont, scale2);
+				num = num3 - (int)DrawHelper.MeasureWidth(text2, spriteFont, scale);
+				num2 = num4 - (int)DrawHelper.MeasureWidth(text, spriteFont, scale2);
 				// Each row sits 60 pixels below the previous one, and cities with null conditions
 				// are skipped without leaving a gap.
 				label = new ScoreRow(new Vector2(70f, label.GetPosition().Y + 60f), ForecastSlots[i].GetName().ToUpperInvariant(), this.Conditions[i].GetNote(), text2, text, scale, scale2, num, num2);

@@ -124,9 +124,9 @@ internal sealed class WarningTicker : Scene
         {
             if (alert)
             {
-                DrawHelper.DrawWithShadow(spriteBatch, segments[i], font, DrawHelper.RoundToPixels(position + new Vector2(segmentOffsets[i], 0)), alertTextColor, alertShadowColor, false);
+                DrawHelper.DrawWithShadow(spriteBatch, segments[i], font, DrawHelper.RoundPosition(position + new Vector2(segmentOffsets[i], 0)), alertTextColor, alertShadowColor, false);
             }
-            else DrawHelper.DrawWithFontSpacing(spriteBatch, segments[i], font, DrawHelper.RoundToPixels(position + new Vector2(segmentOffsets[i], 0)), DrawHelper.TextWhite, false);
+            else DrawHelper.DrawText(spriteBatch, segments[i], font, DrawHelper.RoundPosition(position + new Vector2(segmentOffsets[i], 0)), DrawHelper.TextColor, false);
         }
     }
 

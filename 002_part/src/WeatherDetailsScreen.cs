@@ -28,7 +28,7 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 		base.LoadContent(content);
 		// If the primary station has no data, the secondary station is used for everything after
 		// this point.
-		this.CurrentStation = (this.CurrentStation.GetObservation().IsDataAvailable() ? this.CurrentStation : DrawHelper.ActivePage.CurrentConditionsBackupCity);
+		this.CurrentStation = (this.CurrentStation.GetObservation().IsDataAvailable() ? this.CurrentStation : DrawHelper.Data.CurrentConditionsBackupCity);
 		// The overlays are created only once, even if LoadContent runs again.
 		if (this.Overlays == null)
 		{
@@ -40,23 +40,23 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 		{
 			this.WindLabel = (report.HasWindSpeed() ? "Wind:" : string.Empty);
 			this.WindDirection = ((!report.HasWindSpeed() || report.IsWindVariable()) ? string.Empty : report.GetWindDirection());
-			this.WindSpeed = ((!report.HasWindSpeed() || report.IsWindVariable()) ? string.Empty : report.GetWindSpeedRounded().ToString(DrawHelper.cultureInfo_0));
+			this.WindSpeed = ((!report.HasWindSpeed() || report.IsWindVariable()) ? string.Empty : report.GetWindSpeedRounded().ToString(DrawHelper.Culture));
 			this.GustsLabel = (report.HasWindGust() ? "Gusts to" : string.Empty);
-			this.GustSpeed = (report.HasWindGust() ? report.GetWindGustRounded().ToString(DrawHelper.cultureInfo_0) : string.Empty);
+			this.GustSpeed = (report.HasWindGust() ? report.GetWindGustRounded().ToString(DrawHelper.Culture) : string.Empty);
 			// "Calm" is shown only when there is a wind speed and the wind is variable; in that
 			// case direction and speed are blank.
 			this.Calm = ((!report.HasWindSpeed() || !report.IsWindVariable()) ? string.Empty : "Calm");
 			this.FeelsLikeLabel = (report.IsWindChillCondition() ? "Wind Chill:" : (report.IsHeatIndexCondition() ? "Heat Index:" : string.Empty));
-			this.FeelsLikeValue = (report.IsWindChillCondition() ? (report.GetFeelsLike().ToString(DrawHelper.cultureInfo_0) + "°") : (report.IsHeatIndexCondition() ? (report.GetHeatIndex().ToString(DrawHelper.cultureInfo_0) + "°") : string.Empty));
+			this.FeelsLikeValue = (report.IsWindChillCondition() ? (report.GetFeelsLike().ToString(DrawHelper.Culture) + "°") : (report.IsHeatIndexCondition() ? (report.GetHeatIndex().ToString(DrawHelper.Culture) + "°") : string.Empty));
 			// The temperature is padded to 4 characters, so "7°" becomes "  7°" and lines up with
 			// wider values.
-			this.Temperature = (report.HasTemperature() ? (report.GetTemperatureRounded().ToString(DrawHelper.cultureInfo_0) + "°").PadLeft(4) : string.Empty);
+			this.Temperature = (report.HasTemperature() ? (report.GetTemperatureRounded().ToString(DrawHelper.Culture) + "°").PadLeft(4) : string.Empty);
 			this.HumidityLabel = (report.HasTemperatureAndDewPoint() ? "Humidity:" : string.Empty);
 			this.PressureLabel = (report.HasAltimeter() ? "Pressure:" : string.Empty);
 			this.PressureValue = (report.HasAltimeter() ? report.GetAltimeter() : string.Empty);
 			// R and F are mapped to glyphs in the trend font.
 			this.PressureTrend = (report.HasAltimeter() ? report.GetPressureTrend().Replace('R', 'Ä').Replace('F', 'Å') : string.Empty);
-			this.HumidityValue = (report.HasTemperatureAndDewPoint() ? report.GetHumidityPercent().ToString(DrawHelper.cultureInfo_0).PadLeft(4) : string.Empty);
+			this.HumidityValue = (report.HasTemperatureAndDewPoint() ? report.GetHumidityPercent().ToString(DrawHelper.Culture).PadLeft(4) : string.Empty);
 			this.Percent = (report.HasTemperatureAndDewPoint() ? "%" : string.Empty);
 			this.Summary = report.GetCloudCoverSubtype();
 			// When it is not night (astro IsNight is false), "Clear" is shown as "Sunny".
@@ -110,26 +110,26 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 				// else branch and shows the cached target.
 				this.SkipTarget = true;
 				base.BeginTargetDraw(spriteBatch);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.Summary, this.SummaryFont, this.SummaryPosition, this.SummaryScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.CurrentStation.GetName(), this.StationNameFont, this.StationNamePosition, this.StationNameScale, DrawHelper.TextYellow, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.Temperature, this.TemperatureFont, this.TemperaturePosition, this.TemperatureScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.HumidityLabel, this.HumidityLabelFont, this.HumidityLabelPosition, this.HumidityLabelScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.HumidityValue, this.HumidityValueFont, this.HumidityValuePosition, this.HumidityValueScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.Percent, this.PercentFont, this.PercentPosition, this.PercentScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.PressureLabel, this.PressureLabelFont, this.PressureLabelPosition, this.PressureLabelScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.PressureValue, this.PressureValueFont, this.PressureValuePosition, this.PressureValueScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawText(spriteBatch, this.Summary, this.SummaryFont, this.SummaryPosition, this.SummaryScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.CurrentStation.GetName(), this.StationNameFont, this.StationNamePosition, this.StationNameScale, DrawHelper.HighlightColor, false);
+				DrawHelper.DrawText(spriteBatch, this.Temperature, this.TemperatureFont, this.TemperaturePosition, this.TemperatureScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.HumidityLabel, this.HumidityLabelFont, this.HumidityLabelPosition, this.HumidityLabelScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.HumidityValue, this.HumidityValueFont, this.HumidityValuePosition, this.HumidityValueScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.Percent, this.PercentFont, this.PercentPosition, this.PercentScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.PressureLabel, this.PressureLabelFont, this.PressureLabelPosition, this.PressureLabelScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.PressureValue, this.PressureValueFont, this.PressureValuePosition, this.PressureValueScale, DrawHelper.TextColor, false);
 				// The station-name font spacing is changed after the name has been drawn; it
 				// applies to later draws that use that font.
 				this.StationNameFont.Spacing = 1f;
-				DrawHelper.DrawWithSpacing(spriteBatch, this.FeelsLikeLabel, this.FeelsLikeLabelFont, this.FeelsLikeLabelPosition, this.FeelsLikeLabelScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.FeelsLikeValue, this.FeelsLikeValueFont, this.FeelsLikeValuePosition, this.FeelsLikeValueScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.WindLabel, this.WindLabelFont, this.WindLabelPosition, this.WindLabelScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.Calm, this.CalmFont, this.CalmPosition, this.CalmScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.WindDirection, this.WindDirectionFont, this.WindDirectionPosition, this.WindDirectionScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.WindSpeed, this.WindSpeedFont, this.WindSpeedPosition, this.WindSpeedScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.GustsLabel, this.GustsLabelFont, this.GustsLabelPosition, this.GustsLabelScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithSpacing(spriteBatch, this.GustSpeed, this.GustSpeedFont, this.GustSpeedPosition, this.GustSpeedScale, DrawHelper.TextWhite, false);
-				DrawHelper.DrawWithFontSpacing(spriteBatch, this.PressureTrend, this.PressureTrendFont, this.PressureTrendPosition, this.PressureTrendColor, false);
+				DrawHelper.DrawText(spriteBatch, this.FeelsLikeLabel, this.FeelsLikeLabelFont, this.FeelsLikeLabelPosition, this.FeelsLikeLabelScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.FeelsLikeValue, this.FeelsLikeValueFont, this.FeelsLikeValuePosition, this.FeelsLikeValueScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.WindLabel, this.WindLabelFont, this.WindLabelPosition, this.WindLabelScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.Calm, this.CalmFont, this.CalmPosition, this.CalmScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.WindDirection, this.WindDirectionFont, this.WindDirectionPosition, this.WindDirectionScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.WindSpeed, this.WindSpeedFont, this.WindSpeedPosition, this.WindSpeedScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.GustsLabel, this.GustsLabelFont, this.GustsLabelPosition, this.GustsLabelScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.GustSpeed, this.GustSpeedFont, this.GustSpeedPosition, this.GustSpeedScale, DrawHelper.TextColor, false);
+				DrawHelper.DrawText(spriteBatch, this.PressureTrend, this.PressureTrendFont, this.PressureTrendPosition, this.PressureTrendColor, false);
 				this.DrawExtras(spriteBatch);
 				base.EndTargetDraw(spriteBatch);
 				this.Draw(spriteBatch);
@@ -141,7 +141,7 @@ internal abstract class WeatherDetailsScreen : CurrentConditionsScreen
 		}
 		else
 		{
-			DrawHelper.DrawWithSpacing(spriteBatch, "No Report Available", LayeredScreen.BodyFont, this.noReportPosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+			DrawHelper.DrawText(spriteBatch, "No Report Available", LayeredScreen.BodyFont, this.noReportPosition, LayeredScreen.TextScale, DrawHelper.TextColor, false);
 		}
 		base.DrawConditionLines(spriteBatch);
 	}

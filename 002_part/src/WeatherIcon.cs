@@ -77,8 +77,8 @@ public sealed class WeatherIcon : AnimatedIcon, ICloneable
     public override void Draw(SpriteBatch spriteBatch)
     {
         base.Draw(spriteBatch);
-        DrawHelper.DrawWithAlpha(spriteBatch, valueText, valueFont, valuePosition, DrawHelper.TextYellow, (byte)opacity, false);
-        DrawHelper.DrawWithSpacingAndAlpha(spriteBatch, labelText, labelFont, labelPosition, labelSpacing, DrawHelper.TextWhite, (byte)opacity, false);
+        DrawHelper.DrawWithAlpha(spriteBatch, valueText, valueFont, valuePosition, DrawHelper.HighlightColor, (byte)opacity, false);
+        DrawHelper.DrawWithSpacingAndAlpha(spriteBatch, labelText, labelFont, labelPosition, labelSpacing, DrawHelper.TextColor, (byte)opacity, false);
     }
 
     /// <summary>
@@ -142,7 +142,7 @@ public sealed class WeatherIcon : AnimatedIcon, ICloneable
         if ((labelFont != null) && (valueFont != null) && (iconOffsets != null))
         {
             Vector2 labelSize = labelFont.MeasureString(labelText);
-            labelSize.X = DrawHelper.MeasureSpacedWidth(labelText, labelFont, labelSpacing);
+            labelSize.X = DrawHelper.MeasureWidth(labelText, labelFont, labelSpacing);
             Vector2 valueSize = valueFont.MeasureString(valueText);
             labelPosition.X = location.X - (int)(labelSize.X / 2f);
             labelPosition.Y = location.Y - (int)(labelSize.Y / 2f);

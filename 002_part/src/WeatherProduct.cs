@@ -226,7 +226,7 @@ internal sealed class WeatherProduct : ICloneable
 			this.name,
 			"√",
 			"2=",
-			this.pollInterval.ToString(DrawHelper.cultureInfo_0),
+			this.pollInterval.ToString(DrawHelper.Culture),
 			"√",
 			"3=",
 			this.selectedItem
@@ -243,9 +243,9 @@ internal sealed class WeatherProduct : ICloneable
 			return null;
 		}
 		WeatherProduct product = new WeatherProduct();
-		foreach (string text in DrawHelper.SplitAll(serialized, "√"))
+		foreach (string text in DrawHelper.Split(serialized, "√"))
 		{
-			string[] array = DrawHelper.SplitAtMost(text, "=", 3);
+			string[] array = DrawHelper.SplitLimited(text, "=", 3);
 			string text2 = array[0];
 			switch (text2)
 			{
@@ -256,7 +256,7 @@ internal sealed class WeatherProduct : ICloneable
 				product.LoadItems();
 				break;
 			case "2":
-				product.pollInterval = double.Parse(array[1], DrawHelper.cultureInfo_0);
+				product.pollInterval = double.Parse(array[1], DrawHelper.Culture);
 				break;
 			case "3":
 				product.selectedItem = array[1];

@@ -76,10 +76,10 @@ internal sealed class WeatherScenario : IComparable<WeatherScenario>, ICloneable
 		// is absent from the text stays null. Only steps and flags are refilled later, by their
 		// getters.
 		WeatherScenario scenario = new WeatherScenario();
-		string[] entries = DrawHelper.SplitAll(text, "`");
+		string[] entries = DrawHelper.Split(text, "`");
 		foreach (string entry in entries)
 		{
-			string[] pair = DrawHelper.SplitAtMost(entry, "=", 2);
+			string[] pair = DrawHelper.SplitLimited(entry, "=", 2);
 			// Keys outside 1 to 8 fall through every branch and are ignored. A repeated key
 			// overwrites the value read earlier, so the last one wins.
 			string key;
@@ -118,7 +118,7 @@ internal sealed class WeatherScenario : IComparable<WeatherScenario>, ICloneable
 					// bool.Parse accepts the "True" and "False" text that FlagWriter writes, in
 					// any letter case. Any other token throws FormatException and aborts the whole
 					// parse.
-					string[] values = DrawHelper.SplitWithEmptyOption(pair[1], ",", true);
+					string[] values = DrawHelper.SplitByOption(pair[1], ",", true);
 					// The list is created only when at least one value is present. With no values
 					// the loop below does nothing, and flags stays null until GetFlags fills it.
 					if (values.Length > 0)
@@ -144,16 +144,16 @@ internal sealed class WeatherScenario : IComparable<WeatherScenario>, ICloneable
 	private static List<List<double>> ParseValues(string text)
 	{
 		List<List<double>> list = new List<List<double>>();
-		string[] groups = DrawHelper.SplitAll(text, ",");
+		string[] groups = DrawHelper.Split(text, ",");
 		foreach (string group in groups)
 		{
 			List<double> values = new List<double>();
-			string[] parts = DrawHelper.SplitWithEmptyOption(group, " ", true);
+			string[] parts = DrawHelper.SplitByOption(group, " ", true);
 			foreach (string part in parts)
 			{
 				// The culture must stay the one used in JoinValues. With another culture, "0.5"
 				// could be read as five or rejected outright.
-				values.Add(double.Parse(part, DrawHelper.cultureInfo_0));
+				values.Add(double.Parse(part, DrawHelper.Culture));
 			}
 			list.Add(values);
 		}
@@ -167,11 +167,11 @@ internal sealed class WeatherScenario : IComparable<WeatherScenario>, ICloneable
 	private static CloneableList<CloneableList<WeatherProduct>> ParseItems(string text)
 	{
 		CloneableList<CloneableList<WeatherProduct>> list = new CloneableList<CloneableList<WeatherProduct>>();
-		string[] groups = DrawHelper.SplitAll(text, "#");
+		string[] groups = DrawHelper.Split(text, "#");
 		foreach (string group in groups)
 		{
 			CloneableList<WeatherProduct> items = new CloneableList<WeatherProduct>();
-			string[] parts = DrawHelper.SplitWithEmptyOption(group, "%", true);
+			string[] parts = DrawHelper.SplitByOption(group, "%", true);
 			foreach (string part in parts)
 			{
 				items.Add(WeatherProduct.Deserialize(part));
@@ -195,7 +195,7 @@ internal sealed class WeatherScenario : IComparable<WeatherScenario>, ICloneable
 			{
 				// Values are written with the shared culture. A user's regional settings therefore
 				// cannot swap '.' for ',' and collide with the group separator.
-				text = text + value.ToString(DrawHelper.cultureInfo_0) + " ";
+				text = text + value.ToString(DrawHelper.Culture) + " ";
 			}
 			// Only the trailing space of this group is trimmed. Earlier groups already end in ','
 			// and are left untouched.
@@ -204,7 +204,7 @@ internal sealed class WeatherScenario : IComparable<WeatherScenario>, ICloneable
 				' '
 			}) + ",";
 		}
-		return DrawHelper.RemoveLastChars(text, 1);
+		return DrawHelper.RemoveLast(text, 1);
 	}
 
 	/// <summary>
@@ -227,7 +227,7 @@ internal sealed class WeatherScenario : IComparable<WeatherScenario>, ICloneable
 				'%'
 			}) + "#";
 		}
-		return DrawHelper.RemoveLastChars(text, 1);
+		return DrawHelper.RemoveLast(text, 1);
 	}
 
 	/// <summary>

@@ -101,10 +101,10 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
 
     public string Serialize()
     {
-        string result = "1=" + ProductKey + "\u2122" + "2=" + Text + "\u2122" + "3=" + UsesZones.ToString() + "\u2122" + "4=" + IsValid.ToString() + "\u2122" + "5=" + IsActive.ToString() + "\u2122" + "6=" + Priority.ToString(DrawHelper.cultureInfo_0) + "\u2122" + "7=" + DrawHelper.FormatRoundTrip(IssueTime) + "\u2122" + "8=" + DrawHelper.FormatRoundTrip(ExpireTime) + "\u2122" + "9=";
+        string result = "1=" + ProductKey + "\u2122" + "2=" + Text + "\u2122" + "3=" + UsesZones.ToString() + "\u2122" + "4=" + IsValid.ToString() + "\u2122" + "5=" + IsActive.ToString() + "\u2122" + "6=" + Priority.ToString(DrawHelper.Culture) + "\u2122" + "7=" + DrawHelper.FormatDateTime(IssueTime) + "\u2122" + "8=" + DrawHelper.FormatDateTime(ExpireTime) + "\u2122" + "9=";
         Areas.ForEach(delegate(int area)
         {
-            result = result + area.ToString(DrawHelper.cultureInfo_0) + ",";
+            result = result + area.ToString(DrawHelper.Culture) + ",";
         });
         result = result.TrimEnd(new char[]
         {
@@ -121,10 +121,10 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
             return null;
         }
         WeatherWarning warning = new WeatherWarning();
-        string[] entries = DrawHelper.SplitAll(data, "\u2122");
+        string[] entries = DrawHelper.Split(data, "\u2122");
         for (int i = 0; i < entries.Length; i++)
         {
-            string[] pair = DrawHelper.SplitAtMost(entries[i], "=", 2);
+            string[] pair = DrawHelper.SplitLimited(entries[i], "=", 2);
             string key = pair[0];
             if (key != null)
             {
@@ -146,7 +146,7 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
                                             {
                                                 if (key == "9")
                                                 {
-                                                    string[] areas = DrawHelper.SplitAll(pair[1], ",");
+                                                    string[] areas = DrawHelper.Split(pair[1], ",");
                                                     // Areas stays null when no "9=" entry is present,
                                                     // and IsRelevant then cannot be called.
                                                     warning.Areas = new List<int>();
@@ -155,7 +155,7 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
                                                     {
                                                         // Area entries that do not parse as integers are
                                                         // skipped.
-                                                        if (int.TryParse(s, NumberStyles.Integer, DrawHelper.cultureInfo_0, out area))
+                                                        if (int.TryParse(s, NumberStyles.Integer, DrawHelper.Culture, out area))
                                                         {
                                                             warning.Areas.Add(area);
                                                         }
@@ -164,17 +164,17 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
                                             }
                                             else
                                             {
-                                                warning.ExpireTime = DrawHelper.ParseRoundTrip(pair[1]);
+                                                warning.ExpireTime = DrawHelper.ParseDateTime(pair[1]);
                                             }
                                         }
                                         else
                                         {
-                                            warning.IssueTime = DrawHelper.ParseRoundTrip(pair[1]);
+                                            warning.IssueTime = DrawHelper.ParseDateTime(pair[1]);
                                         }
                                     }
                                     else
                                     {
-                                        warning.Priority = ulong.Parse(pair[1], DrawHelper.cultureInfo_0);
+                                        warning.Priority = ulong.Parse(pair[1], DrawHelper.Culture);
                                     }
                                 }
                                 else
@@ -241,8 +241,8 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
 
     public static void ConfigureFrom(Location location)
     {
-        WeatherWarning.ZoneNumber = int.Parse(location.GetZoneId(), DrawHelper.cultureInfo_0);
-        WeatherWarning.CountyNumber = int.Parse(location.GetCountyCode(), DrawHelper.cultureInfo_0);
+        WeatherWarning.ZoneNumber = int.Parse(location.GetZoneId(), DrawHelper.Culture);
+        WeatherWarning.CountyNumber = int.Parse(location.GetCountyCode(), DrawHelper.Culture);
         WeatherWarning.StateCode = location.GetStateCode();
         WeatherWarning.Office = location.GetTimeZone();
     }
@@ -352,14 +352,14 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
                 if (range.Length > 1)
                 {
                     // A range such as "005>008" expands to 5, 6, 7 and 8, inclusive at both ends.
-                    for (int i = int.Parse(range[0], DrawHelper.cultureInfo_0); i <= int.Parse(range[1], DrawHelper.cultureInfo_0); i++)
+                    for (int i = int.Parse(range[0], DrawHelper.Culture); i <= int.Parse(range[1], DrawHelper.Culture); i++)
                     {
                         list.Add(i);
                     }
                 }
                 else
                 {
-                    list.Add(int.Parse(range[0], DrawHelper.cultureInfo_0));
+                    list.Add(int.Parse(range[0], DrawHelper.Culture));
                 }
             }
         }
@@ -401,22 +401,22 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
             // tried instead.
             IssueTime = DateTime.ParseExact(string.Concat(new string[]
             {
-                now.Year.ToString(DrawHelper.cultureInfo_0),
-                now.Month.ToString(DrawHelper.cultureInfo_0).PadLeft(2, '0'),
+                now.Year.ToString(DrawHelper.Culture),
+                now.Month.ToString(DrawHelper.Culture).PadLeft(2, '0'),
                 issued.Substring(0, 2),
                 issued.Substring(2, 4)
-            }), "yyyyMMddHHmm", DrawHelper.cultureInfo_0);
+            }), "yyyyMMddHHmm", DrawHelper.Culture);
         }
         catch (FormatException)
         {
             now = now.AddMonths(-1);
             if (!DrawHelper.TryParseExactLogged(string.Concat(new string[]
             {
-                now.Year.ToString(DrawHelper.cultureInfo_0),
-                now.Month.ToString(DrawHelper.cultureInfo_0).PadLeft(2, '0'),
+                now.Year.ToString(DrawHelper.Culture),
+                now.Month.ToString(DrawHelper.Culture).PadLeft(2, '0'),
                 issued.Substring(0, 2),
                 issued.Substring(2, 4)
-            }), "yyyyMMddHHmm", DrawHelper.cultureInfo_0, WeatherWarning.ParseStyles, out IssueTime, string.Concat(new string[]
+            }), "yyyyMMddHHmm", DrawHelper.Culture, WeatherWarning.ParseStyles, out IssueTime, string.Concat(new string[]
             {
                 "Warning WFOST: ",
                 Office,
@@ -451,11 +451,11 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
         {
             ExpireTime = DateTime.ParseExact(string.Concat(new string[]
             {
-                now.Year.ToString(DrawHelper.cultureInfo_0),
-                now.Month.ToString(DrawHelper.cultureInfo_0).PadLeft(2, '0'),
+                now.Year.ToString(DrawHelper.Culture),
+                now.Month.ToString(DrawHelper.Culture).PadLeft(2, '0'),
                 expires.Substring(0, 2),
                 expires.Substring(2, 4)
-            }), "yyyyMMddHHmm", DrawHelper.cultureInfo_0);
+            }), "yyyyMMddHHmm", DrawHelper.Culture);
         }
         catch (FormatException)
         {
@@ -464,11 +464,11 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
             now = now.AddMonths(1);
             if (!DrawHelper.TryParseExactLogged(string.Concat(new string[]
             {
-                now.Year.ToString(DrawHelper.cultureInfo_0),
-                now.Month.ToString(DrawHelper.cultureInfo_0).PadLeft(2, '0'),
+                now.Year.ToString(DrawHelper.Culture),
+                now.Month.ToString(DrawHelper.Culture).PadLeft(2, '0'),
                 expires.Substring(0, 2),
                 expires.Substring(2, 4)
-            }), "yyyyMMddHHmm", DrawHelper.cultureInfo_0, WeatherWarning.ParseStyles, out ExpireTime, string.Concat(new string[]
+            }), "yyyyMMddHHmm", DrawHelper.Culture, WeatherWarning.ParseStyles, out ExpireTime, string.Concat(new string[]
             {
                 "Warning WFOST: ",
                 Office,
@@ -487,7 +487,7 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
         }
         // The key is the type plus the issue minute, so reissues of the same product replace one
         // another in ParseBulletins.
-        ProductKey = header.Groups[2].Value + IssueTime.ToString("yyyyMMddHHmm", DrawHelper.cultureInfo_0);
+        ProductKey = header.Groups[2].Value + IssueTime.ToString("yyyyMMddHHmm", DrawHelper.Culture);
         product = WeatherWarning.WmoHeaderRegex.Replace(product, (Match m) => string.Empty);
         // Header blocks are removed unless they contain the agency name, which keeps the
         // issuing-office heading in the text.
@@ -614,7 +614,7 @@ internal sealed class WeatherWarning : IComparable<WeatherWarning>
             {
                 DateTime result;
                 // File names encode yyMMdd_HH; minutes are set to "00" so they parse to the hour.
-                if (DrawHelper.TryParseExactLogged(file.Groups[1].Value + file.Groups[2].Value + file.Groups[3].Value + file.Groups[4].Value + "00", "yyMMddHHmm", DrawHelper.cultureInfo_0, WeatherWarning.ParseStyles, out result, "URL: " + url + ". URL list element: " + file.Value))
+                if (DrawHelper.TryParseExactLogged(file.Groups[1].Value + file.Groups[2].Value + file.Groups[3].Value + file.Groups[4].Value + "00", "yyMMddHHmm", DrawHelper.Culture, WeatherWarning.ParseStyles, out result, "URL: " + url + ". URL list element: " + file.Value))
                 {
                     KeyedTimestamp entry = new KeyedTimestamp(result, file.Value);
                     // Only files less than eight hours old are downloaded.

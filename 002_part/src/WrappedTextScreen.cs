@@ -43,8 +43,8 @@ internal class WrappedTextScreen : LayeredScreen
 		string rightMarker = framed ? " *" : "  ";
 		// The usable width subtracts both markers, so padded lines still fit within the 508 px
 		// text box.
-		Vector2 bounds = new Vector2(textBounds.X - DrawHelper.MeasureSpacedWidth(leftMarker + rightMarker, LayeredScreen.BodyFont, LayeredScreen.TextScale), int.MaxValue);
-		float spaceWidth = DrawHelper.MeasureSpacedWidth(" ", LayeredScreen.BodyFont, LayeredScreen.TextScale);
+		Vector2 bounds = new Vector2(textBounds.X - DrawHelper.MeasureWidth(leftMarker + rightMarker, LayeredScreen.BodyFont, LayeredScreen.TextScale), int.MaxValue);
+		float spaceWidth = DrawHelper.MeasureWidth(" ", LayeredScreen.BodyFont, LayeredScreen.TextScale);
 		int insertIndex = 0;
 		for (int i = 0; i < paragraphs.Count; i++)
 		{
@@ -53,7 +53,7 @@ internal class WrappedTextScreen : LayeredScreen
 			List<List<string>> wrapped = DrawHelper.WrapToPages(paragraphs[i], LayeredScreen.BodyFont, LayeredScreen.TextScale, bounds, 40);
 			foreach (string line in wrapped[0])
 			{
-				float spaceCount = (bounds.X - DrawHelper.MeasureSpacedWidth(line, LayeredScreen.BodyFont, LayeredScreen.TextScale)) / spaceWidth;
+				float spaceCount = (bounds.X - DrawHelper.MeasureWidth(line, LayeredScreen.BodyFont, LayeredScreen.TextScale)) / spaceWidth;
 				// Centers each line. Leftover space is split in space widths: with 5.6 spaces
 				// free, the left pad is round(2.8) = 3 and the right pad is truncated to 2.
 				int leftPad = (int)Math.Round(spaceCount / 2.0);
@@ -96,7 +96,7 @@ internal class WrappedTextScreen : LayeredScreen
 			BeginTargetDraw(spriteBatch);
 			foreach (string line in pages[pageIndex])
 			{
-				DrawHelper.DrawWithSpacing(spriteBatch, line, LayeredScreen.BodyFont, linePosition, LayeredScreen.TextScale, DrawHelper.TextWhite, false);
+				DrawHelper.DrawText(spriteBatch, line, LayeredScreen.BodyFont, linePosition, LayeredScreen.TextScale, DrawHelper.TextColor, false);
 				linePosition.Y += 40f;
 			}
 			EndTargetDraw(spriteBatch);

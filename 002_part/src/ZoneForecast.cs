@@ -258,7 +258,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 		headers.ForEach(serializer.AppendHeader);
 		serializer.Text = serializer.Text.TrimEnd('‼');
 		string text = serializer.Text;
-		serializer.Text = text + "₫4=" + stateCode + "₫5=" + zoneNumber + "₫6=" + rawText + "₫7=" + isEmpty.ToString() + "₫8=" + DrawHelper.FormatRoundTrip(issueTimeLocal) + "₫9=" + DrawHelper.FormatRoundTrip(issueTimeUtc);
+		serializer.Text = text + "₫4=" + stateCode + "₫5=" + zoneNumber + "₫6=" + rawText + "₫7=" + isEmpty.ToString() + "₫8=" + DrawHelper.FormatDateTime(issueTimeLocal) + "₫9=" + DrawHelper.FormatDateTime(issueTimeUtc);
 		return serializer.Text;
 	}
 
@@ -274,7 +274,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 			return null;
 		}
 		ZoneForecast forecast = new ZoneForecast();
-		string[] parts = DrawHelper.SplitAll(data, "₫");
+		string[] parts = DrawHelper.Split(data, "₫");
 		// Accepts 7 fields, without the two issue times, or all 9. Any other count is rejected.
 		if (parts.Length != 7 && parts.Length != 9)
 		{
@@ -283,7 +283,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 		string key;
 		foreach (string part in parts)
 		{
-			string[] pair = DrawHelper.SplitAtMost(part, "=", 2);
+			string[] pair = DrawHelper.SplitLimited(part, "=", 2);
 			if ((key = pair[0]) != null)
 			{
 				// The key-to-index table is built lazily once and shared through KeywordTables.
@@ -311,7 +311,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 						break;
 					case 1:
 					{
-						string[] forecastTexts = DrawHelper.SplitWithEmptyOption(pair[1], "‼", true);
+						string[] forecastTexts = DrawHelper.SplitByOption(pair[1], "‼", true);
 						foreach (string forecastText in forecastTexts)
 						{
 							forecast.forecasts.Add(forecastText);
@@ -320,7 +320,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 					}
 					case 2:
 					{
-						string[] headerTexts = DrawHelper.SplitWithEmptyOption(pair[1], "‼", true);
+						string[] headerTexts = DrawHelper.SplitByOption(pair[1], "‼", true);
 						foreach (string headerText in headerTexts)
 						{
 							forecast.headers.Add(headerText);
@@ -340,10 +340,10 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 						forecast.isEmpty = bool.Parse(pair[1]);
 						break;
 					case 7:
-						forecast.issueTimeLocal = DrawHelper.ParseRoundTrip(pair[1]);
+						forecast.issueTimeLocal = DrawHelper.ParseDateTime(pair[1]);
 						break;
 					case 8:
-						forecast.issueTimeUtc = DrawHelper.ParseRoundTrip(pair[1]);
+						forecast.issueTimeUtc = DrawHelper.ParseDateTime(pair[1]);
 						break;
 					}
 				}
@@ -434,7 +434,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 		{
 			63, 65, 66, 67, 68, 69, 70, 71, 72, 73,
 			74, 75, 76, 77, 78, 168, 172, 173, 174
-		}.Contains(int.Parse(zone, DrawHelper.cultureInfo_0));
+		}.Contains(int.Parse(zone, DrawHelper.Culture));
 	}
 
 	/// <summary>
@@ -470,8 +470,8 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 		Match match = IssueTimeRegex.Match(text);
 		if (match.Success)
 		{
-			int hour = int.Parse(match.Groups[1].Value, DrawHelper.cultureInfo_0);
-			int minute = int.Parse(match.Groups[2].Value, DrawHelper.cultureInfo_0);
+			int hour = int.Parse(match.Groups[1].Value, DrawHelper.Culture);
+			int minute = int.Parse(match.Groups[2].Value, DrawHelper.Culture);
 			// Converts the 12-hour clock: 12 AM becomes 0, 12 PM stays 12, and other PM hours gain
 			// 12.
 			if (match.Groups[3].Value.Equals("AM") && hour == 12)
@@ -487,8 +487,8 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 			// used, so minute parts of an offset are dropped.
 			int hourShift = TimeZone.CurrentTimeZone.GetUtcOffset(DateTime.Now).Hours - zoneOffset;
 			int month = DrawHelper.GetMonthNumber(match.Groups[6].Value);
-			int day = int.Parse(match.Groups[7].Value, DrawHelper.cultureInfo_0);
-			int year = int.Parse(match.Groups[8].Value, DrawHelper.cultureInfo_0);
+			int day = int.Parse(match.Groups[7].Value, DrawHelper.Culture);
+			int year = int.Parse(match.Groups[8].Value, DrawHelper.Culture);
 			issueTimeLocal = new DateTime(year, month, day, hour, minute, 0);
 			// issueTimeLocal has Unspecified kind, so ToUniversalTime treats the shifted value as
 			// machine-local time.
@@ -504,7 +504,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 			{
 				// The expiry timestamp is read as YYYYMMDDhhmm and stored with Unspecified kind.
 				// NeedsUpdate compares it against UTC now.
-				ExpireTime = new DateTime(int.Parse(expiresMatch.Groups[1].Value, DrawHelper.cultureInfo_0), int.Parse(expiresMatch.Groups[2].Value, DrawHelper.cultureInfo_0), int.Parse(expiresMatch.Groups[3].Value, DrawHelper.cultureInfo_0), int.Parse(expiresMatch.Groups[4].Value, DrawHelper.cultureInfo_0), int.Parse(expiresMatch.Groups[5].Value, DrawHelper.cultureInfo_0), 0);
+				ExpireTime = new DateTime(int.Parse(expiresMatch.Groups[1].Value, DrawHelper.Culture), int.Parse(expiresMatch.Groups[2].Value, DrawHelper.Culture), int.Parse(expiresMatch.Groups[3].Value, DrawHelper.Culture), int.Parse(expiresMatch.Groups[4].Value, DrawHelper.Culture), int.Parse(expiresMatch.Groups[5].Value, DrawHelper.Culture), 0);
 				// The parsing from here on assumes upper case. Later regexes match only upper-case
 				// keywords.
 				text = text.ToUpperInvariant();
@@ -793,7 +793,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 		}
 		else
 		{
-			throw new ResourceException("nightTime and dayTime BOTH false. Period: " + period.ToString(DrawHelper.cultureInfo_0) + "\n\n" + rawText);
+			throw new ResourceException("nightTime and dayTime BOTH false. Period: " + period.ToString(DrawHelper.Culture) + "\n\n" + rawText);
 		}
 		return new TextRecord(highTemp, lowTemp, conditions[0], conditions[1], conditions[2]);
 	}
@@ -903,7 +903,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 				}
 				if (hasModifier)
 				{
-					return ApplyModifier(match.Groups[1].Value, temp).ToString(DrawHelper.cultureInfo_0);
+					return ApplyModifier(match.Groups[1].Value, temp).ToString(DrawHelper.Culture);
 				}
 				// Plural decades and "TEENS" (10) move to the middle of their decade. For example
 				// "70S" gives 75 and "TEENS" gives 15.
@@ -911,7 +911,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 				{
 					temp += 5;
 				}
-				return temp.ToString(DrawHelper.cultureInfo_0);
+				return temp.ToString(DrawHelper.Culture);
 			}
 			int first = (firstBelow ? (-1 * ParseTemperatureWord(match.Groups[2].Value)) : ParseTemperatureWord(match.Groups[2].Value));
 			int second = (secondBelow ? (-1 * ParseTemperatureWord(match.Groups[6].Value)) : ParseTemperatureWord(match.Groups[6].Value));
@@ -934,10 +934,10 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 			// Integer division truncates toward zero. For example "UPPER 60S TO LOWER 70S" gives
 			// 69 and 71, averaging to 70, while -7 and -10 give -8.
 			int average = (first + second) / 2;
-			return average.ToString(DrawHelper.cultureInfo_0);
+			return average.ToString(DrawHelper.Culture);
 		}
 		// No LOW/HIGH/TEMPERATURE sentence produced a number.
-		throw new ResourceException("Unable to parse temperature data from the supplied string:\n" + dayForecast + GetZoneDescription() + "\nLow temp: " + low.ToString(DrawHelper.cultureInfo_0) + "\n\n" + rawText);
+		throw new ResourceException("Unable to parse temperature data from the supplied string:\n" + dayForecast + GetZoneDescription() + "\nLow temp: " + low.ToString(DrawHelper.Culture) + "\n\n" + rawText);
 	}
 
 	/// <summary>
@@ -1095,7 +1095,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
 			Match percentMatch = PercentRegex.Match(dayForecast);
 			// Thunder with clouds counts as scattered only when a two-digit chance above 40
 			// percent appears. Otherwise it counts as isolated.
-			if (percentMatch.Success && int.Parse(percentMatch.Groups[1].Value, DrawHelper.cultureInfo_0) > 40)
+			if (percentMatch.Success && int.Parse(percentMatch.Groups[1].Value, DrawHelper.Culture) > 40)
 			{
 				array[0] = "ScatTStorms";
 				array[1] = "Scattered T'Storms";
@@ -1259,7 +1259,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
         period--;
         if (period < 0)
         {
-            throw new ResourceException("Period must be greater than zero. Period: " + period.ToString(DrawHelper.cultureInfo_0) + "\n\n" + rawText);
+            throw new ResourceException("Period must be greater than zero. Period: " + period.ToString(DrawHelper.Culture) + "\n\n" + rawText);
         }
         // Headers before the first one naming a day or holiday (such as "TONIGHT" or "REST OF
         // TODAY") are returned by plain index, without through-span handling.
@@ -1328,7 +1328,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
             }
             index++;
         }
-        throw new ResourceException("Invalid forecast period: " + period.ToString(DrawHelper.cultureInfo_0) + "\nForecast days: " + DescribeDays() + "\n\n" + rawText);
+        throw new ResourceException("Invalid forecast period: " + period.ToString(DrawHelper.Culture) + "\nForecast days: " + DescribeDays() + "\n\n" + rawText);
     }
 
 	/// <summary>
@@ -1449,7 +1449,7 @@ internal sealed class ZoneForecast : EllipsisTextEntry, ICloneable
             case 11: return "Saturday";
             case 13: return "Sunday";
             default: 
-                throw new ResourceException("day: Invalid integer: " + dayNumber.ToString(DrawHelper.cultureInfo_0));
+                throw new ResourceException("day: Invalid integer: " + dayNumber.ToString(DrawHelper.Culture));
         }
     }
 

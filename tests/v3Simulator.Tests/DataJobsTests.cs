@@ -300,7 +300,7 @@ public class DataJobsTests : IDisposable
     public void RadarLayerRendersTheCurrentMosaicAndTheLoop()
     {
         // The level threshold comes from the profile, which the simulator loads at start.
-        DrawHelper.Profile = new SeasonSettings();
+        DrawHelper.Settings = new SeasonSettings();
         RadarLayer current = new RadarLayer(new Point(3000, 1500), true);
         RadarLayer.LoadLayers();
         RadarLayer loop = new RadarLayer(false);

@@ -90,15 +90,15 @@ public class ScreenHostTests : IDisposable
         try
         {
             DrawHelper.Pages = DrawHelper.ReadConfigList();
-            DrawHelper.Profile = DrawHelper.ReadProfile();
+            DrawHelper.Settings = DrawHelper.ReadProfile();
         }
         finally
         {
             Environment.CurrentDirectory = previous;
         }
-        DrawHelper.ActivePage = DrawHelper.Pages.Find(p => p.IsActive);
-        RadarLayer.SetViewport(DrawHelper.ActivePage.ViewBounds);
-        DrawHelper.Profile.Normalize();
+        DrawHelper.Data = DrawHelper.Pages.Find(p => p.IsActive);
+        RadarLayer.SetViewport(DrawHelper.Data.ViewBounds);
+        DrawHelper.Settings.Normalize();
         PackedTextures.SetResourceAssembly(typeof(ScreenHost).Assembly);
         PackedTextures.SetResourceName("v3Simulator.Resources.Data.000");
 

@@ -28,12 +28,12 @@ public class TextPagingTests
         Assert.All(pages.Take(pages.Count - 1), page => Assert.Equal(7, page.Count));
         Assert.InRange(pages.Last().Count, 1, 7);
         List<string> lines = pages.SelectMany(page => page).ToList();
-        Assert.All(lines, line => Assert.True(DrawHelper.MeasureSpacedWidth(line, Font, Spacing) <= TextBox.X, line));
+        Assert.All(lines, line => Assert.True(DrawHelper.MeasureWidth(line, Font, Spacing) <= TextBox.X, line));
         // Every word once, in order, and each line as full as the next word allows.
         Assert.Equal(LongText(), string.Join(" ", lines));
         for (int i = 0; i < lines.Count - 1; i++)
         {
-            Assert.True(DrawHelper.MeasureSpacedWidth(lines[i] + " " + lines[i + 1].Split(' ')[0], Font, Spacing) > TextBox.X);
+            Assert.True(DrawHelper.MeasureWidth(lines[i] + " " + lines[i + 1].Split(' ')[0], Font, Spacing) > TextBox.X);
         }
     }
 
