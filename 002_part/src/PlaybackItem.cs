@@ -42,7 +42,7 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		this.source = source;
 		this.startFrame = startFrame;
 		// Large start value so the first Advance clamps it to totalTicks and progress reads 1
-		// until ResetPlayer sets it to 0.
+		// until PlayFromStart sets it to 0.
 		this.tickCount = 2147483646u;
 		this.volume = 1000;
 		this.rate = 1f;
@@ -151,16 +151,16 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 
 	/// <summary>
 	/// Reopens this clip and, in turn, every later clip in the chain; swapping stays true while the
-	/// chain opens, so ResetPlayer on a later clip does not start it.
+	/// chain opens, so PlayFromStart on a later clip does not start it.
 	/// </summary>
-	public void Play()
+	public void Open()
 	{
 		this.Release();
 		this.swapping = true;
 		this.player = new OpenCommand(this.path);
 		if (this.next != null)
 		{
-			this.next.Play();
+			this.next.Open();
 		}
 		this.swapping = false;
 	}
@@ -185,19 +185,19 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		this.loop = value;
 	}
 
-	public int GetBufferSize()
+	public int GetVolume()
 	{
 		return this.volume;
 	}
 
-	public void SetBufferSize(int value)
+	public void SetVolume(int value)
 	{
 		this.volume = value;
 	}
 
 	public bool IsNextActive()
 	{
-		return this.next != null && this.next.IsStopped();
+		return this.next != null && this.next.IsPlaying();
 	}
 
 	public void SyncWithNext(bool switchToNext)
@@ -210,7 +210,7 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		{
 			if (this.next.player == null)
 			{
-				this.next.Play();
+				this.next.Open();
 			}
 			this.next.player.SetVolume(this.next.volume);
 			// Starts the next clip at the same offset from its own start frame; for example start
@@ -243,7 +243,7 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		}
 	}
 
-	public void ResetPosition()
+	public void StopAtEnd()
 	{
 		if (this.player != null)
 		{
@@ -252,12 +252,12 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		}
 	}
 
-	public int GetCurrentFrame()
+	public int GetPlayerVolume()
 	{
 		return this.player.GetVolume();
 	}
 
-	public void SetCurrentFrame(int value)
+	public void SetPlayerVolume(int value)
 	{
 		this.player.SetVolume(value);
 	}
@@ -301,12 +301,12 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		this.source = value;
 	}
 
-	public int GetIndex()
+	public int GetStartFrame()
 	{
 		return this.startFrame;
 	}
 
-	public void SetIndex(int value)
+	public void SetStartFrame(int value)
 	{
 		this.startFrame = value;
 	}
@@ -322,12 +322,12 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 
 	public void RestartAll()
 	{
-		this.Play();
-		this.ResetPlayer();
+		this.Open();
+		this.PlayFromStart();
 		// Only when there is a next clip.
 		if (this.next != null)
 		{
-			this.next.ResetPlayer();
+			this.next.PlayFromStart();
 		}
 	}
 
@@ -336,7 +336,7 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		return this.progress;
 	}
 
-	public bool IsStopped()
+	public bool IsPlaying()
 	{
 		return this.player != null && this.player.GetStatus() == StatusInfo.Playing;
 	}
@@ -346,7 +346,7 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		return this.player != null && this.player.GetStatus() == StatusInfo.Paused;
 	}
 
-	public void SetReversed(bool value)
+	public void SetPaused(bool value)
 	{
 		if (this.player != null)
 		{
@@ -359,12 +359,12 @@ internal sealed class PlaybackItem : IComparable<PlaybackItem>
 		return this.player != null && this.player.GetPosition() == this.player.GetLength();
 	}
 
-	public void ResetPlayer()
+	public void PlayFromStart()
 	{
 		this.tickCount = 0u;
 		if (this.player == null)
 		{
-			this.Play();
+			this.Open();
 		}
 		if (!this.swapping)
 		{

@@ -262,7 +262,7 @@ internal sealed class ScreenHost : Game, IKeyStateReceiver
         music = track;
         try
         {
-            music.ResetPlayer();
+            music.PlayFromStart();
         }
         catch (Exception)
         {

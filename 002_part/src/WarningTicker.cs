@@ -40,7 +40,7 @@ internal sealed class WarningTicker : Scene
         this.music = music;
         if (music != null)
         {
-            savedLevel = music.GetCurrentFrame();
+            savedLevel = music.GetPlayerVolume();
         }
         this.warning = warning;
         position = new Vector2(0, 398); segmentIndex = 0;
@@ -88,10 +88,10 @@ internal sealed class WarningTicker : Scene
         if (restart)
         {
             ElapsedTime = 0;
-            if (music != null && music.IsStopped())
+            if (music != null && music.IsPlaying())
             {
                 // Drops the level to 20% of its current value while the tone plays.
-                music.SetCurrentFrame((int)(music.GetCurrentFrame() * 0.2f));
+                music.SetPlayerVolume((int)(music.GetPlayerVolume() * 0.2f));
             }
             warnSoundInstance.Play();
             restart = false;
@@ -108,10 +108,10 @@ internal sealed class WarningTicker : Scene
         }
         // A segment counts as gone once it is more than 650 pixels past the left edge.
         if ((int)position.X + segmentOffsets[segmentIndex] < -650) segmentIndex++;
-        if (music != null && music.IsStopped())
+        if (music != null && music.IsPlaying())
         {
-            if (music.GetCurrentFrame() < savedLevel && ElapsedTime > soundLength)
-                music.SetCurrentFrame(savedLevel);
+            if (music.GetPlayerVolume() < savedLevel && ElapsedTime > soundLength)
+                music.SetPlayerVolume(savedLevel);
         }
     }
 

@@ -50,23 +50,23 @@ public class MusicTests : IDisposable
     {
         PlaybackItem item = new PlaybackItem(Wav("theme.wav", 60000), null, 2000);
 
-        item.ResetPlayer();
+        item.PlayFromStart();
 
         Assert.Equal(60000, item.GetLength());
-        // IsStopped reads true while the clip plays.
-        Assert.True(item.IsStopped());
+        // IsPlaying reads true while the clip plays.
+        Assert.True(item.IsPlaying());
         Assert.False(item.IsPaused());
-        item.SetReversed(true);
+        item.SetPaused(true);
         Assert.True(item.IsPaused());
-        Assert.False(item.IsStopped());
-        item.SetReversed(false);
-        Assert.True(item.IsStopped());
+        Assert.False(item.IsPlaying());
+        item.SetPaused(false);
+        Assert.True(item.IsPlaying());
         // The warning ticker ducks the music through the item's volume.
-        item.SetCurrentFrame(300);
-        Assert.Equal(300, item.GetCurrentFrame());
-        item.ResetPosition();
+        item.SetPlayerVolume(300);
+        Assert.Equal(300, item.GetPlayerVolume());
+        item.StopAtEnd();
         Assert.True(item.IsAtEnd());
-        Assert.False(item.IsStopped());
+        Assert.False(item.IsPlaying());
         item.Release();
         Assert.Equal(-1, item.GetLength());
     }
@@ -76,7 +76,7 @@ public class MusicTests : IDisposable
     {
         PlaybackItem item = new PlaybackItem(Wav("first.wav", 60000), null, 1000);
         item.SetNext(new PlaybackItem(Wav("second.wav", 60000), null, 4000));
-        item.ResetPlayer();
+        item.PlayFromStart();
         Thread.Sleep(200);
 
         item.SyncWithNext(true);
@@ -84,7 +84,7 @@ public class MusicTests : IDisposable
         Assert.True(item.IsNextActive());
         Assert.True(item.IsAtEnd());
         item.SyncWithNext(false);
-        Assert.True(item.IsStopped());
+        Assert.True(item.IsPlaying());
         Assert.False(item.IsAtEnd());
         // Switching back released the next clip's player; the next switch opens it again.
         item.SyncWithNext(true);
@@ -98,7 +98,7 @@ public class MusicTests : IDisposable
         string video = Path.Combine(folder, "intro.avi");
         File.WriteAllBytes(video, new byte[4096]);
 
-        MediaException refused = Assert.Throws<MediaException>(() => new PlaybackItem(video, null, 0).Play());
+        MediaException refused = Assert.Throws<MediaException>(() => new PlaybackItem(video, null, 0).Open());
 
         Assert.Equal("Cannot play video files.", refused.Message);
     }
