@@ -956,11 +956,11 @@ internal sealed class FlavorControl : UserControl, ISegmentView, INameChecker
             // entry is replaced by the fresh copy, and custom flavors with other titles stay.
             this.flavors.RemoveAll(i => list.Exists(j => j.GetTitle().Equals(i.GetTitle())));
             this.flavors.AddRange(list);
-            // Objects from TextUtil.Config.GetAllPhotos that point at a flavor are repointed to the
+            // Objects from TextUtil.Config.GetAllSongs that point at a flavor are repointed to the
             // flavor now in the list with the same title. Otherwise they would keep referring to
-            // the discarded instance. A null location, or a title no longer in the list, is left
+            // the discarded instance. A null flavor, or a title no longer in the list, is left
             // as it was.
-            TextUtil.Config.GetAllPhotos().ForEach(c => c.SetLocation((((c.GetLocation() != null) && this.flavors.Exists(f => f.GetTitle().Equals(c.GetLocation().GetTitle()))) ? this.flavors.Find(m => m.GetTitle().Equals(c.GetLocation().GetTitle())) : c.GetLocation())));
+            TextUtil.Config.GetAllSongs().ForEach(c => c.SetFlavor((((c.GetFlavor() != null) && this.flavors.Exists(f => f.GetTitle().Equals(c.GetFlavor().GetTitle()))) ? this.flavors.Find(m => m.GetTitle().Equals(c.GetFlavor().GetTitle())) : c.GetFlavor())));
             this.RefreshFlavorList();
         }
     }

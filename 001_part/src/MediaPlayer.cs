@@ -232,14 +232,14 @@ internal abstract class MediaPlayer : IDisposable
 		return this.closed;
 	}
 
-	public bool IsPlaying()
+	public bool IsPaused()
 	{
 		return this.GetMode() == StatusInfo.Paused;
 	}
 
 	public void SetPaused(bool paused)
 	{
-		if (paused == this.IsPlaying())
+		if (paused == this.IsPaused())
 		{
 			return;
 		}

@@ -51,7 +51,7 @@ internal sealed class PlaylistControl : UserControl
         this.StopPreview();
         // Cleared first, so no row of the previous season indexes the new list.
         this.lbSongs.SelectedIndex = -1;
-        this.songs = (season == null) ? null : TextUtil.Config.GetSeasonPhotos(season);
+        this.songs = (season == null) ? null : TextUtil.Config.GetSeasonSongs(season);
         this.groupBox1.Text = (season == null) ? "Songs" : (season.GetName() + " Songs");
         base.Enabled = season != null;
         this.RefreshSongs();
@@ -114,9 +114,9 @@ internal sealed class PlaylistControl : UserControl
         }
         this.loading = true;
         List<ForecastSet> flavors = TextUtil.Config.Sources;
-        this.cbFlavor.SelectedIndex = (this.cbFlavor.Items.Count == flavors.Count + 1) ? (flavors.IndexOf(song.GetLocation()) + 1) : -1;
-        this.nudStart.Value = Math.Min(this.nudStart.Maximum, Math.Max(0, song.GetPriority()));
-        this.tbVolume.Value = Math.Min(this.tbVolume.Maximum, Math.Max(0, song.GetInterval()));
+        this.cbFlavor.SelectedIndex = (this.cbFlavor.Items.Count == flavors.Count + 1) ? (flavors.IndexOf(song.GetFlavor()) + 1) : -1;
+        this.nudStart.Value = Math.Min(this.nudStart.Maximum, Math.Max(0, song.GetStartPosition()));
+        this.tbVolume.Value = Math.Min(this.tbVolume.Maximum, Math.Max(0, song.GetVolume()));
         this.cbEnabled.Checked = song.GetEnabled();
         this.loading = false;
     }
@@ -165,7 +165,7 @@ internal sealed class PlaylistControl : UserControl
     {
         if (!this.loading && (this.GetSelectedSong() != null) && (this.cbFlavor.SelectedIndex > -1))
         {
-            this.GetSelectedSong().SetLocation((this.cbFlavor.SelectedIndex == 0) ? null : TextUtil.Config.Sources[this.cbFlavor.SelectedIndex - 1]);
+            this.GetSelectedSong().SetFlavor((this.cbFlavor.SelectedIndex == 0) ? null : TextUtil.Config.Sources[this.cbFlavor.SelectedIndex - 1]);
         }
     }
 
@@ -173,7 +173,7 @@ internal sealed class PlaylistControl : UserControl
     {
         if (!this.loading && (this.GetSelectedSong() != null))
         {
-            this.GetSelectedSong().SetPriority((int)this.nudStart.Value);
+            this.GetSelectedSong().SetStartPosition((int)this.nudStart.Value);
         }
     }
 
@@ -181,7 +181,7 @@ internal sealed class PlaylistControl : UserControl
     {
         if (!this.loading && (this.GetSelectedSong() != null))
         {
-            this.GetSelectedSong().SetInterval(this.tbVolume.Value);
+            this.GetSelectedSong().SetVolume(this.tbVolume.Value);
         }
     }
 
@@ -204,7 +204,7 @@ internal sealed class PlaylistControl : UserControl
         {
             song.Start();
             this.previewSong = song;
-            song.ResetCounters();
+            song.PlayFromStart();
         }
         catch (MediaException ex)
         {

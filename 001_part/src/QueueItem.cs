@@ -10,7 +10,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
 {
     private string path;
 
-    private ForecastSet location;
+    private ForecastSet flavor;
 
     private int startPosition;
 
@@ -36,10 +36,10 @@ internal sealed class QueueItem : IComparable<QueueItem>
     {
     }
 
-    public QueueItem(string path, ForecastSet location, int startPosition)
+    public QueueItem(string path, ForecastSet flavor, int startPosition)
     {
         this.path = path;
-        this.location = location;
+        this.flavor = flavor;
         this.startPosition = startPosition;
         // Starts high so that the first UpdateFraction clamps it down to the total.
         this.counter = 2147483646u;
@@ -51,7 +51,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
     {
         // Fields are separated by "?", and field 9 embeds the whole rest of the chain, so one
         // string holds every node.
-        string text = "1=" + this.path + "?2=" + ((this.location == null) ? string.Empty : this.location.GetTitle()) + "?3=" + this.startPosition.ToString(TextUtil.Culture) + "?4=" + this.volume.ToString(TextUtil.Culture) + "?5=" + this.counter.ToString(TextUtil.Culture) + "?6=" + this.fraction.ToString(TextUtil.Culture) + "?7=" + this.enabled.ToString() + "?8=" + this.rate.ToString(TextUtil.Culture) + "?9=";
+        string text = "1=" + this.path + "?2=" + ((this.flavor == null) ? string.Empty : this.flavor.GetTitle()) + "?3=" + this.startPosition.ToString(TextUtil.Culture) + "?4=" + this.volume.ToString(TextUtil.Culture) + "?5=" + this.counter.ToString(TextUtil.Culture) + "?6=" + this.fraction.ToString(TextUtil.Culture) + "?7=" + this.enabled.ToString() + "?8=" + this.rate.ToString(TextUtil.Culture) + "?9=";
         if (this.next != null)
         {
             text += this.next.Serialize();
@@ -59,7 +59,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
         return text;
     }
 
-    public static QueueItem Deserialize(string value, List<ForecastSet> locations)
+    public static QueueItem Deserialize(string value, List<ForecastSet> flavors)
     {
         if (value.Equals(string.Empty))
         {
@@ -73,7 +73,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
         string[] array = TextUtil.SplitLimit(value, "?", (flag ? 7 : 9));
         for (int i = 0; i < array.Length; i++)
         {
-            QueueItem.LocationNameMatcher matcher = new QueueItem.LocationNameMatcher();
+            QueueItem.FlavorTitleMatcher matcher = new QueueItem.FlavorTitleMatcher();
             matcher.nameParts = TextUtil.SplitLimit(array[i], "=", 2);
             string key;
             if ((key = matcher.nameParts[0]) != null)
@@ -102,9 +102,9 @@ internal sealed class QueueItem : IComparable<QueueItem>
                             @class.path = matcher.nameParts[1];
                             continue;
                         case 1:
-                            // The location is matched by title, and it stays null if no title
+                            // The flavor is matched by title, and it stays null if no title
                             // matches.
-                            @class.location = locations.Find(new Predicate<ForecastSet>(matcher.MatchesLocationName));
+                            @class.flavor = flavors.Find(new Predicate<ForecastSet>(matcher.MatchesFlavorTitle));
                             continue;
                         case 2:
                             @class.startPosition = int.Parse(matcher.nameParts[1], TextUtil.Culture);
@@ -121,7 +121,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
                         case 6:
                             if (flag)
                             {
-                                @class.next = QueueItem.Deserialize(matcher.nameParts[1], locations);
+                                @class.next = QueueItem.Deserialize(matcher.nameParts[1], flavors);
                             }
                             else
                             {
@@ -132,7 +132,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
                             @class.rate = float.Parse(matcher.nameParts[1], TextUtil.Culture);
                             continue;
                         case 8:
-                            @class.next = QueueItem.Deserialize(matcher.nameParts[1], locations);
+                            @class.next = QueueItem.Deserialize(matcher.nameParts[1], flavors);
                             continue;
                         default:
                             continue;
@@ -145,7 +145,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
 
     /// <summary>
     /// Stops the whole chain first, then opens a player for every node. The initializing flag keeps
-    /// ResetCounters from starting playback during setup.
+    /// PlayFromStart from starting playback during setup.
     /// </summary>
     public void Start()
     {
@@ -179,19 +179,19 @@ internal sealed class QueueItem : IComparable<QueueItem>
         this.enabled = enabled;
     }
 
-    public int GetInterval()
+    public int GetVolume()
     {
         return this.volume;
     }
 
-    public void SetInterval(int value)
+    public void SetVolume(int value)
     {
         this.volume = value;
     }
 
     public bool HasActiveNext()
     {
-        return this.next != null && this.next.IsStopped();
+        return this.next != null && this.next.IsPlaying();
     }
 
     /// <summary>
@@ -240,7 +240,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
         }
     }
 
-    public void ResetPlayer()
+    public void StopAtEnd()
     {
         if (this.player != null)
         {
@@ -249,22 +249,22 @@ internal sealed class QueueItem : IComparable<QueueItem>
         }
     }
 
-    public int GetBuffered()
+    public int GetPlayerVolume()
     {
         return this.player.GetVolume();
     }
 
-    public void SetBuffered(int value)
+    public void SetPlayerVolume(int value)
     {
         this.player.SetVolume(value);
     }
 
-    public string GetName()
+    public string GetPath()
     {
         return this.path;
     }
 
-    public void SetName(string path)
+    public void SetPath(string path)
     {
         this.path = path;
     }
@@ -288,22 +288,22 @@ internal sealed class QueueItem : IComparable<QueueItem>
         return array[array.Length - 1];
     }
 
-    public ForecastSet GetLocation()
+    public ForecastSet GetFlavor()
     {
-        return this.location;
+        return this.flavor;
     }
 
-    public void SetLocation(ForecastSet location)
+    public void SetFlavor(ForecastSet flavor)
     {
-        this.location = location;
+        this.flavor = flavor;
     }
 
-    public int GetPriority()
+    public int GetStartPosition()
     {
         return this.startPosition;
     }
 
-    public void SetPriority(int value)
+    public void SetStartPosition(int value)
     {
         this.startPosition = value;
     }
@@ -320,11 +320,11 @@ internal sealed class QueueItem : IComparable<QueueItem>
     public void RestartAll()
     {
         this.Start();
-        this.ResetCounters();
-        // Also resets the next node, when there is one.
+        this.PlayFromStart();
+        // Also plays the next node from its start position, when there is one.
         if (this.next != null)
         {
-            this.next.ResetCounters();
+            this.next.PlayFromStart();
         }
     }
 
@@ -334,9 +334,9 @@ internal sealed class QueueItem : IComparable<QueueItem>
     }
 
     /// <summary>
-    /// True only while the player is actually playing, despite the name.
+    /// True only while the player is actually playing.
     /// </summary>
-    public bool IsStopped()
+    public bool IsPlaying()
     {
         return this.player != null && this.player.GetMode() == StatusInfo.Playing;
     }
@@ -346,7 +346,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
         return this.player != null && this.player.GetMode() == StatusInfo.Paused;
     }
 
-    public void SetLoop(bool paused)
+    public void SetPaused(bool paused)
     {
         if (this.player != null)
         {
@@ -359,7 +359,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
         return this.player != null && this.player.GetPosition() == this.player.GetLength();
     }
 
-    public void ResetCounters()
+    public void PlayFromStart()
     {
         this.counter = 0u;
         if (this.player == null)
@@ -410,11 +410,11 @@ internal sealed class QueueItem : IComparable<QueueItem>
         return this.GetFileName().CompareTo(other.GetFileName());
     }
 
-    private sealed class LocationNameMatcher
+    private sealed class FlavorTitleMatcher
     {
         public string[] nameParts;
 
-        public bool MatchesLocationName(ForecastSet forecastSet)
+        public bool MatchesFlavorTitle(ForecastSet forecastSet)
         {
             return forecastSet.GetTitle().Equals(this.nameParts[1]);
         }

@@ -30,7 +30,7 @@ internal sealed class Slideshow
         }
         public void Detach(QueueItem item)
         {
-            item.SetLocation(object.ReferenceEquals(item.GetLocation(), this.Source) ? null : item.GetLocation());
+            item.SetFlavor(object.ReferenceEquals(item.GetFlavor(), this.Source) ? null : item.GetFlavor());
         }
     }
     private sealed class PhotoPicker
@@ -477,7 +477,7 @@ internal sealed class Slideshow
     /// when the season has none. The returned list is the live stored one, so edits to it change
     /// the schedule.
     /// </summary>
-    public List<QueueItem> GetSeasonPhotos(DateSeries season)
+    public List<QueueItem> GetSeasonSongs(DateSeries season)
     {
         this.RemoveStaleSchedules();
         if (!this.schedules.ContainsKey(season))
@@ -489,7 +489,7 @@ internal sealed class Slideshow
     /// <summary>
     /// Returns a new list, but its items are the same stored queue items.
     /// </summary>
-    public List<QueueItem> GetAllPhotos()
+    public List<QueueItem> GetAllSongs()
     {
         List<QueueItem> list = new List<QueueItem>();
         using (Dictionary<DateSeries, List<QueueItem>>.ValueCollection.Enumerator enumerator = this.schedules.Values.GetEnumerator())
@@ -521,7 +521,7 @@ internal sealed class Slideshow
         return events.FindLast(Slideshow.pastEntryPredicate).GetOwner();
     }
     /// <summary>
-    /// Clears the location of every queued item that refers to this exact source instance, by
+    /// Clears the flavor of every queued item that refers to this exact source instance, by
     /// reference rather than by equality.
     /// </summary>
     public void DetachSource(ForecastSet source)
@@ -591,7 +591,7 @@ internal sealed class Slideshow
         int num = 0;
         // The current season's list is created on demand, so picking for a season with no schedule
         // adds an empty entry for it.
-        @class.Candidates = this.GetSeasonPhotos(this.GetCurrentSeason()).FindAll(filter);
+        @class.Candidates = this.GetSeasonSongs(this.GetCurrentSeason()).FindAll(filter);
         // Every candidate is told the candidate count before thresholds are drawn, so fractions
         // must be refreshed on each pick.
         @class.Candidates.ForEach(new Action<QueueItem>(@class.SetCount));

@@ -17,8 +17,8 @@ public class PlaylistTests
         Slideshow profile = new Slideshow();
         TextUtil.Config = profile;
         DateSeries spring = profile.Seasons.Find(s => s.GetName() == "Spring");
-        profile.GetSeasonPhotos(spring).Add(new QueueItem("C:\\Music\\b.mp3", null, 0));
-        profile.GetSeasonPhotos(spring).Add(new QueueItem("C:\\Music\\a.mp3", null, 0));
+        profile.GetSeasonSongs(spring).Add(new QueueItem("C:\\Music\\b.mp3", null, 0));
+        profile.GetSeasonSongs(spring).Add(new QueueItem("C:\\Music\\a.mp3", null, 0));
         ForecastSet flavor = profile.Sources[1];
         using (var form = new Form())
         using (var playlist = new PlaylistControl())
@@ -40,11 +40,11 @@ public class PlaylistTests
         }
 
         Slideshow saved = Slideshow.Deserialize(profile.Serialize());
-        QueueItem song = Assert.Single(saved.GetSeasonPhotos(saved.Seasons.Find(s => s.GetName() == "Spring")));
+        QueueItem song = Assert.Single(saved.GetSeasonSongs(saved.Seasons.Find(s => s.GetName() == "Spring")));
         Assert.Equal("a.mp3", song.GetFileName());
-        Assert.Equal(flavor.GetTitle(), song.GetLocation().GetTitle());
-        Assert.Equal(5000, song.GetPriority());
-        Assert.Equal(600, song.GetInterval());
+        Assert.Equal(flavor.GetTitle(), song.GetFlavor().GetTitle());
+        Assert.Equal(5000, song.GetStartPosition());
+        Assert.Equal(600, song.GetVolume());
         Assert.True(song.GetEnabled());
     }
 
@@ -57,7 +57,7 @@ public class PlaylistTests
         Slideshow profile = new Slideshow();
         TextUtil.Config = profile;
         var song = new QueueItem(path, null, 5000);
-        profile.GetSeasonPhotos(profile.Seasons[0]).Add(song);
+        profile.GetSeasonSongs(profile.Seasons[0]).Add(song);
         using (var form = new Form())
         using (var playlist = new PlaylistControl())
         {
@@ -69,11 +69,11 @@ public class PlaylistTests
             ((TrackBar)Find(playlist, "tbVolume")).Value = 600;
 
             ((Button)Find(playlist, "btnPreview")).PerformClick();
-            // IsStopped is true while the song plays.
-            Assert.True(song.IsStopped());
-            Assert.Equal(600, song.GetBuffered());
+            // IsPlaying is true while the song plays.
+            Assert.True(song.IsPlaying());
+            Assert.Equal(600, song.GetPlayerVolume());
             ((Button)Find(playlist, "btnStop")).PerformClick();
-            Assert.False(song.IsStopped());
+            Assert.False(song.IsPlaying());
         }
         File.Delete(path);
     }
