@@ -668,7 +668,7 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 	}
 
 	/// <summary>
-	/// The crawl messages are slots into the profile's message library (PhotoEntries); an empty
+	/// The crawl messages are slots into the profile's message library (CrawlMessages); an empty
 	/// slot is an entry of two nulls that is not in the library.
 	/// </summary>
 	private void LoadProfileOptions()
@@ -706,14 +706,14 @@ sealed class ConfigWindow : Form, ICityEditor, IListSource, IIndexNotifier
 			{
 				profile.Selections[i] = new string[2];
 			}
-			else if (profile.PhotoEntries.Contains(message))
+			else if (profile.CrawlMessages.Contains(message))
 			{
 				message[1] = text;
 			}
 			else
 			{
 				profile.Selections[i] = new string[] { "Crawl message " + (i + 1).ToString(TextUtil.Culture), text };
-				profile.PhotoEntries.Add(profile.Selections[i]);
+				profile.CrawlMessages.Add(profile.Selections[i]);
 			}
 		}
 		profile.IntervalSeconds = (int)this.nudRotation.Value;

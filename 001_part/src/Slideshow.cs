@@ -7,7 +7,7 @@ internal sealed class Slideshow
     public List<ForecastSet> Sources;
     public List<DateSeries> Seasons;
     private Dictionary<DateSeries, List<QueueItem>> schedules;
-    public List<string[]> PhotoEntries;
+    public List<string[]> CrawlMessages;
     public List<string[]> Selections;
     public bool Enabled;
     public bool Randomize;
@@ -15,7 +15,7 @@ internal sealed class Slideshow
     public Point WindowPosition;
     public int CurrentIndex;
     public int IntervalSeconds = 15;
-    public QueueItem PendingPhoto;
+    public QueueItem PendingSong;
     public string ImagePath;
     public string ImageCaption;
     public bool ShowDate = true;
@@ -33,7 +33,7 @@ internal sealed class Slideshow
             item.SetFlavor(object.ReferenceEquals(item.GetFlavor(), this.Source) ? null : item.GetFlavor());
         }
     }
-    private sealed class PhotoPicker
+    private sealed class SongPicker
     {
         public List<QueueItem> Candidates;
         public double Threshold;
@@ -58,13 +58,13 @@ internal sealed class Slideshow
         {
             this.Output = this.Output + season.Serialize() + "⅓";
         }
-        public void AppendPhoto(QueueItem obj)
+        public void AppendSong(QueueItem obj)
         {
             this.Output = this.Output + obj.Serialize() + "⅓";
         }
-        public void AppendPhotoIndex(string[] array)
+        public void AppendMessageIndex(string[] array)
         {
-            this.Output = this.Output + this.Owner.PhotoEntries.IndexOf(array).ToString(TextUtil.Culture) + "⅝";
+            this.Output = this.Output + this.Owner.CrawlMessages.IndexOf(array).ToString(TextUtil.Culture) + "⅝";
         }
     }
     private sealed class SeasonEventCollector
@@ -85,7 +85,7 @@ internal sealed class Slideshow
         }
     }
     private static Predicate<DateSeries.DateEntry> pastEntryPredicate;
-    private static Predicate<QueueItem> anyPhotoPredicate;
+    private static Predicate<QueueItem> anySongPredicate;
     private static Predicate<DateSeries> winterExistsPredicate;
     private static Action<DateSeries> removeNewYearAction;
     private static Predicate<DateSeries> hasNewYearPredicate;
@@ -101,7 +101,7 @@ internal sealed class Slideshow
     {
         this.Sources = new List<ForecastSet>();
         this.Seasons = new List<DateSeries>();
-        this.PhotoEntries = new List<string[]>();
+        this.CrawlMessages = new List<string[]>();
         this.Selections = new List<string[]>();
         this.schedules = new Dictionary<DateSeries, List<QueueItem>>();
         this.Enabled = true;
@@ -143,7 +143,7 @@ internal sealed class Slideshow
         foreach (DateSeries current in new List<DateSeries>(this.schedules.Keys))
         {
             @class.Output = @class.Output + current.GetName() + "⅛";
-            this.schedules[current].ForEach(new Action<QueueItem>(@class.AppendPhoto));
+            this.schedules[current].ForEach(new Action<QueueItem>(@class.AppendSong));
             @class.Output = @class.Output.TrimEnd(new char[]
             {
                 '⅓'
@@ -153,7 +153,7 @@ internal sealed class Slideshow
         {
             '⅔'
         }) + "∂∏∆4=";
-        foreach (string[] current2 in this.PhotoEntries)
+        foreach (string[] current2 in this.CrawlMessages)
         {
             string[] array = current2;
             for (int i = 0; i < array.Length; i++)
@@ -168,9 +168,9 @@ internal sealed class Slideshow
         {
             '⅝'
         }) + "∂∏∆5=";
-        // Selections are saved as indexes into PhotoEntries, so PhotoEntries must be written
+        // Selections are saved as indexes into CrawlMessages, so CrawlMessages must be written
         // first; an array not found there is written as -1.
-        this.Selections.ForEach(new Action<string[]>(@class.AppendPhotoIndex));
+        this.Selections.ForEach(new Action<string[]>(@class.AppendMessageIndex));
         @class.Output = string.Concat(new string[]
         {
             @class.Output.TrimEnd(new char[]
@@ -192,7 +192,7 @@ internal sealed class Slideshow
             "∂∏∆12=",
             this.IntervalSeconds.ToString(TextUtil.Culture),
             "∂∏∆13=",
-            (this.PendingPhoto == null) ? string.Empty : this.PendingPhoto.Serialize()
+            (this.PendingSong == null) ? string.Empty : this.PendingSong.Serialize()
         });
         string str2 = @class.Output;
         // A null ImagePath or ImageCaption is written as empty text and read back as null.
@@ -348,7 +348,7 @@ internal sealed class Slideshow
                             }
                         case 3:
                             {
-                                result.PhotoEntries = new List<string[]>();
+                                result.CrawlMessages = new List<string[]>();
                                 string[] array5 = TextUtil.SplitList(array[1], "⅝", true);
                                 for (int k = 0; k < array5.Length; k++)
                                 {
@@ -361,7 +361,7 @@ internal sealed class Slideshow
                                         @class.Names[0],
                                         @class.Names[1]
                                     };
-                                    result.PhotoEntries.Add(item);
+                                    result.CrawlMessages.Add(item);
                                 }
                                 break;
                             }
@@ -373,10 +373,10 @@ internal sealed class Slideshow
                                 {
                                     // Negative or unparsable indexes become an empty two-slot
                                     // entry so list positions stay aligned; an index past the end
-                                    // of PhotoEntries throws.
+                                    // of CrawlMessages throws.
                                     if (int.TryParse(current4, out num2) && num2 > -1)
                                     {
-                                        result.Selections.Add(result.PhotoEntries[num2]);
+                                        result.Selections.Add(result.CrawlMessages[num2]);
                                     }
                                     else
                                     {
@@ -418,7 +418,7 @@ internal sealed class Slideshow
                             }
                         case 11:
                             {
-                                result.PendingPhoto = QueueItem.Deserialize(array[1], result.Sources);
+                                result.PendingSong = QueueItem.Deserialize(array[1], result.Sources);
                                 break;
                             }
                         case 12:
@@ -463,9 +463,9 @@ internal sealed class Slideshow
         {
             this.IntervalSeconds = 15;
         }
-        if (this.PhotoEntries == null)
+        if (this.CrawlMessages == null)
         {
-            this.PhotoEntries = new List<string[]>();
+            this.CrawlMessages = new List<string[]>();
         }
         if (this.Selections == null)
         {
@@ -530,13 +530,13 @@ internal sealed class Slideshow
         @class.Source = source;
         new List<List<QueueItem>>(this.schedules.Values).ForEach(new Action<List<QueueItem>>(@class.DetachAll));
     }
-    public QueueItem PickRandomPhoto()
+    public QueueItem PickRandomSong()
     {
-        if (Slideshow.anyPhotoPredicate == null)
+        if (Slideshow.anySongPredicate == null)
         {
-            Slideshow.anyPhotoPredicate = new Predicate<QueueItem>(Slideshow.AcceptAny);
+            Slideshow.anySongPredicate = new Predicate<QueueItem>(Slideshow.AcceptAny);
         }
-        return this.PickPhoto(Slideshow.anyPhotoPredicate);
+        return this.PickSong(Slideshow.anySongPredicate);
     }
     /// <summary>
     /// Guarantees a "Winter" season owning a 1 January entry for the current year. Without Winter,
@@ -577,13 +577,13 @@ internal sealed class Slideshow
         }
     }
 
-    public QueueItem PickPhoto(Predicate<QueueItem> filter)
+    public QueueItem PickSong(Predicate<QueueItem> filter)
     {
-        Slideshow.PhotoPicker @class = new Slideshow.PhotoPicker();
-        if (this.PendingPhoto != null)
+        Slideshow.SongPicker @class = new Slideshow.SongPicker();
+        if (this.PendingSong != null)
         {
-            QueueItem result = this.PendingPhoto;
-            this.PendingPhoto = null;
+            QueueItem result = this.PendingSong;
+            this.PendingSong = null;
             return result;
         }
         List<QueueItem> list = null;
