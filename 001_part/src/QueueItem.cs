@@ -208,7 +208,7 @@ internal sealed class QueueItem : IComparable<QueueItem>
         {
             if (this.next.player == null)
             {
-                this.next.player = new MciOpenCommand(this.next.path);
+                this.next.Start();
             }
             this.next.player.SetVolume(this.next.volume);
             // Example: with this start at 100, position 500 and next start 300, the next node
