@@ -140,7 +140,7 @@ internal static class TextUtil {
 
 	public static T DeserializeFile<T>(string path) {
 		using (FileStream stream = File.OpenRead(path)) {
-			return (T)new BinaryFormatter().Deserialize(stream);
+			return (T)new BinaryFormatter { Binder = new WS4000.ConfigFileBinder() }.Deserialize(stream);
 		}
 	}
 

@@ -639,6 +639,7 @@ namespace WS4000
                 try
                 {
                     var binaryFormatter = new BinaryFormatter();
+                    binaryFormatter.Binder = new ConfigFileBinder();
                     _class = RuntimeHelpers.GetObjectValue(binaryFormatter.Deserialize(fileStream));
                 }
                 catch (Exception ex2)

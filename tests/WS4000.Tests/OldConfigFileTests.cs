@@ -13,7 +13,7 @@ public class OldConfigFileTests
         {
             new BinaryFormatter().Serialize(stream, config);
             stream.Position = 0;
-            return (ConfigData)new BinaryFormatter().Deserialize(stream);
+            return (ConfigData)new BinaryFormatter { Binder = new ConfigFileBinder() }.Deserialize(stream);
         }
     }
 
