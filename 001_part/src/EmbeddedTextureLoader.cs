@@ -22,14 +22,15 @@ internal sealed class EmbeddedTextureLoader
     /// <summary>
     /// Each entry is a byte offset and length into the blob. Entries follow each other with no
     /// gaps, so each offset equals the previous offset plus its length. For example, Almanac/first
-    /// is 0 + 4369, so Almanac/full starts at 4369. The last entry ends at 1403537 + 9923 = 1413460
-    /// bytes. Keys are case-sensitive, so "Thundersnow" and "ThunderSnow" are different keys.
+    /// is 0 + 4369, so Almanac/full starts at 4369. RegionalIcons/Config, listed first, comes after
+    /// RegionalIcons/WindySunny (1403537 + 9923 = 1413460) and ends the blob at 1428538 bytes. Keys
+    /// are case-sensitive, so "Thundersnow" and "ThunderSnow" are different keys.
     /// Adding a key twice throws inside the static constructor, and then the type cannot be used at
     /// all.
     /// </summary>
     static EmbeddedTextureLoader()
     {
-        textures.Add("RegionalIcons/Config", new TextureEntry(0L, 15078L));
+        textures.Add("RegionalIcons/Config", new TextureEntry(1413460L, 15078L));
         textures.Add("Almanac/first", new TextureEntry(0L, 4369L));
         textures.Add("Almanac/full", new TextureEntry(4369L, 4766L));
         textures.Add("Almanac/last", new TextureEntry(9135L, 4403L));

@@ -23,8 +23,9 @@ internal sealed class PackedTextures
     /// <summary>
     /// Each key maps to an offset and byte length inside the packed resource. Entries sit back to
     /// back, so each offset is the previous offset plus the previous length. For example,
-    /// Almanac/full starts at 4369, which is 0 + 4369, the length of Almanac/first. Dictionary.Add
-    /// throws on a duplicate key, so every name must be unique.
+    /// Almanac/full starts at 4369, which is 0 + 4369, the length of Almanac/first.
+    /// RegionalIcons/Config, listed first, sits after the last one. Dictionary.Add throws on a
+    /// duplicate key, so every name must be unique.
     /// </summary>
     static PackedTextures()
     {
@@ -32,7 +33,7 @@ internal sealed class PackedTextures
         textureBuffer = new MemoryStream();
         // Chunk size used by LoadIntoBuffer; the 4096 cap there must stay equal to this length.
         copyBuffer = new byte[4096];
-        entries.Add("RegionalIcons/Config", new AtlasEntry(0L, 15078L));
+        entries.Add("RegionalIcons/Config", new AtlasEntry(1413460L, 15078L));
         entries.Add("Almanac/first", new AtlasEntry(0L, 4369L));
         entries.Add("Almanac/full", new AtlasEntry(4369L, 4766L));
         entries.Add("Almanac/last", new AtlasEntry(9135L, 4403L));
