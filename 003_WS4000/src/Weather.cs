@@ -272,9 +272,8 @@ namespace WS4000
 				// Check for Drifting and Blowing obscurations (e.g., DRSN, BLDU, etc)
 				if (matches.Groups[6].Success)
 				{
-					// The code is kept only once an earlier drifting or blowing code exists, so
-					// the first one leaves dust unchanged.
-					dust = (obscuration == Obscuration.NONE ? dust : matches.Groups[6].Captures[0].Value);
+					// Only the first drifting or blowing code is kept for the condition text.
+					dust = (obscuration == Obscuration.NONE ? matches.Groups[6].Captures[0].Value : dust);
 
 					obscuration |= getObscure(matches.Groups[6].Captures);
 
