@@ -228,14 +228,14 @@ internal sealed class MoonPhases : WorkerTask
 	public override void Run()
 	{
 		this.ClearPhases();
-		// Next year is fetched first. The current year is fetched as well when the check
-		// afterwards returns true, and since phase lists are only cleared before the first
-		// download, both years are kept.
-		int year = DateTime.UtcNow.Year + 1;
+		// The current year is fetched first. Next year is fetched as well when the check
+		// afterwards returns true, as it does late in the year when a phase has no later date,
+		// and since phase lists are only cleared before the first download, both years are kept.
+		int year = DateTime.UtcNow.Year;
 		this.Download(year);
 		if (this.HasCurrentData())
 		{
-			this.Download(year - 1);
+			this.Download(year + 1);
 		}
 	}
 

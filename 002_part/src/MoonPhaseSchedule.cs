@@ -264,18 +264,18 @@ internal sealed class MoonPhaseSchedule : ProgressJob
 	}
 
 	/// <summary>
-	/// Tries next year first and adds this year only if that still leaves stale data; late in the
-	/// year the next phases may fall in January.
+	/// Fetches this year first and adds next year only if that still leaves stale data; late in
+	/// the year the next phases may fall in January.
 	/// </summary>
 	public override void Execute()
 	{
 		this.ClearPhases();
 		int year = DateTime.UtcNow.Year;
 		int nextYear = year + 1;
-		this.FetchYear(nextYear);
+		this.FetchYear(year);
 		if (this.HasStaleData())
 		{
-			this.FetchYear(nextYear - 1);
+			this.FetchYear(nextYear);
 		}
 	}
 
