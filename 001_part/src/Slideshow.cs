@@ -369,7 +369,7 @@ internal sealed class Slideshow
                             {
                                 result.Selections = new List<string[]>();
                                 int num2;
-                                foreach (string current4 in TextUtil.Split(array[1], "⅝"))
+                                foreach (string current4 in TextUtil.SplitList(array[1], "⅝", true))
                                 {
                                     // Negative or unparsable indexes become an empty two-slot
                                     // entry so list positions stay aligned; an index past the end

@@ -187,7 +187,7 @@ internal sealed class SeasonSettings
                             continue;
                         case 4:
                             result.SelectedRecords = new List<string[]>();
-                            foreach (string str3 in DrawHelper.SplitBy(array[1], "⅝"))
+                            foreach (string str3 in DrawHelper.SplitByOption(array[1], "⅝", true))
                             {
                                 int num2;
                                 // An index of -1, or any text that is not a number, gives an empty

@@ -82,6 +82,8 @@ public class ConfigFilesTests
         Assert.Same(back.Records[1], back.SelectedRecords[0]);
         Assert.Equal("Crawl two", back.CrawlMessages[0][1]);
         Assert.Null(back.SelectedRecords[1][1]);
+        // No selected crawl message reads back as none, not as one empty slot.
+        Assert.Empty(SeasonSettings.Parse(new SeasonSettings().Serialize()).SelectedRecords);
         Assert.Equal(new Point(12, 34), back.WindowLocation);
         Assert.Equal(new Point(800, 600), back.WindowSize);
         Assert.Equal(5, back.CrawlRotationMinutes);
