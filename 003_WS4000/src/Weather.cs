@@ -272,7 +272,7 @@ namespace WS4000
 				// Check for Drifting and Blowing obscurations (e.g., DRSN, BLDU, etc)
 				if (matches.Groups[6].Success)
 				{
-					// Only the first drifting or blowing code is kept for the condition text.
+					// The code is kept only when no drifting or blowing code came before it.
 					dust = (obscuration == Obscuration.NONE ? matches.Groups[6].Captures[0].Value : dust);
 
 					obscuration |= getObscure(matches.Groups[6].Captures);
